@@ -1,0 +1,252 @@
+using Robot.RobotInfo.Interface;
+using System;
+
+namespace Robot.RobotInfo.Domain
+{
+
+    /// <summary>
+    /// Kinematics for an arm on a linear rail: axis 0 is the rail travel, axes 1 to 3 are rotary in
+    /// one vertical plane, axis 4 follows rz, and the sixth joint value is always 0.
+    /// </summary>
+    public class ArmOf1PararrelBaseLinearData : BaseArmData
+    {
+        public ArmOf1PararrelBaseLinearData(int subType, string name, Func<float> GetBaseHeight, Func<float[]> GetLinkLengths,
+            Func<float[]> GetArmDirOffset, Func<float[]> GetJointOffsets, Func<float[]> GetExtendOffsets, Func<float[]> GetToolOffset,
+            Func<float> GetBaseOffset, Func<(float, float, float)> GetUesrCoordinateOfs)
+            : base(subType, name,
+                GetBaseHeight, GetLinkLengths,
+                GetArmDirOffset, GetJointOffsets, GetExtendOffsets, GetToolOffset,
+                GetBaseOffset, GetUesrCoordinateOfs)
+        {
+
+        }
+
+        /// <summary>
+        /// Inverse kinematics. Returns six joint values with no_error, or all-NaN values with an
+        /// error code.
+        /// </summary>
+        public override (float[] axisValues, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        {
+            // The user-frame offset is added here and subtracted again in GetEndPositionValue, so
+            // the two methods stay inverse to each other.
+            x += UserCoordinateOfs.Item1;
+            y += UserCoordinateOfs.Item2;
+            z += UserCoordinateOfs.Item3;
+
+            // A pose with x and y both 0 is rejected before any trigonometry; that failure returns
+            // only four NaNs, not six.
+            if (x == 0 && y == 0) return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.out_range);
+
+            double rx_rad = (rx * Math.PI) / 180;
+            double sinRx = Math.Sin(rx_rad);
+            double cosRx = Math.Cos(rx_rad);
+
+            double rz_rad = (rz * Math.PI) / 180;
+            double sinRz = Math.Sin(rz_rad);
+            double cosRz = Math.Cos(rz_rad);
+
+            // The rail zero is the sum of the first three joint offsets, and the same sum is used
+            // in the forward direction.
+            float ax0_position_to_zero = JointOffsets[0] + JointOffsets[1] + JointOffsets[2];
+            float ax1_position_to_zero = ArmDirOffset[0];
+            float ax2_position_to_zero = ExtendOffsets[0];
+            float mechanism_length_02 = LinkLengths[0];
+            float mechanism_length_03 = LinkLengths[1];
+            // The tool's z offset extends the last link, so it is folded into that link's length.
+            float mechanism_length_04 = LinkLengths[2] + ToolOffset[2];
+
+            // The rail value is the target x less the rail zero and the tool's x and y offsets
+            // rotated by rz.
+            double ax0 = x - ax0_position_to_zero - (ToolOffset[0] * cosRz + ToolOffset[1] * sinRz);
+            // The wrist centre is found by stepping back from the target along the tool direction
+            // set by rx.
+            double ax1 = y - mechanism_length_04 * sinRx - ax2_position_to_zero * cosRx
+                - (ToolOffset[1] * cosRx * cosRz - ToolOffset[0] * cosRx * sinRz);
+            double ax2 = z + mechanism_length_04 * cosRx - ax2_position_to_zero * sinRx
+                - (ToolOffset[1] * sinRx * cosRz - ToolOffset[0] * sinRx * sinRz);
+
+            float l_1 = ax1_position_to_zero;
+            float l_2 = BaseHeight;
+
+            double l_a = ax1 - l_1;
+            double l_b = ax2 - l_2;
+            double l_a_power = Math.Pow(l_a, 2);
+            double l_b_power = Math.Pow(l_b, 2);
+            double l_1_power = Math.Pow(LinkLengths[0], 2);
+            double l_2_power = Math.Pow(LinkLengths[1], 2);
+
+            // Two-link solution by the law of cosines. If the wrist centre is out of reach, the
+            // Acos argument leaves [-1, 1] and gives NaN, which CheckAngle then rejects. If the
+            // wrist centre equals the shoulder point, the division is by zero.
+            double theta2 = (Math.PI / 2) - Math.Atan2(l_b, l_a) - Math.Acos((l_1_power - l_2_power + l_a_power + l_b_power) / (2 * mechanism_length_02 * Math.Sqrt(l_a_power + l_b_power)));
+            double theta3 = (Math.PI / 2) + theta2 - Math.Acos((l_1_power + l_2_power - l_a_power - l_b_power) / (2 * mechanism_length_02 * mechanism_length_03));
+            // The last joint makes up the rest of the pitch, so rx = 90 - theta3 - theta4 in
+            // degrees. For example, rx = 30 and theta3 = 20 give theta4 = 40.
+            double theta4 = (Math.PI / 2) - (rx_rad + theta3);
+
+            double ax1_degree = theta2 * 180 / Math.PI;
+            double ax2_degree = theta3 * 180 / Math.PI;
+            double ax3_degree = theta4 * 180 / Math.PI;
+            float ax4_degree = rz;
+
+            // Checks run in order, and the first angle that fails names the error. A NaN from an
+            // unreachable pose is reported as ax2.
+            if (!CheckAngle(ax1_degree)) return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax2);
+            if (!CheckAngle(ax2_degree)) return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax3);
+            if (!CheckAngle(ax3_degree)) return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax4);
+            if (!CheckAngle(ax4_degree)) return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax5);
+
+            // Only interpolated moves are refused when axis 1 minus axis 2 lies in [75, 105]
+            // degrees. Point-to-point moves may pass through that band.
+            if (isInterpolationOperation && ax1_degree - ax2_degree >= 75 && ax1_degree - ax2_degree <= 105)
+                return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.singularity_region);
+
+            return (new float[] { (float)ax0, (float)ax1_degree, (float)ax2_degree, (float)ax3_degree, (float)ax4_degree, 0 }, RobotError.no_error);
+        }
+
+        /// <summary>
+        /// A usable angle is strictly between -170 and 170 degrees and is not NaN.
+        /// </summary>
+        private bool CheckAngle(double angleDeg)
+        {
+            if (double.IsNaN(angleDeg) || angleDeg <= -170 || angleDeg >= 170)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Forward kinematics from six joint values to a pose in the user frame. It needs at least
+        /// five elements and reads axisValues[0..4].
+        /// </summary>
+        public override (
+            (float x, float y, float z, float rx, float ry, float rz) deskPosition,
+            RobotError error
+            ) GetEndPositionValue(float[] axisValues)
+        {
+            // 에러 검증 로직
+            if (!CheckAngle(axisValues[1])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
+            // The rail value in axisValues[0] is not range-checked.
+            if (!CheckAngle(axisValues[2])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);
+            if (!CheckAngle(axisValues[3])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4);
+            if (!CheckAngle(axisValues[4])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax5);
+
+            double ax1_degree_rad = (axisValues[1] * Math.PI) / 180;
+            double ax2_degree_rad = (axisValues[2] * Math.PI) / 180;
+            double ax3_degree_rad = (axisValues[3] * Math.PI) / 180;
+            double ax4_degree_rad = (axisValues[4] * Math.PI) / 180;
+
+            float ax0_position_to_zero = JointOffsets[0] + JointOffsets[1] + JointOffsets[2];
+            float ax1_position_to_zero = ArmDirOffset[0];
+            float ax2_position_to_zero = ExtendOffsets[0];
+            float mechanism_length_02 = LinkLengths[0];
+            float mechanism_length_03 = LinkLengths[1];
+            float mechanism_length_04 = LinkLengths[2] + ToolOffset[2];
+
+            double cos1 = Math.Cos(ax1_degree_rad);
+            double sin1 = Math.Sin(ax1_degree_rad);
+
+            double cos2 = Math.Cos(ax2_degree_rad);
+            double sin2 = Math.Sin(ax2_degree_rad);
+
+            double cos23 = Math.Cos(ax2_degree_rad + ax3_degree_rad);
+            double sin23 = Math.Sin(ax2_degree_rad + ax3_degree_rad);
+
+            // The tool pitch is 90 minus axis 2 minus axis 3, which mirrors the theta4 formula
+            // used in GetAxisValue.
+            double theta4_rad = ((Math.PI / 2) - ax2_degree_rad - ax3_degree_rad);
+            double rx = theta4_rad * 180 / Math.PI;
+
+            // ry is always 0 for this arm, and rz passes straight through from axis 4.
+            float ry = 0;
+            float rz = axisValues[4];
+
+            double theta4_sin = Math.Sin(theta4_rad);
+            double theta4_cos = Math.Cos(theta4_rad);
+
+            double theta_rz_rad = (rz * Math.PI / 180);
+            double theta_rz_rad_sin = Math.Sin(theta_rz_rad);
+            double theta_rz_rad_cos = Math.Cos(theta_rz_rad);
+
+            double x = axisValues[0] + ax0_position_to_zero + (ToolOffset[1] * theta_rz_rad_sin + ToolOffset[0] * theta_rz_rad_cos);
+            double y = ax1_position_to_zero + mechanism_length_02 * sin1 + mechanism_length_03 * cos2
+                + mechanism_length_04 * cos23 + ax2_position_to_zero * sin23
+                + (ToolOffset[1] * theta4_cos * theta_rz_rad_cos - ToolOffset[0] * theta4_cos * theta_rz_rad_sin);
+            double z = BaseHeight + mechanism_length_02 * cos1 - mechanism_length_03 * sin2
+                - mechanism_length_04 * sin23 + ax2_position_to_zero * cos23
+                + (ToolOffset[1] * theta4_sin * theta_rz_rad_cos - ToolOffset[0] * theta4_sin * theta_rz_rad_sin);
+
+            // Removes the user-frame offset that GetAxisValue added.
+            x -= UserCoordinateOfs.Item1;
+            y -= UserCoordinateOfs.Item2;
+            z -= UserCoordinateOfs.Item3;
+
+            return ((
+                    (float)x, (float)y, (float)z, (float)rx, ry, rz
+                    ),
+                RobotError.no_error);
+        }
+
+
+        /// <summary>
+        /// Classifies the start pose by axis 1 minus axis 2. Above 90 gives init_pos; from 75 to 90
+        /// gives singularity_region.
+        /// </summary>
+        public override RobotError CheckIsPossibleInterpolationOperation(float[] axisValues)
+        {
+            var subtractResult = axisValues[1] - axisValues[2];
+            if (subtractResult > 90) return RobotError.init_pos;
+            if (subtractResult >= 75) return RobotError.singularity_region;
+
+            return RobotError.no_error;
+        }
+
+        /// <summary>
+        /// Tool-frame jog. Converts the start joints to a pose, shifts it along one tool axis, then
+        /// solves it back as an interpolated move. The error from GetEndPositionValue is not
+        /// checked.
+        /// </summary>
+        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisValues), RobotError er) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, Robot.RobotInfo.Interface.ToolCoordinate toolCoordinate)
+        {
+            var deskPosition = GetEndPositionValue(startAxValue);
+
+            float x = deskPosition.deskPosition.x;
+            float y = deskPosition.deskPosition.y;
+            float z = deskPosition.deskPosition.z;
+            float rx = deskPosition.deskPosition.rx;
+            float ry = deskPosition.deskPosition.ry;
+            float rz = deskPosition.deskPosition.rz;
+            // The angle named ry_rad is built from rx, since ry is always 0 here.
+            double ry_rad = deskPosition.deskPosition.rx / 180.0f * Math.PI;
+            double rz_rad = deskPosition.deskPosition.rz / 180.0f * Math.PI;
+            // The raw rail value is treated as degrees here and is used only for the Tz direction.
+            double ax0値_rad = startAxValue[0] / 180.0f * Math.PI;
+
+            if (toolCoordinate == ToolCoordinate.Tx)
+            {
+                x += distance * (float)Math.Cos(rz_rad);
+                y -= distance * (float)Math.Sin(rz_rad) * (float)Math.Cos(ry_rad);
+                z -= distance * (float)Math.Sin(rz_rad) * (float)Math.Sin(ry_rad);
+            }
+            else if (toolCoordinate == ToolCoordinate.Ty)
+            {
+                x += distance * (float)Math.Sin(rz_rad);
+                y += distance * (float)Math.Cos(rz_rad) * (float)Math.Cos(ry_rad);
+                z += distance * (float)Math.Cos(rz_rad) * (float)Math.Sin(ry_rad);
+            }
+            else if (toolCoordinate == ToolCoordinate.Tz)
+            {
+                x += distance * (float)Math.Sin(ax0値_rad) * (float)Math.Sin(ry_rad);
+                y += distance * (float)Math.Cos(ax0値_rad) * (float)Math.Sin(ry_rad);
+                z -= distance * (float)Math.Cos(ry_rad);
+            }
+
+            // A target that enters the singular band or leaves the joint range returns that error
+            // along with the shifted pose.
+            var axisValues = GetAxisValue(x, y, z, rx, ry, rz, true);
+
+            return ((x, y, z, rx, ry, rz, axisValues.axisValues), axisValues.error);
+        }
+    }
+}
