@@ -4,8 +4,8 @@ using System.Linq;
 namespace Studio.Tests
 {
     /// <summary>
-    /// A studio started as the program starts it, over a temporary copy of its folder, with its
-    /// output captured so a test reads what a command printed.
+    /// A studio started as the program starts it, over the test output folder (where the
+    /// definition files are copied), with its output captured so a test reads what a command printed.
     /// </summary>
     internal class StudioRun
     {
