@@ -72,10 +72,10 @@ namespace Parameter.Domain
 
                             var newData = new Data(this.TargetValue);
                             var newState = new State(
-                                isModified: newData.Same(oldData),
-                                isEnough: true,
-                                isSameAsDefault: false,
-                                isReadOnly: false
+                                isDefault: newData.Same(oldData),
+                                isEdited: true,
+                                isErrorValue: false,
+                                isUnusable: false
                                 );
 
                             // The target change keeps the source's operate type, GuiEdit, and the

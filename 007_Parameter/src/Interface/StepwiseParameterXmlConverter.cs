@@ -67,6 +67,10 @@ namespace Parameter.Interface
             var defaultElement = this.ConvertDefaultToElement(parameter.Default);
             element.Add(nameElement);
             element.Add(defaultElement);
+            foreach (var groupKey in parameter.GroupKeys)
+            {
+                element.Add(new XElement("group", new XAttribute("key", groupKey)));
+            }
 
             return element;
         }
