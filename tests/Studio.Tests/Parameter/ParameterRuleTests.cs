@@ -31,9 +31,9 @@ namespace Studio.Tests.Parameter
             xml.Import(doc);
         }
 
-        public void NotifyChanged(string[] parameterKeys) => changed.AddRange(parameterKeys);
+        void IParameterAdapter.NotifyChanged(string[] parameterKeys) => changed.AddRange(parameterKeys);
 
-        public void ChangeCondition(bool canUndo, bool canRedo) { }
+        void IUndoRedoAdapter.ChangeCondition(bool canUndo, bool canRedo) { }
 
         private AckNack Set(params (string Key, int Value)[] values) =>
             service.ChangeParameter(values.ToDictionary(v => v.Key, v => new Data(BitConverter.GetBytes(v.Value))));
