@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using WaveDatabase.Core.Domain;
 
 namespace TraceDatabase.Domain
@@ -15,11 +16,24 @@ namespace TraceDatabase.Domain
 
       private Scale scale;
 
-      private Queue<int> innerDataQueue;
+      private Queue<int> innerDataQueue = new Queue<int>();
       private int[] innerSnapShot;
       private decimal[] outerSnapShot;
 
       private Queue<decimal[]> envelope;
+
+      public void SaveEncodedValue(int value)
+      {
+         innerDataQueue.Enqueue(value);
+      }
+
+      /// <summary>
+      /// Every time value saved so far, in the order saved.
+      /// </summary>
+      public decimal[] GetDatas()
+      {
+         return innerDataQueue.Select(value => (decimal)value).ToArray();
+      }
 
       private static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
       private static readonly ClassCode classCode = ClassCode.Time;

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using TraceDatabase.Domain;
 using WaveDatabase.Core.Domain;
+using WaveDatabase.Domain;
+using WaveDatabase.Interface;
 
 namespace TraceDatabase.Interface
 {
@@ -10,10 +13,47 @@ namespace TraceDatabase.Interface
    /// Holds channels, the shared time axis and triggers in tables looked up by key; an unknown key
    /// throws KeyNotFoundException from the dictionary indexer.
    /// </summary>
-   public class TraceDataBaseService
+   public class TraceDataBaseService : IWaveDataBaseOperator
    {
       public TraceDataBaseService()
       {
+      }
+
+      /// <summary>
+      /// Takes the channels, signals and scales of the wave database (WaveDataBaseService.LendTables),
+      /// so both read the same channels.
+      /// </summary>
+      public void SetTables(Table<Channel> channels, Table<SignalCollection> signalCollections, Table<ScaleCollection> scaleCollections,
+         TriggerEdgeTable triggerEdgeTable, TriggerModeTable triggerModeTable, TimeScaleCollection timeScaleCollection, DriverSpecObject specObj)
+      {
+         channelTable = channels.Enumerate().ToDictionary(ch => ch.Key);
+         signalCollectionTable = signalCollections.Enumerate().ToDictionary(sc => sc.Key);
+         scaleCollectionTable = scaleCollections.Enumerate().ToDictionary(sc => sc.Key);
+      }
+
+      /// <summary>
+      /// Reads the trigger type collections and the triggers of the wave definition XML (trace
+      /// element); a type's class names one of TriggerType's classes. SetTables must come first.
+      /// </summary>
+      public void Import(XDocument doc)
+      {
+         foreach (var xe in doc.Root.Element("trace").Elements("triggertypes"))
+         {
+            var collection = new TriggerTypeCollection(xe.Attribute("key").Value);
+            foreach (var type in xe.Elements("triggertype"))
+            {
+               var typeClass = Type.GetType("TraceDatabase.Domain.TriggerType." + type.Attribute("class").Value, true);
+               collection.Add((ITriggerType)Activator.CreateInstance(typeClass, type.Attribute("key").Value, type.Attribute("text").Value, type.Attribute("icon").Value));
+            }
+            triggerTypeCollectionTable.Add(collection.Key, collection);
+         }
+         foreach (var xe in doc.Root.Element("trace").Elements("trigger"))
+         {
+            var trg = new Domain.Trigger(xe.Attribute("key").Value, xe.Attribute("channel").Value, bool.Parse(xe.Attribute("enabled").Value),
+               xe.Attribute("type").Value, xe.Attribute("types").Value);
+            trg.Initialize(channelTable[trg.ChannelKey], time, triggerTypeCollectionTable[trg.TriggerTypeCollectionKey].Get(trg.DefaultTriggerTypeKey));
+            triggerTable.Add(trg.Key, trg);
+         }
       }
 
       #region 取得
@@ -134,7 +174,7 @@ namespace TraceDatabase.Interface
       private Dictionary<string, TriggerTypeCollection> triggerTypeCollectionTable = new Dictionary<string, TriggerTypeCollection>();
       private Dictionary<string, Domain.Trigger> triggerTable = new Dictionary<string, Domain.Trigger>();
 
-      private Domain.Time time;
+      private Domain.Time time = new Domain.Time("time", 0);
 
       private Dictionary<string, Channel> channelTable = new Dictionary<string, Channel>();
       private Dictionary<string, ScaleCollection> scaleCollectionTable = new Dictionary<string, ScaleCollection>();

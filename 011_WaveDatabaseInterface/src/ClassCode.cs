@@ -1,0 +1,7 @@
+namespace WaveDatabase
+{
+    internal enum ClassCode
+    {
+        WaveDataBaseService = 0,
+    }
+}

@@ -1,0 +1,9 @@
+namespace WaveDatabase.Domain
+{
+    public enum ChannelValueType
+    {
+        None,
+        Analog,
+        Digital,
+    }
+}
