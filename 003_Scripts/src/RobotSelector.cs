@@ -62,51 +62,48 @@ public class RobotSelector : MonoBehaviour
         // link
         var link1Index = cmds.IndexOf("-link") + 1;
         Link1Length = link1Index == 0 ? 0f : float.Parse(cmds[link1Index]);
-        // When the flag is absent IndexOf + 2 is 1, not 0, so the guard does not catch it and
-        // argument 1 is parsed, throwing if it is not a number. The same applies to every second
-        // and later value below.
         var link2Index = cmds.IndexOf("-link") + 2;
-        Link2Length = link2Index == 0 ? 0f : float.Parse(cmds[link2Index]);
+        Link2Length = link1Index == 0 ? 0f : float.Parse(cmds[link2Index]);
         var link3Index = cmds.IndexOf("-link") + 3;
-        Link3Length = link3Index == 0 ? 0f : float.Parse(cmds[link3Index]);
+        Link3Length = link1Index == 0 ? 0f : float.Parse(cmds[link3Index]);
 
         // stroke
         var stroke1Index = cmds.IndexOf("-stroke") + 1;
         Stroke1 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke1Index]);
         var stroke2Index = cmds.IndexOf("-stroke") + 2;
-        Stroke2 = stroke2Index == 0 ? 0f : float.Parse(cmds[stroke2Index]);
+        Stroke2 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke2Index]);
         var stroke3Index = cmds.IndexOf("-stroke") + 3;
-        Stroke3 = stroke3Index == 0 ? 0f : float.Parse(cmds[stroke3Index]);
+        Stroke3 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke3Index]);
         var stroke4Index = cmds.IndexOf("-stroke") + 4;
-        Stroke4 = stroke4Index == 0 ? 0f : float.Parse(cmds[stroke4Index]);
+        Stroke4 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke4Index]);
         var stroke5Index = cmds.IndexOf("-stroke") + 5;
-        Stroke5 = stroke5Index == 0 ? 0f : float.Parse(cmds[stroke5Index]);
+        Stroke5 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke5Index]);
         var stroke6Index = cmds.IndexOf("-stroke") + 6;
-        Stroke6 = stroke6Index == 0 ? 0f : float.Parse(cmds[stroke6Index]);
+        Stroke6 = stroke1Index == 0 ? 0f : float.Parse(cmds[stroke6Index]);
 
         // dirofs
         var armDirOffset1Index = cmds.IndexOf("-linkofs") + 1;
         ArmDirOffset1 = armDirOffset1Index == 0 ? 0f : float.Parse(cmds[armDirOffset1Index]);
         var armDirOffset2Index = cmds.IndexOf("-linkofs") + 2;
-        ArmDirOffset2 = armDirOffset2Index == 0 ? 0f : float.Parse(cmds[armDirOffset2Index]);
+        ArmDirOffset2 = armDirOffset1Index == 0 ? 0f : float.Parse(cmds[armDirOffset2Index]);
         var armDirOffset3Index = cmds.IndexOf("-linkofs") + 3;
-        ArmDirOffset3 = armDirOffset3Index == 0 ? 0f : float.Parse(cmds[armDirOffset3Index]);
+        ArmDirOffset3 = armDirOffset1Index == 0 ? 0f : float.Parse(cmds[armDirOffset3Index]);
 
         // jointofs
         var ax2OffsetIndex = cmds.IndexOf("-jointofs") + 1;
         Ax2Offset = ax2OffsetIndex == 0 ? 0f : float.Parse(cmds[ax2OffsetIndex]);
         var ax3OffsetIndex = cmds.IndexOf("-jointofs") + 2;
-        Ax3Offset = ax3OffsetIndex == 0 ? 0f : float.Parse(cmds[ax3OffsetIndex]);
+        Ax3Offset = ax2OffsetIndex == 0 ? 0f : float.Parse(cmds[ax3OffsetIndex]);
         var ax4OffsetIndex = cmds.IndexOf("-jointofs") + 3;
-        Ax4Offset = ax4OffsetIndex == 0 ? 0f : float.Parse(cmds[ax4OffsetIndex]);
+        Ax4Offset = ax2OffsetIndex == 0 ? 0f : float.Parse(cmds[ax4OffsetIndex]);
 
         // toolofs
         var toolOffsetXIndex = cmds.IndexOf("-toolofs") + 1;
         ToolOffsetX = toolOffsetXIndex == 0 ? 0f : float.Parse(cmds[toolOffsetXIndex]);
         var toolOffsetYIndex = cmds.IndexOf("-toolofs") + 2;
-        ToolOffsetY = toolOffsetYIndex == 0 ? 0f : float.Parse(cmds[toolOffsetYIndex]);
+        ToolOffsetY = toolOffsetXIndex == 0 ? 0f : float.Parse(cmds[toolOffsetYIndex]);
         var toolOffsetZIndex = cmds.IndexOf("-toolofs") + 3;
-        ToolOffsetZ = toolOffsetZIndex == 0 ? 0f : float.Parse(cmds[toolOffsetZIndex]);
+        ToolOffsetZ = toolOffsetXIndex == 0 ? 0f : float.Parse(cmds[toolOffsetZIndex]);
 
         // This order and length differ from the list built in ChangeRobotInfo, so the first online
         // frame always counts as changed and fires ReqRonotInfoUpdate.

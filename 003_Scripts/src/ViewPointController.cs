@@ -1,7 +1,6 @@
 using Assets.Scripts;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 
 /// <summary>
