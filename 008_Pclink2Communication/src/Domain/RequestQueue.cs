@@ -63,9 +63,8 @@ namespace Pclink2Communication.Domain
         /// </summary>
         public void Cancel()
         {
-            // Count shrinks as items are dequeued. Entries that are not Request, or null, are
-            // skipped by the as cast.
-            for (int i = 0; i <= mlfq.Count; i++)
+            // Entries that are not Request, or null, are skipped by the as cast.
+            for (int i = mlfq.Count; i > 0; i--)
             {
                 (mlfq.Dequeue() as Request)?.Cancel();
             }

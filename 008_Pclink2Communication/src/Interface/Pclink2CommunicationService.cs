@@ -276,9 +276,9 @@ namespace Pclink2Communication.Interface
             this.objectIterationCallbackTable.Add(key, iterationCallback);
             this.requestDoneTable.Add(key, completeCallback);
 
-            // The retry count is 3. Null facade callbacks mean results are routed through
+            // The retry count is 3. Null iteration and completion callbacks mean results are routed through
             // OnPacketReceived and OnRequestDone to the tables above.
-            facade.AddRequest(key, packets, isPolling, 3, null, null, null, null);
+            facade.AddRequest(key, packets, isPolling, 3, null, null, errorCallBack, null);
             return key;
         }
 
