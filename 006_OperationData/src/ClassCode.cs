@@ -34,6 +34,7 @@ namespace OperationData
         RelationAddonElementConverter,
         ValueRelationAddon,
         ValueRelationAddonElementConverter,
-        OperationSequenceTable
+        OperationSequenceTable,
+        OperationDataService
     }
 }

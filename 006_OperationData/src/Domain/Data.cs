@@ -1,6 +1,5 @@
 using System.Linq;
 using System;
-using Utility;
 namespace OperationData.Domain
 {
     public class Data

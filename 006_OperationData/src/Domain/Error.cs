@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Utility;
 namespace OperationData.Domain
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Utility;
 namespace OperationData.Domain
 {
     /// <summary>
@@ -119,13 +118,13 @@ namespace OperationData.Domain
             this.GetMyIndexFunc = GetMyIndexFunc;
         }
         /// <summary>
-        /// The copy has fresh default state, no groups, no index function and no event subscribers.
+        /// The copy keeps the state and groups, with no index function and no event subscribers.
         /// </summary>
         public OperationData Clone()
         {
             OperationDataImage image = CreateSnapShot();
             return new OperationData(image.OperationDataKey, image.Name
-                      , Default.Clone(), data.Clone(), this.ReflectionTiming);
+                      , Default.Clone(), data.Clone(), this.ReflectionTiming) { state = image.State, groupKeys = new List<string>(image.GroupKeys) };
         }  // Cloneメソッド
 
         // [イベント]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Utility;
 namespace OperationData.Domain
 {
 #pragma warning disable Format // Format check

@@ -1,5 +1,4 @@
 using System.Reflection;
-using Utility;
 namespace OperationData.Domain
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Utility;
 
 namespace OperationData.Domain
 {

@@ -6,8 +6,8 @@ using OperationData.Domain;
 
 namespace OperationData.Interface {
     /// <summary>
-    /// Holds MaxProgramNum + 1 slots, one per program number. Index in programInfos equals Number
-    /// until Move renumbers entries without reordering the list.
+    /// Holds MaxProgramNum + 1 slots, one per program number. Index in programInfos equals Number;
+    /// Move renumbers entries and sorts the list again.
     /// </summary>
     public class OperationProgramListService {
         #region Constant
@@ -77,7 +77,7 @@ namespace OperationData.Interface {
         private AckNack saveCurrentProgramData() {
             var datas = programService.GetCurrentOperationData();
 
-            var saveInfo = new OperationProgaramInfo(currentProgramInfo.ID, currentProgramInfo.Number, currentProgramInfo.Name, currentProgramInfo.Size, datas, isSaved: true, isEdited: true);
+            var saveInfo = new OperationProgaramInfo(currentProgramInfo.ID, currentProgramInfo.Number, currentProgramInfo.Name, currentProgramInfo.Size, datas, selected: true, isEdited: true);
 
             programInfos[currentProgramNumber] = saveInfo;
 
@@ -148,29 +148,21 @@ namespace OperationData.Interface {
             if (startNum <= MinFileNum || MaxProgramNum <= endNum) {
                 return false;
             }
-            int movedStartIndex = startNum - 1;
-            int movedEndIndex = endNum - 1;
-
             // Matches by Number, not by index, so renumbered entries are found by their new
             // numbers.
-            var middleProgramInfos = programInfos.FindAll(i => startNum <= i.Number && i.Number <= endNum);
+            var middleProgramInfos = programInfos.FindAll(i => Math.Min(startNum, endNum) <= i.Number && i.Number <= Math.Max(startNum, endNum));
+            var startInfo = programInfos.FirstOrDefault(i => i.Number == startNum);
 
-            if (startNum > endNum) {
-                var startInfo = programInfos.FirstOrDefault(i => i.Number == movedStartIndex);
-                if (startInfo != null) {
-                    startInfo.Number = endNum;
-                }
-
+            if (startNum < endNum) {
                 middleProgramInfos.ToList().ForEach(i => i.Number -= 1);
             }
             else if (startNum > endNum) {
-                var endInfo = programInfos.FirstOrDefault(i => i.Number == movedEndIndex);
-                if (endInfo != null) {
-                    endInfo.Number = startNum;
-                }
-
                 middleProgramInfos.ToList().ForEach(i => i.Number += 1);
             }
+            if (startInfo != null) {
+                startInfo.Number = endNum;
+            }
+            programInfos.Sort((a, b) => a.Number.CompareTo(b.Number));
             NotifyInfoChanged();
             return true;
         }

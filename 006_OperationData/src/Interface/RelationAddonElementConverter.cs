@@ -37,7 +37,7 @@ namespace OperationData.Interface {
 
             element.Add(new XElement("target",
                 new XAttribute("parameterkey", convertedAddon.TargetOperationDataKey),
-                new XAttribute("value", convertedAddon.TargetValue)));
+                new XAttribute("value", BitConverter.ToInt32(convertedAddon.TargetValue, 0))));
 
             return element;
         }

@@ -58,7 +58,7 @@ namespace OperationData.Interface {
             var element = new XElement(ElementName);
 
             // 汎用パラメータ
-            element.Add(new XAttribute("key", parameter.OperationDataKey));
+            element.Add(new XAttribute("datakey", parameter.OperationDataKey));
             // The enum is written by name, which Enum.Parse reads back.
             element.Add(new XAttribute("timing", parameter.ReflectionTiming));
 
@@ -69,8 +69,8 @@ namespace OperationData.Interface {
             var defltElem = ConvertDefaultToElement(parameter.Default);
 
             element.Add(nameElem);
-            // Group keys are not written, so they are lost on a round trip.
             element.Add(defltElem);
+            parameter.GroupKeys.ToList().ForEach(key => element.Add(new XElement("group", new XAttribute("key", key))));
 
             return element;
         }
@@ -92,9 +92,7 @@ namespace OperationData.Interface {
         /// </summary>
         public XElement ConvertDefaultToElement(Data data) {
             var element = new XElement("default");
-            // The attribute is Data's ToString, which must be an integer string for
-            // ConvertElementToDefault to read it back.
-            element.Add(new XAttribute("value", data));
+            element.Add(new XAttribute("value", data.ToInt32()));
             return element;
         }
 

@@ -38,8 +38,12 @@ namespace OperationData.Interface {
         public XElement ConvertToElement(IOperationDataAddon addon) {
             var convertedAddon = (UnusableDataAddon)addon;
 
-            // Writes only the bare element; the key and the mapping are not serialized.
-            var element = new XElement(ElementName);
+            var source = new XElement("source", new XAttribute("datakey", convertedAddon.SourceOperationDataKey));
+            foreach (var item in convertedAddon.SourceValueTargetKeyTable) {
+                source.Add(new XElement("sourcevalue", new XAttribute("value", item.Key),
+                    item.Value.Select(key => new XElement("target", new XAttribute("datakey", key)))));
+            }
+            var element = new XElement(ElementName, source);
 
             return element;
         }

@@ -33,7 +33,7 @@ namespace OperationData.Interface {
 
             element.Add(new XElement("source",
                 new XAttribute("parameterkey", convertedAddon.SourceOperationDataKey),
-                new XAttribute("value", convertedAddon.SourceValue)));
+                new XAttribute("value", BitConverter.ToInt32(convertedAddon.SourceValue, 0))));
 
             element.Add(new XElement("target",
                 new XAttribute("parametergroupkey", convertedAddon.TargetGroupKey)));

@@ -42,21 +42,20 @@ namespace OperationData.Interface {
             var convertedAddon = (ValueRelationAddon)addon;
             var element = new XElement(ElementName);
 
-            // Conditions are added to the root element, not inside source, while ConvertToAddon
-            // reads them from source. They are dropped when the XML is read back.
-            element.Add(new XElement("source",
-                new XAttribute("parameterkey", convertedAddon.SourceOperationDataKey)));
+            var source = new XElement("source",
+                new XAttribute("parameterkey", convertedAddon.SourceOperationDataKey));
+            element.Add(source);
 
             foreach (var value in convertedAddon.ConditionValues) {
                 // Each condition must be at least 4 bytes; only the first 4 are read back as the
                 // integer.
                 var intValue = BitConverter.ToInt32(value,0);
-                element.Add(new XElement("condition", new XAttribute("value", intValue)));
+                source.Add(new XElement("condition", new XAttribute("value", intValue)));
             }
 
             element.Add(new XElement("target",
                 new XAttribute("parameterkey", convertedAddon.TargetOperationDataKey),
-                new XAttribute("value", convertedAddon.TargetValue)));
+                new XAttribute("value", BitConverter.ToInt32(convertedAddon.TargetValue, 0))));
 
             return element;
         }
