@@ -17,8 +17,7 @@ namespace Parameter.Interface
 
         private enum ErrorList
         {
-            CHANGEPARAMETER_PARAMETER_NOT_FOUND,
-            CHANGEPARAMETER_PARAMETER_UNUSABLE
+            CHANGEPARAMETER_PARAMETER_NOT_FOUND
         }
 
         readonly List<IParameterAddon> addons = new List<IParameterAddon>();
@@ -48,7 +47,7 @@ namespace Parameter.Interface
 
         /// <summary>
         /// Sets new values as an edit: the addons run on the batch and it becomes one undo step.
-        /// An unknown or unusable key rejects the whole batch before anything changes.
+        /// An unknown key rejects the whole batch before anything changes.
         /// </summary>
         public AckNack ChangeParameter(IDictionary<string, Data> values)
         {
@@ -62,12 +61,7 @@ namespace Parameter.Interface
                 }
 
                 var now = parameter.CreateSnapShot();
-                if (now.State.IsUnusable)
-                {
-                    return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.CHANGEPARAMETER_PARAMETER_UNUSABLE, optionText: value.Key));
-                }
-
-                var state = new State(value.Value.Same(parameter.Default), true, false, false);
+                var state = new State(value.Value.Same(parameter.Default), true, false, now.State.IsUnusable);
                 images.Add(new ParameterImage(value.Key, value.Value, state, now.Name, now.GroupKeys));
             }
 

@@ -70,14 +70,13 @@ namespace Studio.Tests.Parameter
         }
 
         [Fact]
-        public void UnusableGroupLocksTheGroupAndRejectsItsEdits()
+        public void UnusableGroupLocksTheGroupWhileItsSourceHasTheValue()
         {
             Set(("P030", 1));
             Assert.True(Unusable("P001") && Unusable("P002"));
             Assert.False(Unusable("P030"));
-            Assert.False(Set(("P002", 3), ("P010", 4)).Success);
-            Assert.Equal(50, Value("P002"));
-            Assert.Equal(0, Value("P010"));
+            Set(("P002", 3));
+            Assert.True(Unusable("P002"));
             Set(("P030", 0));
             Assert.False(Unusable("P001"));
         }
