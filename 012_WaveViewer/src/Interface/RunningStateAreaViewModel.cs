@@ -1,5 +1,4 @@
 using WaveViewer.Domain;
-using WaveViewer.ExceptionHandling;
 using System.Drawing;
 
 namespace WaveViewer.Interface {

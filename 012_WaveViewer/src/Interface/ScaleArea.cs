@@ -67,11 +67,9 @@ namespace WaveViewer.Interface
 		{
 			int mx = mousePoint.X;
 			int my = mousePoint.Y;
-			// Both branches clear isMouseHover, so a press never starts a drag here and only an
-			// existing drag makes this return true.
-			if (Left + paddingLeft <= mx && mx <= Left + Width - paddingRight && Top <= mx && mx <= Top + Height)
+			if (Left + paddingLeft <= mx && mx <= Left + Width - paddingRight && Top <= my && my <= Top + Height)
 			{
-				isMouseHover = false;
+				isMouseHover = true;
 			}
 			else
 			{
@@ -111,7 +109,7 @@ namespace WaveViewer.Interface
 					}
 				}
 				//選択済みの場合で、Controlキー押下時は選択状態を解除する。
-				if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
+				else if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
 				{
 					vm.Deselect();
 				}

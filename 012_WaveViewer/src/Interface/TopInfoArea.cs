@@ -37,7 +37,7 @@ namespace WaveViewer.Interface
 			triggerTimeArea?.SetParentClientTop(Top + paddingTop);
 
 			runningStateArea?.SetParentClientLeft(Left + paddingLeft);
-			triggerTimeArea?.SetParentClinetLeft(Left + paddingLeft);
+			triggerTimeArea?.SetParentClientLeft(Left + paddingLeft);
 
 			runningStateArea?.Relocate(Left + paddingLeft, Top + paddingTop);
 			// The trigger time sits just to the right of the status text, so the status area's

@@ -1,5 +1,4 @@
 using WaveViewer.Domain;
-using WaveViewer.ExceptionHandling;
 
 namespace WaveViewer.Interface {
   /// <summary>
