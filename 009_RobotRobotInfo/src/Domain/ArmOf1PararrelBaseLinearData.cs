@@ -25,7 +25,7 @@ namespace Robot.RobotInfo.Domain
         /// Inverse kinematics. Returns six joint values with no_error, or all-NaN values with an
         /// error code.
         /// </summary>
-        public override (float[] axisValues, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // The user-frame offset is added here and subtracted again in GetEndPositionValue, so
             // the two methods stay inverse to each other.
@@ -120,10 +120,7 @@ namespace Robot.RobotInfo.Domain
         /// Forward kinematics from six joint values to a pose in the user frame. It needs at least
         /// five elements and reads axisValues[0..4].
         /// </summary>
-        public override (
-            (float x, float y, float z, float rx, float ry, float rz) deskPosition,
-            RobotError error
-            ) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // 에러 검증 로직
             if (!CheckAngle(axisValues[1])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
@@ -207,19 +204,19 @@ namespace Robot.RobotInfo.Domain
         /// solves it back as an interpolated move. The error from GetEndPositionValue is not
         /// checked.
         /// </summary>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisValues), RobotError er) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, Robot.RobotInfo.Interface.ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, Robot.RobotInfo.Interface.ToolCoordinate toolCoordinate)
         {
             var deskPosition = GetEndPositionValue(startAxValue);
 
-            float x = deskPosition.deskPosition.x;
-            float y = deskPosition.deskPosition.y;
-            float z = deskPosition.deskPosition.z;
-            float rx = deskPosition.deskPosition.rx;
-            float ry = deskPosition.deskPosition.ry;
-            float rz = deskPosition.deskPosition.rz;
+            float x = deskPosition.Item1.Item1;
+            float y = deskPosition.Item1.Item2;
+            float z = deskPosition.Item1.Item3;
+            float rx = deskPosition.Item1.Item4;
+            float ry = deskPosition.Item1.Item5;
+            float rz = deskPosition.Item1.Item6;
             // The angle named ry_rad is built from rx, since ry is always 0 here.
-            double ry_rad = deskPosition.deskPosition.rx / 180.0f * Math.PI;
-            double rz_rad = deskPosition.deskPosition.rz / 180.0f * Math.PI;
+            double ry_rad = deskPosition.Item1.Item4 / 180.0f * Math.PI;
+            double rz_rad = deskPosition.Item1.Item6 / 180.0f * Math.PI;
             // The raw rail value is treated as degrees here and is used only for the Tz direction.
             double ax0値_rad = startAxValue[0] / 180.0f * Math.PI;
 
@@ -246,7 +243,7 @@ namespace Robot.RobotInfo.Domain
             // along with the shifted pose.
             var axisValues = GetAxisValue(x, y, z, rx, ry, rz, true);
 
-            return ((x, y, z, rx, ry, rz, axisValues.axisValues), axisValues.error);
+            return ((x, y, z, rx, ry, rz, axisValues.Item1), axisValues.Item2);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Robot.RobotInfo.Domain
         /// <summary>
         /// Inverse kinematics. Returns six joint values, or NaNs with an error code.
         /// </summary>
-        public override (float[] axisValues, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // Must match the subtraction in GetEndPositionValue so that both directions agree.
             x += UserCoordinateOfs.Item1;
@@ -110,10 +110,7 @@ namespace Robot.RobotInfo.Domain
         /// <summary>
         /// Forward kinematics. Reads axisValues[0..4], and the rail value is not range-checked.
         /// </summary>
-        public override (
-            (float x, float y, float z, float rx, float ry, float rz) deskPosition,
-            RobotError error
-            ) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // 에러 검증 로직
             if (!CheckAngle(axisValues[1])) return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
@@ -193,19 +190,19 @@ namespace Robot.RobotInfo.Domain
         /// Jogs along a tool axis, then re-solves the joints as an interpolated move. A failed
         /// forward solution propagates as NaN.
         /// </summary>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisValues), RobotError er) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, Robot.RobotInfo.Interface.ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, Robot.RobotInfo.Interface.ToolCoordinate toolCoordinate)
         {
             var deskPosition = GetEndPositionValue(startAxValue);
 
-            float x = deskPosition.deskPosition.x;
-            float y = deskPosition.deskPosition.y;
-            float z = deskPosition.deskPosition.z;
-            float rx = deskPosition.deskPosition.rx;
-            float ry = deskPosition.deskPosition.ry;
-            float rz = deskPosition.deskPosition.rz;
+            float x = deskPosition.Item1.Item1;
+            float y = deskPosition.Item1.Item2;
+            float z = deskPosition.Item1.Item3;
+            float rx = deskPosition.Item1.Item4;
+            float ry = deskPosition.Item1.Item5;
+            float rz = deskPosition.Item1.Item6;
             // ry_rad is taken from rx, since ry is always 0.
-            double ry_rad = deskPosition.deskPosition.rx / 180.0f * Math.PI;
-            double rz_rad = deskPosition.deskPosition.rz / 180.0f * Math.PI;
+            double ry_rad = deskPosition.Item1.Item4 / 180.0f * Math.PI;
+            double rz_rad = deskPosition.Item1.Item6 / 180.0f * Math.PI;
             // The rail value, read as degrees, steers only the Tz jog.
             double ax0値_rad = startAxValue[0] / 180.0f * Math.PI;
 
@@ -230,7 +227,7 @@ namespace Robot.RobotInfo.Domain
 
             var axisValues = GetAxisValue(x, y, z, rx, ry, rz, true);
 
-            return ((x, y, z, rx, ry, rz, axisValues.axisValues), axisValues.error);
+            return ((x, y, z, rx, ry, rz, axisValues.Item1), axisValues.Item2);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Robot.RobotInfo.Factory;
 using Robot.RobotInfo.Interface;
 using System;
 
@@ -164,7 +163,7 @@ namespace Robot.RobotInfo.Domain
         /// axisValues needs at least 5 joint angles in degrees. The base angle rotates the planar
         /// reach together with the deltaH side offset into x and y.
         /// </summary>
-        public override ((float, float, float, float, float, float) pos, RobotError error) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // 检查各轴角度范围
             if (!CheckAngle(axisValues[0]))

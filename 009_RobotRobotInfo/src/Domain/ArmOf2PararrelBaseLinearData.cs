@@ -1,5 +1,3 @@
-using Robot.RobotInfo.Domain.Model.BaseArmStructure;
-using Robot.RobotInfo.Domain.UserCoordinate;
 using Robot.RobotInfo.Interface;
 using System;
 
@@ -85,15 +83,14 @@ namespace Robot.RobotInfo.Domain
         public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             #region   先判断轴的角度是否超范围     
-            // Axis 1 is linear and not angle-limited; the checks on axes 2 and 3 report ax1 and
-            // ax2 errors, one index lower than GetAxisValue uses.
+            // Axis 1 is linear and not angle-limited.
             if (!CheckAngle(axisValues[1]))
             {
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax1);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
             }
             if (!CheckAngle(axisValues[2]))
             {
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);
             }
             #endregion 
             //将角度转化为弧度     

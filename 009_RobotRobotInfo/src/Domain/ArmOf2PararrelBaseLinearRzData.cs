@@ -83,14 +83,13 @@ namespace Robot.RobotInfo.Domain
 
         public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
-            // axisValues[0] is linear and skipped; the error codes here are shifted by one axis
-            // from those in GetAxisValue.
+            // axisValues[0] is linear and skipped.
             if (!CheckAngle(axisValues[1]))
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax1);//后面判断无角度结果值时直接返回
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);//后面判断无角度结果值时直接返回
             if (!CheckAngle(axisValues[2]))
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);//后面判断无角度结果值时直接返回
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);//后面判断无角度结果值时直接返回
             if (!CheckAngle(axisValues[3]))
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);//后面判断无角度结果值时直接返回
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4);//后面判断无角度结果值时直接返回
 
             double angleRadian_ax2 = axisValues[1] * Math.PI / 180;
             double angleRadian_ax3 = axisValues[2] * Math.PI / 180;

@@ -1,4 +1,3 @@
-using Robot.RobotInfo.Domain.Model.BaseArmStructure;
 using Robot.RobotInfo.Interface;
 using System;
 

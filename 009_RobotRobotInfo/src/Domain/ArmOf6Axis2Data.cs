@@ -297,7 +297,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">六个关节位置的角度值</param>
         /// <returns>该关节位姿下机械臂的坐标值</returns>
-        public override ((float X, float Y, float Z, float Rx, float Ry, float Rz), RobotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // axisValues must hold at least six joint angles in degrees.
             if (!CheckAngle(axisValues[0]))
@@ -443,27 +443,27 @@ namespace Robot.RobotInfo.Domain
         /// <param name="distance"></param>
         /// <param name="toolCoordinate"></param>
         /// <returns></returns>
-        public override ((float X, float Y, float Z, float Rx, float Ry, float Rz, float[] AxisValues), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var currPosData = GetEndPositionValue(startAxValue);
             float tempRx = 0;
-            float rx = currPosData.Item1.Rx;
-            float ry = currPosData.Item1.Ry;
-            float rz = currPosData.Item1.Rz;
+            float rx = currPosData.Item1.Item4;
+            float ry = currPosData.Item1.Item5;
+            float rz = currPosData.Item1.Item6;
 
             // This is the same Rx/Rz conversion as in GetAxisValue, so GetToolVecRad gets solver
             // angles.
-            if (currPosData.Item1.Rx >= 0)
+            if (currPosData.Item1.Item4 >= 0)
             {
-                tempRx = currPosData.Item1.Rx - 180f;
+                tempRx = currPosData.Item1.Item4 - 180f;
             }
             else
             {
-                tempRx = currPosData.Item1.Rx + 180f;
+                tempRx = currPosData.Item1.Item4 + 180f;
             }
 
-            float tempRy = currPosData.Item1.Ry;
-            float tempRz = currPosData.Item1.Rz * -1f;
+            float tempRy = currPosData.Item1.Item5;
+            float tempRz = currPosData.Item1.Item6 * -1f;
 
             //rx*ry*rz角度的法向量(基坐标)
             float rxrad = (float)((tempRx * Math.PI) / 180.0);
@@ -490,9 +490,9 @@ namespace Robot.RobotInfo.Domain
             float px, py, pz;
             // The current point moves by distance along the chosen tool axis. The orientation is
             // kept, and the taught angles are passed on unchanged.
-            px = currPosData.Item1.X + distance * tAxis[0];
-            py = currPosData.Item1.Y + distance * tAxis[1];
-            pz = currPosData.Item1.Z + distance * tAxis[2];
+            px = currPosData.Item1.Item1 + distance * tAxis[0];
+            py = currPosData.Item1.Item2 + distance * tAxis[1];
+            pz = currPosData.Item1.Item3 + distance * tAxis[2];
 
             (var axisVal, var err) = GetAxisValue(px, py, pz, rx, ry, rz, true);
             return ((px, py, pz, rx, ry, rz, axisVal), err);

@@ -22,7 +22,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">y/mm</param>
         /// <returns>关节值/度</returns>
-        public override (float[] axisValues, RobotError errorId) GetAxisValue(float x, float y, float z, float rx, float ry, float rz,
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz,
             bool isInterpolationOperation)
         {
 
@@ -121,20 +121,19 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">关节值</param>
         /// <returns>XYZ,角度</returns>
-        public override (float x, float y, float z, float rx, float ry, float rz, RobotError
-            errorId) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (!CheckAngle(axisValues[1]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax2);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
             }
             if (!CheckAngle(axisValues[2]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax3);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);
             }
             if (!CheckAngle(axisValues[3]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax4);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4);
             }
 
             //关节值转换为弧度
@@ -157,11 +156,11 @@ namespace Robot.RobotInfo.Domain
             // of 30, 60 and 0 give rx = 90.
             double rx = (Math.PI - xangle - yangle - zangle) * 180 / Math.PI;
 
-            return (
+            return ((
                 (float)asum - UserCoordinateOfs.x,
                 (float)leng - UserCoordinateOfs.y,
                 (float)z - UserCoordinateOfs.z,
-                (float)rx, 0, 0,
+                (float)rx, 0, 0),
                 RobotError.no_error);
         }
 
@@ -185,15 +184,14 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override (float x, float y, float z, float rx, float ry, float rz,
-            float[] axisValues, RobotError errorId) GetPositionAfterMovingInToolCoordinate(
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(
                 float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var p = GetEndPositionValue(startAxValue);
-            (float x, float y, float z, float rx, float ry, float rz) = (p.x, p.y, p.z, p.rx, p.ry, p.rz);
+            (float x, float y, float z, float rx, float ry, float rz) = (p.Item1.Item1, p.Item1.Item2, p.Item1.Item3, p.Item1.Item4, p.Item1.Item5, p.Item1.Item6);
             // Tx moves straight along the linear axis; Ty and Tz are turned by the tool pitch rx
             // in the y-z plane.
-            double b = p.rx / 180f * Math.PI;
+            double b = p.Item1.Item4 / 180f * Math.PI;
             switch (toolCoordinate)
             {
                 case ToolCoordinate.Tx:
@@ -212,7 +210,7 @@ namespace Robot.RobotInfo.Domain
             }
 
             var r = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return (x, y, z, rx, ry, rz, r.axisValues, r.errorId);
+            return ((x, y, z, rx, ry, rz, r.Item1), r.Item2);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Robot.RobotInfo.Factory;
 using Robot.RobotInfo.Interface;
 using System;
 
@@ -163,7 +162,7 @@ namespace Robot.RobotInfo.Domain
         /// [0] is the rail and [1] to [4] are joints. Joint 5 is not limit-checked here, unlike in
         /// GetAxisValue.
         /// </summary>
-        public override (( float,float,float,float,float,float)  pos, RobotError error) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // 检查各轴角度范围
             if (!CheckAngle(axisValues[1]))

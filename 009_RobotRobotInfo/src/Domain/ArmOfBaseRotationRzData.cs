@@ -35,7 +35,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="rz">机器人DH标准中Z轴的旋转角度</param>
         /// <param name="isInterpolationOperation">是否是插补运算</param>
         /// <returns>返回工具坐标系的角度值</returns>
-        public override (float[] axisValue, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // The user offset is added before any check, so the zero and reach tests below apply
             // to the shifted point.
@@ -197,7 +197,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">工具坐标系的X，Y，Z，J4，J5的值</param>
         /// <returns>测量坐标系的X，Y，Z，rx，ry，rz的值</returns>
-        public override ((float X, float Y, float Z, float rx, float ry, float rz) cordValue, RobotError error) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // Only the first four angles are limited, matching GetAxisValue; axisValues needs at
             // least five elements.
@@ -275,20 +275,20 @@ namespace Robot.RobotInfo.Domain
         /// <param name="startAxValue">当前角度</param>
         /// <param name="distance">移动的距离</param>
         /// <param name="toolCoordinate">工具坐标{0：工具坐标X，1：工具坐标Y，2: 工具坐标Z}</param>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] newAxisValue) cordValue, RobotError error) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // The start pose comes from forward kinematics; an error from it is not checked, so
             // NaN values run on into GetAxisValue.
             var startEndValue = GetEndPositionValue(startAxValue);
-            float x = startEndValue.cordValue.X;
-            float y = startEndValue.cordValue.Y;
-            float z = startEndValue.cordValue.Z;
-            float rx = startEndValue.cordValue.rx;
-            float ry = startEndValue.cordValue.ry;
-            float rz = startEndValue.cordValue.rz;
+            float x = startEndValue.Item1.Item1;
+            float y = startEndValue.Item1.Item2;
+            float z = startEndValue.Item1.Item3;
+            float rx = startEndValue.Item1.Item4;
+            float ry = startEndValue.Item1.Item5;
+            float rz = startEndValue.Item1.Item6;
 
-            double radrx = startEndValue.cordValue.rx / 180f * Math.PI;
-            double radrz = startEndValue.cordValue.rz / 180f * Math.PI;
+            double radrx = startEndValue.Item1.Item4 / 180f * Math.PI;
+            double radrz = startEndValue.Item1.Item6 / 180f * Math.PI;
             double radJ1 = startAxValue[0] / 180f * Math.PI;
 
             if (toolCoordinate == ToolCoordinate.Tx)//tx方向
@@ -313,7 +313,7 @@ namespace Robot.RobotInfo.Domain
             }
             // The target is solved as an interpolated move, so the singular-region checks apply.
             var axisValueAfterMove = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return ((x, y, z, rx, ry, rz, axisValueAfterMove.axisValue), axisValueAfterMove.error);
+            return ((x, y, z, rx, ry, rz, axisValueAfterMove.Item1), axisValueAfterMove.Item2);
         }
     }
 }

@@ -1,6 +1,4 @@
-using Robot.RobotInfo.Common.Helpers;
 using Robot.RobotInfo.Domain;
-using Robot.RobotInfo.Entity;
 using Robot.RobotInfo.Interface;
 using System;
 
@@ -115,7 +113,7 @@ namespace Robot.RobotInfo.Domain
         /// Only three joint angles are used. The pose x is always zero before the user offset is
         /// taken off, and ry and rz are always zero.
         /// </summary>
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (!CheckAngle(axisValues[0]))
             {

@@ -13,7 +13,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValu"></param>
         /// <returns></returns>
-        public abstract (float[] axisValues, RobotError errorId) GetAxisValue(float x, float y, float z, float rx, 
+        public abstract (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, 
             float ry, float rz, bool isInterpolationOperation);
 
         /// <summary>
@@ -21,8 +21,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValue"></param>
         /// <returns></returns>
-        public abstract (float x, float y, float z, float rx, float ry, float rz, RobotError
-            errorId) GetEndPositionValue(float[] axisValue);
+        public abstract ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue);
 
         /// <summary>
         /// 检查插补操作是否位置异常
@@ -38,8 +37,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="distance"></param>
         /// <param name="toolCoordinate"></param>
         /// <returns></returns>
-        public abstract (float x, float y, float z, float rx, float ry, float rz,
-            float[] axisValues, RobotError errorId) GetPositionAfterMovingInToolCoordinate(
+        public abstract ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(
                 float[] startAxValue, float distance, ToolCoordinate toolCoordinate);
 
         public BaseArmData(int subType, string name, Func<float> GetBaseHeight, Func<float[]> GetLinkLengths,

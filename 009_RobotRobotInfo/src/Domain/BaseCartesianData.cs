@@ -18,9 +18,9 @@ namespace Robot.RobotInfo.Domain
         private Func<float[]> GetToolOffset;
         private Func<(float x, float y, float z)> GetUesrCoordinateOfs;
         public const int MainType = 1;
-        public abstract (float[] axisValue, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
+        public abstract (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
 
-        public abstract ((float X, float Y, float Z, float rx, float ry, float rz) cordValue, RobotError error) GetEndPositionValue(float[] axisValue);
+        public abstract ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue);
 
         public abstract RobotError CheckIsPossibleInterpolationOperation(float[] axisValu);
 
@@ -83,17 +83,17 @@ namespace Robot.RobotInfo.Domain
         /// <param name="startAxValue">当前角度</param>
         /// <param name="distance">移动的距离</param>
         /// <param name="toolCoordinate">工具坐标{0：工具坐标X，1：工具坐标Y，2: 工具坐标Z}</param>
-        public virtual ((float x, float y, float z, float rx, float ry, float rz, float[] newAxisValue) cordValue, RobotError error) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public virtual ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // Default jog: the tool axes are taken as parallel to the world axes, and Tz moves
             // down for a positive distance.
             var startEndPosition = GetEndPositionValue(startAxValue);
-            float x = startEndPosition.cordValue.X;
-            float y = startEndPosition.cordValue.Y;
-            float z = startEndPosition.cordValue.Z;
-            float rx = startEndPosition.cordValue.rx;
-            float ry = startEndPosition.cordValue.ry;
-            float rz = startEndPosition.cordValue.rz;
+            float x = startEndPosition.Item1.Item1;
+            float y = startEndPosition.Item1.Item2;
+            float z = startEndPosition.Item1.Item3;
+            float rx = startEndPosition.Item1.Item4;
+            float ry = startEndPosition.Item1.Item5;
+            float rz = startEndPosition.Item1.Item6;
 
             if (toolCoordinate == ToolCoordinate.Tx)//tx方向
             {
@@ -109,7 +109,7 @@ namespace Robot.RobotInfo.Domain
             }
 
             var axisValueAfterMove = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return ((x, y, z, rx, ry, rz, axisValueAfterMove.axisValue), axisValueAfterMove.error);
+            return ((x, y, z, rx, ry, rz, axisValueAfterMove.Item1), axisValueAfterMove.Item2);
         }
     }
 }

@@ -64,9 +64,9 @@ namespace Robot.RobotInfo.Domain
 
         protected (float, float, float) UserCoordinateOfs => GetUesrCoordinateOfs();
 
-        public abstract (float[] axValues, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
+        public abstract (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
 
-        public abstract ((float x, float y, float z, float rx, float ry, float rz) position, RobotError robotError) GetEndPositionValue(float[] axisValue);
+        public abstract ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue);
 
         public abstract RobotError CheckIsPossibleInterpolationOperation(float[] axisValu);
 
@@ -76,15 +76,15 @@ namespace Robot.RobotInfo.Domain
         /// then inverse kinematics is rerun, and its error is returned even if the forward step
         /// failed.
         /// </summary>
-        public virtual ((float, float, float, float, float, float, float[] axValues) position, RobotError robotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public virtual ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var endPosition = GetEndPositionValue(startAxValue);
-            float x = endPosition.position.x;
-            float y = endPosition.position.y;
-            float z = endPosition.position.z;
-            float rx = endPosition.position.rx;
-            float ry = endPosition.position.ry;
-            float rz = endPosition.position.rz;
+            float x = endPosition.Item1.Item1;
+            float y = endPosition.Item1.Item2;
+            float z = endPosition.Item1.Item3;
+            float rx = endPosition.Item1.Item4;
+            float ry = endPosition.Item1.Item5;
+            float rz = endPosition.Item1.Item6;
             if (toolCoordinate == ToolCoordinate.Tx)
             {
                 x = x + distance;
@@ -99,7 +99,7 @@ namespace Robot.RobotInfo.Domain
                 z = z - distance;
             }
             var axisValues = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return ((x, y, z, rx, ry, rz, axisValues.axValues), axisValues.robotError);
+            return ((x, y, z, rx, ry, rz, axisValues.Item1), axisValues.Item2);
         }
 
     }

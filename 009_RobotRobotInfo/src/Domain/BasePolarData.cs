@@ -64,17 +64,17 @@ namespace Robot.RobotInfo.Domain
         /// Derived solvers should add this offset to targets and subtract it from solved positions
         /// to keep the same frame convention.
         /// </summary>
-        protected (float, float, float) UserCoordinateOfs => GetUesrCoordinateOfs();
+        protected (float x, float y, float z) UserCoordinateOfs => GetUesrCoordinateOfs();
 
-        public abstract (float[] axValues, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
+        public abstract (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation);
 
-        public abstract ((float x, float y, float z, float rx, float ry, float rz) position, RobotError robotError) GetEndPositionValue(float[] axisValue);
+        public abstract ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue);
 
         public abstract RobotError CheckIsPossibleInterpolationOperation(float[] axisValu);
         /// <summary>
         /// Unlike BaseParallelData, there is no default tool-axis move here, so each polar robot
         /// must define its own.
         /// </summary>
-        public abstract ((float x, float y, float z, float rx, float ry, float rz, float[] axValues) position, RobotError robotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate);
+        public abstract ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate);
     }
 }

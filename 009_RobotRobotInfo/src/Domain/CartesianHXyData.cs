@@ -14,7 +14,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             y += UserCoordinateOfs.y;
@@ -28,7 +28,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { S1, S2 }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             var S1 = axisValue[0];
             var S2 = axisValue[1];

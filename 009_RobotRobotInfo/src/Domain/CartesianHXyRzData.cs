@@ -13,7 +13,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             y += UserCoordinateOfs.y;
@@ -42,7 +42,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { S1, S2, rz }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             // The rotation sits at index 2 in this layout.
             if (!CheckAngle(axisValue[2]))
@@ -85,20 +85,20 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axValue), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var (startPos, _) = GetEndPositionValue(startAxValue);
 
-            float startX = startPos.x;
-            float startY = startPos.y;
-            float startZ = startPos.z;
-            float startRX = startPos.rx;
-            float startRY = startPos.ry;
-            float startRZ = startPos.rz;
+            float startX = startPos.Item1;
+            float startY = startPos.Item2;
+            float startZ = startPos.Item3;
+            float startRX = startPos.Item4;
+            float startRY = startPos.Item5;
+            float startRZ = startPos.Item6;
 
             // Only Tx and Ty move the point; any other tool axis leaves it unchanged but still
             // recomputes the axes.
-            double ang = startPos.rz / 180 * Math.PI;
+            double ang = startPos.Item6 / 180 * Math.PI;
             if (toolCoordinate == ToolCoordinate.Tx)
             {
                 startX = startX + distance * (float)Math.Cos(ang);

@@ -14,7 +14,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             y += UserCoordinateOfs.y;
@@ -37,7 +37,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { S1, S2, p_ty}, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             var S1 = axisValue[0];
             var S2 = axisValue[1];
@@ -68,20 +68,20 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axValue), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var (startPos, _) = GetEndPositionValue(startAxValue);
 
-            float startX = startPos.x;
-            float startY = startPos.y;
-            float startZ = startPos.z;
-            float startRX = startPos.rx;
-            float startRY = startPos.ry;
-            float startRZ = startPos.rz;
+            float startX = startPos.Item1;
+            float startY = startPos.Item2;
+            float startZ = startPos.Item3;
+            float startRX = startPos.Item4;
+            float startRY = startPos.Item5;
+            float startRZ = startPos.Item6;
 
             // The heading comes from the computed rz; the moved point is then converted back
             // through GetAxisValue.
-            double ang = startPos.rz / 180 * Math.PI;
+            double ang = startPos.Item6 / 180 * Math.PI;
             if (toolCoordinate == ToolCoordinate.Tx)
             {
                 // A move along Tx goes along the heading: at rz 0, X grows by distance; at rz 90,

@@ -14,7 +14,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             y += UserCoordinateOfs.y;
@@ -47,7 +47,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { S1, S2, p_ty, rz }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             // The rotation is at index 3 here, hence the axis-4 error.
             if (!CheckAngle(axisValue[3]))
@@ -92,21 +92,21 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axValue), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // If the start angle is out of range, startPos is NaN and the NaN spreads into the
             // result.
             var (startPos, _) = GetEndPositionValue(startAxValue);
 
-            float startX = startPos.x;
-            float startY = startPos.y;
-            float startZ = startPos.z;
-            float startRX = startPos.rx;
-            float startRY = startPos.ry;
-            float startRZ = startPos.rz;
+            float startX = startPos.Item1;
+            float startY = startPos.Item2;
+            float startZ = startPos.Item3;
+            float startRX = startPos.Item4;
+            float startRY = startPos.Item5;
+            float startRZ = startPos.Item6;
 
             // The tool axes are rotated by rz: Tx follows (cos, -sin) and Ty follows (sin, cos).
-            double ang = startPos.rz / 180 * Math.PI;
+            double ang = startPos.Item6 / 180 * Math.PI;
             if (toolCoordinate == ToolCoordinate.Tx)
             {
                 startX = startX + distance * (float)Math.Cos(ang);

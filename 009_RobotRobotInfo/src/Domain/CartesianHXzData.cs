@@ -13,7 +13,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             z += UserCoordinateOfs.z;
@@ -24,7 +24,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { K1, K2 }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             float k1 = axisValue[0];
             float k2 = axisValue[1];

@@ -15,7 +15,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x += UserCoordinateOfs.x;
             z += UserCoordinateOfs.z;
@@ -32,7 +32,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { K1, K2, rz }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             // Index 2 is the rotary axis, so the same range rule applies in reverse.
             if (!CheckAngle(axisValue[2]))

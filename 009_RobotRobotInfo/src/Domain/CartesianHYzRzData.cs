@@ -13,7 +13,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValue, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // The angle is checked before the user offset is applied, and the offset never touches
             // rz, so the order does not change the result.
@@ -29,7 +29,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { K1, K2, rz }, RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError robotError) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             if (!CheckAngle(axisValue[2]))
                 return (

@@ -26,7 +26,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="rz">机器人DH标准中Z轴的旋转角度</param>
         /// <param name="isInterpolationOperation">是否是插补运算</param>
         /// <returns>返回工具坐标系的角度值</returns>
-        public override (float[] axisValue, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             //吸盘的偏差
             float dust_x = ToolOffset[0];
@@ -52,7 +52,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValue">X，Y，Z，Rz的值</param>
         /// <returns>测量坐标系的X，Y，Z，rx，ry，rz的值</returns>
-        public override ((float X, float Y, float Z, float rx, float ry, float rz) cordValue, RobotError error) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             if (!CheckAngle(axisValue[3])) { return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4); }
             float dusk_x = ToolOffset[0];
@@ -95,17 +95,17 @@ namespace Robot.RobotInfo.Domain
         /// <param name="startAxValue">当前角度</param>
         /// <param name="distance">移动的距离</param>
         /// <param name="toolCoordinate">工具坐标{0：工具坐标X，1：工具坐标Y，2: 工具坐标Z}</param>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] newAxisValue) cordValue, RobotError error) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var startEndPosition = GetEndPositionValue(startAxValue);
-            float x = startEndPosition.cordValue.X;
-            float y = startEndPosition.cordValue.Y;
-            float z = startEndPosition.cordValue.Z;
-            float rx = startEndPosition.cordValue.rx;
-            float ry = startEndPosition.cordValue.ry;
-            float rz = startEndPosition.cordValue.rz;
+            float x = startEndPosition.Item1.Item1;
+            float y = startEndPosition.Item1.Item2;
+            float z = startEndPosition.Item1.Item3;
+            float rx = startEndPosition.Item1.Item4;
+            float ry = startEndPosition.Item1.Item5;
+            float rz = startEndPosition.Item1.Item6;
 
-            double radrz = startEndPosition.cordValue.rz / 180f * Math.PI;
+            double radrz = startEndPosition.Item1.Item6 / 180f * Math.PI;
 
             if (toolCoordinate == ToolCoordinate.Tx)//tx方向
             {
@@ -124,7 +124,7 @@ namespace Robot.RobotInfo.Domain
             }
 
             var axisValueAfterMove = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return ((x, y, z, rx, ry, rz, axisValueAfterMove.axisValue), axisValueAfterMove.error);
+            return ((x, y, z, rx, ry, rz, axisValueAfterMove.Item1), axisValueAfterMove.Item2);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Robot.RobotInfo.Domain
         /// No rotation is applied to the offsets on this machine, so rz only has its range checked;
         /// y is ignored.
         /// </summary>
-        public override (float[] axisValue, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             //吸盘的偏差
             float up1_2_axt_offset = ToolOffset[0];
@@ -38,7 +38,7 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { new_x + UserCoordinateOfs.x, new_z + UserCoordinateOfs.z, rz }, RobotError.no_error);
         }
 
-        public override ((float X, float Y, float Z, float rx, float ry, float rz) cordValue, RobotError error) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             if (!CheckAngle(axisValue[2])) { return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3); };
             float dusk_x = ToolOffset[0];

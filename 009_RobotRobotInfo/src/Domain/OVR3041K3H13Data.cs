@@ -209,8 +209,7 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float X, float Y, float Z, float Rx, float Ry, float Rz, float[] axisValues), RobotError)
-            GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // The error from GetEndPositionValue is not checked; NaN coordinates carry through to
             // GetAxisValue.

@@ -46,7 +46,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="isInterpolationOperation">是否为插补运算</param>
         /// <returns></returns>
         public override
-            (float[] axisVals, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+            (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // Input is in user coordinates; the offset is added here and subtracted again in
             // GetEndPositionValue, so both directions must change together.
@@ -189,8 +189,7 @@ namespace Robot.RobotInfo.Domain
         /// incoming joints first.
         /// </summary>
         public override
-            ((float x, float y, float z, float rx, float ry, float rz) posValue, RobotError error)
-            GetEndPositionValue(float[] axisValues)
+            ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
 
 
@@ -258,22 +257,22 @@ namespace Robot.RobotInfo.Domain
         /// <param name="distance"></param>
         /// <param name="toolCoordinate"></param>
         /// <returns></returns>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisVals) posValue, RobotError error) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // The error from the forward solve is not checked; NaN coordinates flow on into
             // GetAxisValue, which returns out_range for them.
             var getEndPosi = GetEndPositionValue(startAxValue);
 
-            float x = getEndPosi.posValue.x;
-            float y = getEndPosi.posValue.y;
-            float z = getEndPosi.posValue.z;
-            float rx = getEndPosi.posValue.rx;
-            float ry = getEndPosi.posValue.ry;
-            float rz = getEndPosi.posValue.rz;
+            float x = getEndPosi.Item1.Item1;
+            float y = getEndPosi.Item1.Item2;
+            float z = getEndPosi.Item1.Item3;
+            float rx = getEndPosi.Item1.Item4;
+            float ry = getEndPosi.Item1.Item5;
+            float rz = getEndPosi.Item1.Item6;
 
             // Tool X and Y directions are rotated by rz in the same convention used for the tool
             // offset in GetAxisValue.
-            var ryRad = (getEndPosi.posValue.rz / 180) * Math.PI;
+            var ryRad = (getEndPosi.Item1.Item6 / 180) * Math.PI;
 
             if (toolCoordinate == ToolCoordinate.Tx)
             {
@@ -296,7 +295,7 @@ namespace Robot.RobotInfo.Domain
             // checks apply.
             var getAxis = GetAxisValue(x, y, z, rx, ry, rz, true);
 
-            return ((x, y, z, rx, ry, rz, getAxis.axisVals), getAxis.error);
+            return ((x, y, z, rx, ry, rz, getAxis.Item1), getAxis.Item2);
         }
 
 

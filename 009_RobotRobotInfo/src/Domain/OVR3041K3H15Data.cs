@@ -47,7 +47,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="isInterpolationOperation">是否为插补运算</param>
         /// <returns></returns>
         public override
-            (float[] axisVals, RobotError error) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+            (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // Added here and removed in GetEndPositionValue; both must change together.
             x += UserCoordinateOfs.x;
@@ -172,8 +172,7 @@ namespace Robot.RobotInfo.Domain
 
 
         public override
-            ((float x, float y, float z, float rx, float ry, float rz) posValue, RobotError error)
-            GetEndPositionValue(float[] axisValues)
+            ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
 
            
@@ -241,20 +240,20 @@ namespace Robot.RobotInfo.Domain
         /// <param name="distance"></param>
         /// <param name="toolCoordinate"></param>
         /// <returns></returns>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisVals) posValue, RobotError error) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // The forward result's error is ignored; NaN flows into GetAxisValue and returns
             // out_range.
             var getEndPosi = GetEndPositionValue(startAxValue);
 
-            float x = getEndPosi.posValue.x;
-            float y = getEndPosi.posValue.y;
-            float z = getEndPosi.posValue.z;
-            float rx = getEndPosi.posValue.rx;
-            float ry = getEndPosi.posValue.ry;
-            float rz = getEndPosi.posValue.rz;
+            float x = getEndPosi.Item1.Item1;
+            float y = getEndPosi.Item1.Item2;
+            float z = getEndPosi.Item1.Item3;
+            float rx = getEndPosi.Item1.Item4;
+            float ry = getEndPosi.Item1.Item5;
+            float rz = getEndPosi.Item1.Item6;
 
-            var ryRad = (getEndPosi.posValue.rz / 180) * Math.PI;
+            var ryRad = (getEndPosi.Item1.Item6 / 180) * Math.PI;
 
             if (toolCoordinate == ToolCoordinate.Tx)
             {
@@ -276,7 +275,7 @@ namespace Robot.RobotInfo.Domain
             // Interpolation mode, so the singularity checks apply to the moved target.
             var getAxis = GetAxisValue(x, y, z, rx, ry, rz, true);
 
-            return ((x, y, z, rx, ry, rz, getAxis.axisVals), getAxis.error);
+            return ((x, y, z, rx, ry, rz, getAxis.Item1), getAxis.Item2);
         }
 
 

@@ -338,7 +338,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues"></param>
         /// <returns></returns>
-        public override ((float x, float y, float z, float rx, float ry, float rz), RobotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // 可動範囲チェック
             if (!CheckAngle(axisValues[0]))
@@ -553,7 +553,7 @@ namespace Robot.RobotInfo.Domain
         /// <param name="distance"></param>
         /// <param name="toolCoordinate"></param>
         /// <returns></returns>
-        public override ((float x, float y, float z, float rx, float ry, float rz, float[] axisVal), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             (float x, float y, float z, float rx, float ry, float rz) rtnEndpoint = GetEndPositionValue(startAxValue).Item1;
             float rxOfs = rtnEndpoint.rx;

@@ -1,6 +1,4 @@
-using Robot.RobotInfo.Common.Helpers;
 using Robot.RobotInfo.Domain;
-using Robot.RobotInfo.Entity;
 using Robot.RobotInfo.Interface;
 using System;
 
@@ -223,8 +221,7 @@ namespace Robot.RobotInfo.Domain
         /// This forward solution uses the same link and offset terms as GetAxisValue; the pose ry
         /// is always zero.
         /// </summary>
-        public override (
-            (float x, float y, float z, float rx, float ry, float rz), RobotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (!CheckAngle(axisValues[0]))
             {

@@ -15,7 +15,7 @@ namespace Robot.RobotInfo.Domain
         {
         }
 
-        public override (float[] axValues, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             x = x + UserCoordinateOfs.Item1;
             y = y + UserCoordinateOfs.Item2;
@@ -91,7 +91,7 @@ namespace Robot.RobotInfo.Domain
             return true;
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) position, RobotError robotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             //超过轴最大
             if (!CheckAngle(axisValues[0]))

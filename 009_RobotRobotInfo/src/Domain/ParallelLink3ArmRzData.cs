@@ -23,7 +23,7 @@ namespace Robot.RobotInfo.Domain
         /// <returns>
         /// joint values [ax1 ax2 ax3 ax4 0 0] or NaN, and the error
         /// </returns>
-        public override (float[] axValues, RobotError robotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // Adds the user offset first so the solver works in robot base coordinates;
             // GetEndPositionValue subtracts the same offset.
@@ -117,7 +117,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues"></param>
         /// <returns></returns>
-        public override ((float x, float y, float z, float rx, float ry, float rz) position, RobotError robotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // Forward kinematics rejects the same joint range as the inverse, so a pose it returns
             // can be solved back.
@@ -229,18 +229,18 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float, float, float, float, float, float, float[] axValues) position, RobotError robotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var endPosition = GetEndPositionValue(startAxValue);
-            float x = endPosition.position.x;
-            float y = endPosition.position.y;
-            float z = endPosition.position.z;
-            float rx = endPosition.position.rx;
-            float ry = endPosition.position.ry;
-            float rz = endPosition.position.rz;
+            float x = endPosition.Item1.Item1;
+            float y = endPosition.Item1.Item2;
+            float z = endPosition.Item1.Item3;
+            float rx = endPosition.Item1.Item4;
+            float ry = endPosition.Item1.Item5;
+            float rz = endPosition.Item1.Item6;
             // The heading comes from the fourth axis returned by forward kinematics, so Tx and Ty
             // follow the rotated tool.
-            var rzRad = endPosition.position.rz / 180f * Math.PI;
+            var rzRad = endPosition.Item1.Item6 / 180f * Math.PI;
             if (toolCoordinate == ToolCoordinate.Tx)
             {
                 // With rz = 0, Tx moves +x and Ty moves +y. With rz = 90, Tx moves -y and Ty moves
@@ -260,7 +260,7 @@ namespace Robot.RobotInfo.Domain
             // The new target keeps the original rx, ry and rz, so only position changes. It is
             // solved with interpolation set to true.
             var axisValues = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return ((x, y, z, rx, ry, rz, axisValues.axValues), axisValues.robotError);
+            return ((x, y, z, rx, ry, rz, axisValues.Item1), axisValues.Item2);
         }
     }
 }

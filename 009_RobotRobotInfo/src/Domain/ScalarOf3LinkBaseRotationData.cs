@@ -137,7 +137,7 @@ namespace Robot.RobotInfo.Domain
         }
 
         /// <inheritdoc cref="BaseScalarData.GetEndPositionValue(float[])" />
-        public override ((float, float, float, float, float, float) pos, RobotError) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (CheckAngle(axisValues[0]) == false)
             {

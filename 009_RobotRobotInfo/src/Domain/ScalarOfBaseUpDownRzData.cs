@@ -39,7 +39,7 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">y/mm</param>
         /// <returns>关节值/度</returns>
-        public override (float[] axisValues, RobotError errorId) GetAxisValue(float x, float y, float z, float rx, float ry, float rz,
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz,
             bool isInterpolationOperation)
         {
             // User frame offsets are added here and subtracted again in GetEndPositionValue, so a
@@ -161,22 +161,21 @@ namespace Robot.RobotInfo.Domain
         /// </summary>
         /// <param name="axisValues">关节值</param>
         /// <returns>XYZ,角度</returns>
-        public override (float x, float y, float z, float rx, float ry, float rz, RobotError
-            errorId) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             // Joint limits are checked before any maths, so an out of range joint yields all NaN
             // and no pose.
             if (!CheckAngle(axisValues[1]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax2);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
             }
             if (!CheckAngle(axisValues[2]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax3);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);
             }
             if (!CheckAngle(axisValues[3]))
             {
-                return (float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, RobotError.ax_out_of_range_ax4);
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4);
             }
 
             //关节值转换为弧度
@@ -191,11 +190,11 @@ namespace Robot.RobotInfo.Domain
                 ToolOffset[1] * Math.Cos(ax + by + gw) - ToolOffset[0] * Math.Sin(ax + by + gw);
             // Only rz is produced; rx and ry are always 0 for this layout.
             float rz = (float)(axisValues[1] + axisValues[2] + axisValues[3]);
-            return (
+            return ((
                 (float)tx - UserCoordinateOfs.x,
                 (float)ty - UserCoordinateOfs.y,
                 (float)cz - UserCoordinateOfs.z,
-                0, 0, rz,
+                0, 0, rz),
                 RobotError.no_error
                 );
         }
@@ -211,15 +210,14 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override (float x, float y, float z, float rx, float ry, float rz,
-            float[] axisValues, RobotError errorId) GetPositionAfterMovingInToolCoordinate(
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(
                 float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var p = GetEndPositionValue(startAxValue);
-            (float x, float y, float z, float rx, float ry, float rz) = (p.x, p.y, p.z, p.rx, p.ry, p.rz);
+            (float x, float y, float z, float rx, float ry, float rz) = (p.Item1.Item1, p.Item1.Item2, p.Item1.Item3, p.Item1.Item4, p.Item1.Item5, p.Item1.Item6);
             // The Tx and Ty steps are rotated by the current rz; the Tz step lowers z, so a
             // positive distance moves down.
-            double b = p.rz / 180f * Math.PI;
+            double b = p.Item1.Item6 / 180f * Math.PI;
             switch (toolCoordinate)
             {
                 case ToolCoordinate.Tx:
@@ -239,7 +237,7 @@ namespace Robot.RobotInfo.Domain
             // The move is solved as an interpolated one, so the singular zones apply, and the pose
             // is returned even when the joint solve fails.
             var r = GetAxisValue(x, y, z, rx, ry, rz, true);
-            return (x, y, z, rx, ry, rz, r.axisValues, r.errorId);
+            return ((x, y, z, rx, ry, rz, r.Item1), r.Item2);
         }
     }
 

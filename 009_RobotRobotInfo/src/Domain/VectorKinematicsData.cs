@@ -18,7 +18,7 @@ namespace Robot.RobotInfo.Domain
             Func<float[]> GetLinkLengths,
                 Func<float[]> GetJointOffsets,
                 Func<float[]> GetToolOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetLinkLengths, GetJointOffsets, GetToolOffset, GetUesrCoordinateOfs)
         {
 
@@ -28,7 +28,7 @@ namespace Robot.RobotInfo.Domain
         /// Gantry with Y, Z and rotation axes. Only the Rz limit of ±170° open is checked, and a
         /// failure returns six NaN values even though a success returns three.
         /// </summary>
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             float yOffset = ToolOffset[1];
             float zOffset = ToolOffset[2];
@@ -42,11 +42,11 @@ namespace Robot.RobotInfo.Domain
                 return (new float[] { Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN }, RobotError.ax_out_of_range_ax3);
 
             return
-                (new float[] { ax2 + UserCoordinateOfs.Y, ax3 + UserCoordinateOfs.Z, rz },
+                (new float[] { ax2 + UserCoordinateOfs.y, ax3 + UserCoordinateOfs.z, rz },
                 RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             if (!CheckAngle(axisValue[2]))
                 return
@@ -60,7 +60,7 @@ namespace Robot.RobotInfo.Domain
             float z = axisValue[1] - zOffset;
 
             return
-                ((0, y - UserCoordinateOfs.Y, z - UserCoordinateOfs.Z, 0, 0, axisValue[2]),
+                ((0, y - UserCoordinateOfs.y, z - UserCoordinateOfs.z, 0, 0, axisValue[2]),
                 RobotError.no_error);
         }
 
@@ -90,7 +90,7 @@ namespace Robot.RobotInfo.Domain
             Func<float[]> GetLinkLengths,
                 Func<float[]> GetJointOffsets,
                 Func<float[]> GetToolOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetLinkLengths, GetJointOffsets, GetToolOffset, GetUesrCoordinateOfs)
         {
 
@@ -100,20 +100,20 @@ namespace Robot.RobotInfo.Domain
         /// Two-axis gantry. Offsets only, with no range check. With a user Y of 10, tool Y of 5 and
         /// y = 100, ax1 = 105.
         /// </summary>
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             float yOffset = ToolOffset[1];
             float zOffset = ToolOffset[2];
 
-            float ax1 = y + UserCoordinateOfs.Y - yOffset;
-            float ax2 = z + UserCoordinateOfs.Z + zOffset;
+            float ax1 = y + UserCoordinateOfs.y - yOffset;
+            float ax2 = z + UserCoordinateOfs.z + zOffset;
 
             return
                 (new float[] { ax1, ax2 },
                 RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             float yOffset = ToolOffset[1];
             float zOffset = ToolOffset[2];
@@ -121,7 +121,7 @@ namespace Robot.RobotInfo.Domain
             float y = axisValue[0] + yOffset;
             float z = axisValue[1] - zOffset;
             return
-                ((0, y - UserCoordinateOfs.Y, z - UserCoordinateOfs.Z, 0, 0, 0),
+                ((0, y - UserCoordinateOfs.y, z - UserCoordinateOfs.z, 0, 0, 0),
                 RobotError.no_error);
         }
 
@@ -145,26 +145,26 @@ namespace Robot.RobotInfo.Domain
             Func<float[]> GetLinkLengths,
                 Func<float[]> GetJointOffsets,
                 Func<float[]> GetToolOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetLinkLengths, GetJointOffsets, GetToolOffset, GetUesrCoordinateOfs)
         {
 
         }
 
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             float xOffset = ToolOffset[0];
             float zOffset = ToolOffset[2];
 
-            float ax1 = x + UserCoordinateOfs.X - xOffset;
-            float ax3 = z + UserCoordinateOfs.Z + zOffset;
+            float ax1 = x + UserCoordinateOfs.x - xOffset;
+            float ax3 = z + UserCoordinateOfs.z + zOffset;
 
             return
                 (new float[] { ax1, ax3 },
                 RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             //Endposition
             float xOffset = ToolOffset[0];
@@ -174,7 +174,7 @@ namespace Robot.RobotInfo.Domain
             float z = axisValue[1] - zOffset;
 
             return
-                ((x - UserCoordinateOfs.X, 0, z - UserCoordinateOfs.Z, 0, 0, 0),
+                ((x - UserCoordinateOfs.x, 0, z - UserCoordinateOfs.z, 0, 0, 0),
                 RobotError.no_error);
         }
 
@@ -196,26 +196,26 @@ namespace Robot.RobotInfo.Domain
             Func<float[]> GetLinkLengths,
                 Func<float[]> GetJointOffsets,
                 Func<float[]> GetToolOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetLinkLengths, GetJointOffsets, GetToolOffset, GetUesrCoordinateOfs)
         {
 
         }
 
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             float xOffset = ToolOffset[0];
             float yOffset = ToolOffset[1];
 
-            float ax1 = x + UserCoordinateOfs.X - xOffset;
-            float ax2 = y + UserCoordinateOfs.Y - yOffset;
+            float ax1 = x + UserCoordinateOfs.x - xOffset;
+            float ax2 = y + UserCoordinateOfs.y - yOffset;
 
             return
                 (new float[] { ax1, ax2 },
                 RobotError.no_error);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValue)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValue)
         {
             float xOffset = ToolOffset[0];
             float yOffset = ToolOffset[1];
@@ -224,7 +224,7 @@ namespace Robot.RobotInfo.Domain
             float y = axisValue[1] + yOffset;
 
             return
-                ((x - UserCoordinateOfs.X, y - UserCoordinateOfs.Y, 0, 0, 0, 0),
+                ((x - UserCoordinateOfs.x, y - UserCoordinateOfs.y, 0, 0, 0, 0),
                 RobotError.no_error);
         }
 
@@ -256,7 +256,7 @@ namespace Robot.RobotInfo.Domain
                 Func<float[]> GetExtendOffsets,
                 Func<float[]> GetToolOffset,
                 Func<float> GetBaseOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetBaseHeight, GetLinkLengths, GetArmDirOffset, GetJointOffsets, GetExtendOffsets, GetToolOffset, GetBaseOffset, GetUesrCoordinateOfs)
         {
 
@@ -266,12 +266,12 @@ namespace Robot.RobotInfo.Domain
         /// Order matters: user offset, then the base-axis and singularity checks, then the IK, then
         /// the NaN check, then the limits. Each failure returns at the first check that fails.
         /// </summary>
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
             // 원점이 중앙으로 이동 함에 따라 사용자 좌표계에 x,y,z 값을 더해줌..
-            x+= UserCoordinateOfs.X ;
-            y+= UserCoordinateOfs.Y;
-            z += UserCoordinateOfs.Z;
+            x+= UserCoordinateOfs.x ;
+            y+= UserCoordinateOfs.y;
+            z += UserCoordinateOfs.z;
 
             // A target on the base axis leaves Atan2 without a direction. It is rejected even when
             // the move is not interpolated.
@@ -377,7 +377,7 @@ namespace Robot.RobotInfo.Domain
         /// Forward kinematics for the four-axis arm. Every axis is checked against ±170° before it
         /// is used. Tool yaw comes out as ax1 + ax4 in degrees, and rx and ry are always 0.
         /// </summary>
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (CheckAngle(axisValues[0]) == false)
                 return ((Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN), RobotError.ax_out_of_range_ax1);
@@ -409,7 +409,7 @@ namespace Robot.RobotInfo.Domain
             double result_y = joint1ToLowerArm2Offset_Y * Cos(radAx1) - totalJointOffset * Sin(radAx1) - ToolOffset[0] * Sin(radAx1Ax4) + ToolOffset[1] * Cos(radAx1Ax4);
 
             return
-                (((float)result_x - UserCoordinateOfs.X, (float)result_y - UserCoordinateOfs.Y, (float)joint1ToLowerArm2Offset_Z - UserCoordinateOfs.Z, 0, 0, (float)toolRzDeg),
+                (((float)result_x - UserCoordinateOfs.x, (float)result_y - UserCoordinateOfs.y, (float)joint1ToLowerArm2Offset_Z - UserCoordinateOfs.z, 0, 0, (float)toolRzDeg),
                 RobotError.no_error);
         }
 
@@ -433,17 +433,17 @@ namespace Robot.RobotInfo.Domain
         /// it as an interpolated move. The pose is returned even on failure, together with the NaN
         /// axis array. Any other ToolCoordinate value leaves the pose unchanged.
         /// </summary>
-        public override ((float X, float Y, float Z, float Rx, float Ry, float Rz, float[] linkLength), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             // The error from the forward pass is not checked. An out-of-range start gives NaN
             // coordinates, and GetAxisValue turns those into an error.
             var endPos = GetEndPositionValue(startAxValue);
             //x, y, z, rx, ry, rz
-            var (tempX, tempY, tempZ, tempRx, tempRy, tempRz) = (endPos.endPosition.x, endPos.endPosition.y, endPos.endPosition.z, endPos.endPosition.rx, endPos.endPosition.ry, endPos.endPosition.rz);
+            var (tempX, tempY, tempZ, tempRx, tempRy, tempRz) = (endPos.Item1.Item1, endPos.Item1.Item2, endPos.Item1.Item3, endPos.Item1.Item4, endPos.Item1.Item5, endPos.Item1.Item6);
             // The tool X and Y directions follow the pose's rz, using the same sign convention as
             // the tool offset terms in the forward kinematics.
-            double RzToRad = endPos.endPosition.rz / 180f * PI;
-            if (toolCoordinate == ToolCoordinate.X)
+            double RzToRad = endPos.Item1.Item6 / 180f * PI;
+            if (toolCoordinate == ToolCoordinate.Tx)
             {                
                 tempX += distance * (float)Cos(RzToRad);
                 tempY -= distance * (float)Sin(RzToRad);
@@ -458,7 +458,7 @@ namespace Robot.RobotInfo.Domain
             else if (toolCoordinate == ToolCoordinate.Tz)
                 tempZ -= distance;
             var axisResult = GetAxisValue(tempX, tempY, tempZ, tempRx, tempRy, tempRz, true);
-            return ((tempX, tempY, tempZ, tempRx, tempRy, tempRz, axisResult.axisValue), axisResult.errCode);
+            return ((tempX, tempY, tempZ, tempRx, tempRy, tempRz, axisResult.Item1), axisResult.Item2);
         }
     }
     #endregion 2 parrel base xz +Rz 방식 로봇
@@ -483,17 +483,17 @@ namespace Robot.RobotInfo.Domain
                 Func<float[]> GetExtendOffsets,
                 Func<float[]> GetToolOffset,
                 Func<float> GetBaseOffset,
-                Func<(float X, float Y, float Z)> GetUesrCoordinateOfs)
+                Func<(float x, float y, float z)> GetUesrCoordinateOfs)
             : base(subType, name, GetBaseHeight, GetLinkLengths, GetArmDirOffset, GetJointOffsets, GetExtendOffsets, GetToolOffset, GetBaseOffset, GetUesrCoordinateOfs)
         {
 
         }
 
-        public override (float[] axisValue, RobotError errCode) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
+        public override (float[], RobotError) GetAxisValue(float x, float y, float z, float rx, float ry, float rz, bool isInterpolationOperation)
         {
-            x += UserCoordinateOfs.X;
-            y += UserCoordinateOfs.Y;
-            z += UserCoordinateOfs.Z;
+            x += UserCoordinateOfs.x;
+            y += UserCoordinateOfs.y;
+            z += UserCoordinateOfs.z;
 
             // 특이점 구역 판단 로직
             double singularityRange = 50;
@@ -529,7 +529,7 @@ namespace Robot.RobotInfo.Domain
             return !(angleDeg <= -170 || angleDeg >= 170);
         }
 
-        public override ((float x, float y, float z, float rx, float ry, float rz) endPosition, RobotError errCode) GetEndPositionValue(float[] axisValues)
+        public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
         {
             if (CheckAngle(axisValues[0]) == false)
                 return ((Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN), RobotError.ax_out_of_range_ax1);
@@ -551,7 +551,7 @@ namespace Robot.RobotInfo.Domain
             var result_ry = 0;
             var result_rz = 0f;
             return
-                ((result_x - UserCoordinateOfs.X, result_y - UserCoordinateOfs.Y, result_z - UserCoordinateOfs.Z, result_rx, result_ry, result_rz),
+                ((result_x - UserCoordinateOfs.x, result_y - UserCoordinateOfs.y, result_z - UserCoordinateOfs.z, result_rx, result_ry, result_rz),
                 RobotError.no_error);
 
         }
@@ -561,15 +561,15 @@ namespace Robot.RobotInfo.Domain
             return RobotError.no_error;
         }
 
-        public override ((float X, float Y, float Z, float Rx, float Ry, float Rz, float[] linkLength), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
+        public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var endPos = GetEndPositionValue(startAxValue);
             //x, y, z, rx, ry, rz
-            var (tempX, tempY, tempZ, tempRx, tempRy, tempRz) = (endPos.endPosition.x, endPos.endPosition.y, endPos.endPosition.z, endPos.endPosition.rx, endPos.endPosition.ry, endPos.endPosition.rz);
+            var (tempX, tempY, tempZ, tempRx, tempRy, tempRz) = (endPos.Item1.Item1, endPos.Item1.Item2, endPos.Item1.Item3, endPos.Item1.Item4, endPos.Item1.Item5, endPos.Item1.Item6);
             // The tool axes are oriented from the start rotation axis, not from a tool rz, because
             // the polar forward pass always reports rz as 0.
             double ax1ToRad = startAxValue[0] / 180f * PI;
-            if (toolCoordinate == ToolCoordinate.X)
+            if (toolCoordinate == ToolCoordinate.Tx)
             {
                 tempX += distance * (float)Cos(ax1ToRad);
                 tempY -= distance * (float)Sin(ax1ToRad);
@@ -584,7 +584,7 @@ namespace Robot.RobotInfo.Domain
             else if (toolCoordinate == ToolCoordinate.Tz)
                 tempZ -= distance;
             var axisResult = GetAxisValue(tempX, tempY, tempZ, tempRx, tempRy, tempRz, true);
-            return ((tempX, tempY, tempZ, tempRx, tempRy, tempRz, axisResult.axisValue), axisResult.errCode);
+            return ((tempX, tempY, tempZ, tempRx, tempRy, tempRz, axisResult.Item1), axisResult.Item2);
         }
     }
     #endregion polar robot
