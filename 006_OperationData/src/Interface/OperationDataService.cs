@@ -19,8 +19,7 @@ namespace OperationData.Interface
 
         private enum ErrorList
         {
-            CHANGEOPERATIONDATA_DATA_NOT_FOUND,
-            CHANGEOPERATIONDATA_DATA_UNUSABLE
+            CHANGEOPERATIONDATA_DATA_NOT_FOUND
         }
 
         readonly List<IOperationDataAddon> addons = new List<IOperationDataAddon>();
@@ -96,7 +95,7 @@ namespace OperationData.Interface
 
         /// <summary>
         /// Sets new values in one step as an edit: the addons run on the batch and it becomes one
-        /// undo step. An unknown or unusable key rejects the whole batch before anything changes.
+        /// undo step. An unknown key rejects the whole batch before anything changes.
         /// </summary>
         public AckNack ChangeOperationData(int dataIndex, IDictionary<string, Data> values)
         {
@@ -110,12 +109,7 @@ namespace OperationData.Interface
                 }
 
                 var now = data.CreateSnapShot();
-                if (now.State.IsUnusable)
-                {
-                    return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.CHANGEOPERATIONDATA_DATA_UNUSABLE, optionText: value.Key));
-                }
-
-                var state = new State(value.Value.Same(data.Default), true, false, false);
+                var state = new State(value.Value.Same(data.Default), true, false, now.State.IsUnusable);
                 images.Add(new OperationDataImage(dataIndex, value.Key, value.Value, state, now.Name, now.GroupKeys));
             }
 

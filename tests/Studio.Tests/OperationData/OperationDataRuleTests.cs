@@ -83,12 +83,14 @@ namespace Studio.Tests.OperationData
         }
 
         [Fact]
-        public void AnUnusableValueCannotBeSet()
+        public void AnEditKeepsTheUnusableStateAndAnUnknownKeyIsRejected()
         {
             programs.SetCurrentProgram(1);
             service.AddStep();
             Set(0, "D04", 1);
-            Assert.False(Set(0, "D05", 3).Success);
+            Assert.True(Set(0, "D05", 3).Success);
+            service.TryGetState(0, "D05", out var state);
+            Assert.True(state.IsUnusable);
             Assert.False(Set(0, "D09", 3).Success);
         }
     }
