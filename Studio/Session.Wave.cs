@@ -52,10 +52,10 @@ namespace Studio
             {
                 var values = waveDataBase.GetWaveData(args[0]);
                 var signal = waveDataBase.GetChannelSignal(args[0]);
-                Out.WriteLine($"{args[0]} {signal.Text} [{signal.UnitTxt}]: {Join(values)}");
-                Out.WriteLine($"time [{waveDataBase.GetTimeScaleUnit()}]: {Join(waveDataBase.GetTimeData().Take(values.Length))}");
-                if (waveEnvelopes.TryGetValue(args[0], out var envelope)) Out.WriteLine($"envelope lower: {Join(envelope[0])} upper: {Join(envelope[1])}");
-                Out.WriteLine($"trace time: {Join(traceDataBase.GetTimeData())}");
+                Out.WriteLine($"{args[0]} {signal.Text} [{signal.UnitTxt}]: {WaveValues(values)}");
+                Out.WriteLine($"time [{waveDataBase.GetTimeScaleUnit()}]: {WaveValues(waveDataBase.GetTimeData().Take(values.Length))}");
+                if (waveEnvelopes.TryGetValue(args[0], out var envelope)) Out.WriteLine($"envelope lower: {WaveValues(envelope[0])} upper: {WaveValues(envelope[1])}");
+                Out.WriteLine($"trace time: {WaveValues(traceDataBase.GetTimeData())}");
             });
             Add("wave-signal", "<channel> [<signal>] (lists them when none)", args =>
             {
@@ -72,7 +72,7 @@ namespace Studio
             });
             Add("wave-offset", "<channel> <offset> (held in the channel's offset range)", args =>
             {
-                waveDataBase.ChangeOffset(args[0], Number(args[1]));
+                waveDataBase.ChangeOffset(args[0], WaveNumber(args[1]));
                 Out.WriteLine(DescribeChannel(args[0]));
             });
             Add("wave-timescale", "[<key>] (lists them when none)", args =>
@@ -97,9 +97,9 @@ namespace Studio
                         foreach (var m in waveDataBase.GetTriggerModes()) Out.WriteLine($"{m.Item2} {m.Item1}");
                         break;
                     case "mode": waveDataBase.ChangeTriggerMode(args[1]); break;
-                    case "level": waveDataBase.ChangeTriggerLevel(Number(args[1])); break;
-                    case "leveldivs": waveDataBase.MoveTriggerLevel(Number(args[1])); break;
-                    case "position": waveDataBase.ChangeTriggerPositionDivs(Number(args[1])); break;
+                    case "level": waveDataBase.ChangeTriggerLevel(WaveNumber(args[1])); break;
+                    case "leveldivs": waveDataBase.MoveTriggerLevel(WaveNumber(args[1])); break;
+                    case "position": waveDataBase.ChangeTriggerPositionDivs(WaveNumber(args[1])); break;
                     case "index": waveDataBase.ChangeTriggerPositionIndex(int.Parse(args[1])); break;
                     default: throw new ArgumentException($"no trigger setting {args[0]}");
                 }
@@ -129,9 +129,9 @@ namespace Studio
                 Out.WriteLine($"all={traceDataBase.CheckAllTriggerHooked()} any={traceDataBase.CheckAnyTriggerHooked()}"));
         }
 
-        private static decimal Number(string text) => decimal.Parse(text, CultureInfo.InvariantCulture);
+        private static decimal WaveNumber(string text) => decimal.Parse(text, CultureInfo.InvariantCulture);
 
-        private static string Join(IEnumerable<decimal> values) => string.Join(" ", values.Select(v => v.ToString(CultureInfo.InvariantCulture)));
+        private static string WaveValues(IEnumerable<decimal> values) => string.Join(" ", values.Select(v => v.ToString(CultureInfo.InvariantCulture)));
 
         private string DescribeChannel(string key)
         {
