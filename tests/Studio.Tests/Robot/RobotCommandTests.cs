@@ -1,0 +1,81 @@
+using System.Linq;
+using Xunit;
+
+namespace Studio.Tests.Robot
+{
+    /// <summary>
+    /// One studio run per 009 job, on the shipped robotinfo.xml.
+    /// </summary>
+    public class RobotCommandTests
+    {
+        private readonly StudioRun studio = new StudioRun();
+
+        private string[] Select(string add, string name) => studio.Run(add, $"robot-select {name}");
+
+        [Fact]
+        public void TypesLoadAtStartAndLookUpByKeyOrByMainAndSub()
+        {
+            var byKey = studio.Run("robot-type OVArm680K5").Single();
+            Assert.Equal("OVArm680K5 main=3 sub=30 unity=OVRx80K5N axes=4 [rotary@0 rotary@0 rotary@0 rotary@0] active=x,y,z,rz,tx,ty,tz handsystem=False unique=False", byKey);
+            Assert.Equal(byKey, studio.Run("robot-type 3 30").Single());
+            Assert.StartsWith("error: no robot type", studio.Run("robot-type 9 9").Single());
+        }
+
+        [Fact]
+        public void AddBuildsTheClassOfTheTypeAndListMarksTheSelection()
+        {
+            Assert.Equal("ok: a8 registered as ArmOfBaseRotationData", studio.Run("robot-add a8 3 8 height=300 link=250,250,50").Single());
+            Assert.Equal("ok: no robot class for main 9 sub 9, nothing registered", studio.Run("robot-add x 9 9").Single());
+            studio.Run("robot-add c 1 4", "robot-select a8");
+            Assert.Equal(new[] { "* a8 main=3 sub=8 ArmOfBaseRotationData key=ArmOfBaseRotation", "  c main=1 sub=4 CartesianXyzData key=CartesianXyz" }, studio.Run("robot-list"));
+        }
+
+        [Fact]
+        public void SelectSendsTheModelToTheViewer()
+        {
+            Assert.Equal("current robot o, model OVRx80K5N sent to the viewer", Select("robot-add o 3 30 height=176 link=300,300,34 extendofs=84", "o").Last());
+        }
+
+        [Fact]
+        public void InverseAndForwardKinematicsOfTheCurrentRobot()
+        {
+            Select("robot-add c 1 4 toolofs=10,5,3", "c");
+            Assert.Equal(new[] { "axes 90 45 23", "pose 100 50 20 0 0 0" }, studio.Run("robot-ik 100 50 20", "robot-fk 90 45 23"));
+            Select("robot-add s 2 1 link=200,150,0", "s");
+            Assert.Equal("error out_range", studio.Run("robot-ik 1000 0 0").Single());
+        }
+
+        [Fact]
+        public void CheckRefusesANearlyStraightElbow()
+        {
+            Select("robot-add o 3 30 height=176 link=300,300,34 extendofs=84", "o");
+            Assert.Equal(new[] { "no_error", "singularity_region" }, studio.Run("robot-check 20 10 30 40", "robot-check 20 100 20 40"));
+        }
+
+        [Fact]
+        public void ToolMoveShiftsThePoseAndSolvesIt()
+        {
+            Select("robot-add c 1 4", "c");
+            Assert.Equal("pose 100 50 10 0 0 0 axes 100 50 10", studio.Run("robot-tool tz 10 100 50 20").Single());
+        }
+
+        [Fact]
+        public void HandSystemOnlyWhereSupported()
+        {
+            Select("robot-add s 2 1 link=200,150,0", "s");
+            Assert.Equal(new[] { "hand system Right", "hand system changed to Right", "hand system changed to Left" },
+                studio.Run("robot-hand get 10 -20 30", "robot-hand set right", "robot-hand set right", "robot-hand reverse"));
+            Select("robot-add c 1 4", "c");
+            Assert.StartsWith("error: c has no hand system", studio.Run("robot-hand reverse").Single());
+        }
+
+        [Fact]
+        public void ToolRotationOnSixAxisRobots()
+        {
+            Select("robot-add six 3 11 height=300 link=250,250,100", "six");
+            Assert.StartsWith("pose 53.58 443.139 450.06 ", studio.Run("robot-rotate rz 10 53.58 443.139 450.06 31.327 38.934 37.034").Single());
+            Select("robot-add c 1 4", "c");
+            Assert.StartsWith("error: c has no tool rotation", studio.Run("robot-rotate rz 10 0 0 0 0 0 0").Single());
+        }
+    }
+}
