@@ -15,6 +15,11 @@ namespace WaveViewer.Domain
 
         public event Action InvertedChanged;
         public event Action VisibleChanged;
+        /// <summary>
+        /// Raised when where a value lies on the grid changes: a move, an inversion, a new scale
+        /// or offset.
+        /// </summary>
+        public event Action PlaceChanged;
 
         public ChannelModel(string key, string channelName, VerticalLocationModel location, WaveModel wave,
             ChannelType type, ColorPalette palette, int layerId, string externalConnectionKey) : base(location, layerId)
@@ -25,6 +30,7 @@ namespace WaveViewer.Domain
             this.Type = type;
             this.palette = palette;
             this.ExternalConnectionKey = externalConnectionKey;
+            location.DivsChanged += previous => PlaceChanged?.Invoke();
         }
 
         public string Key { get; }
@@ -47,6 +53,7 @@ namespace WaveViewer.Domain
         {
             Inverted = inverted;
             InvertedChanged?.Invoke();
+            PlaceChanged?.Invoke();
         }
 
         public void ToggleVisible() => ChangeVisibled(Visible == false);
@@ -74,8 +81,16 @@ namespace WaveViewer.Domain
             wave.UpdateSignalName(name);
             wave.UpdateSignalUnit(unit);
         }
-        public void ChangeOffset(decimal offset) => wave.UpdateOffset(offset);
-        public void UpdateScale(decimal scale) => wave.UpdateScale(scale);
+        public void ChangeOffset(decimal offset)
+        {
+            wave.UpdateOffset(offset);
+            PlaceChanged?.Invoke();
+        }
+        public void UpdateScale(decimal scale)
+        {
+            wave.UpdateScale(scale);
+            PlaceChanged?.Invoke();
+        }
         public void ClearWaveData() => wave.ClearWaveData();
         public void UpdateWaveData(decimal[] values, decimal[] times)
         {

@@ -32,9 +32,14 @@ namespace WaveViewer.Domain
         public bool TriggerLevelVisible => Channel != null && Channel.Visible;
         public string PositionTimeText => positionLocation == null ? "" : timeScale.ConvertToText(timeScale.ConvertToTime(positionLocation.Divs));
 
+        /// <summary>
+        /// The level keeps its value, so its pointer follows the new channel and its later moves.
+        /// </summary>
         public void ChangeChannel(ChannelModel channel)
         {
+            if (Channel != null) { Channel.PlaceChanged -= PlaceLevel; }
             Channel = channel;
+            Channel.PlaceChanged += PlaceLevel;
             PlaceLevel();
         }
 
