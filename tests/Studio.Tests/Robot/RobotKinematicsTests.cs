@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Robot.RobotInfo.Domain;
 using Robot.RobotInfo.Interface;
 using Xunit;
@@ -17,6 +19,16 @@ namespace Studio.Tests.Robot
             var service = new RegisterdRobotService();
             service.AddRobotData(main, sub, "r", () => height, () => link, () => linkOfs, () => new float[3], () => new[] { extend }, () => tool, () => 0f, () => (0f, 0f, 0f));
             return service.GetData("r");
+        }
+
+        [Fact]
+        public void EveryShippedTypeBuildsARobot()
+        {
+            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "robotinfo.xml"));
+            var missing = doc.Descendants("robot")
+                .Select(r => (main: (int)r.Parent.Attribute("maintype"), sub: (int)r.Attribute("subtype")))
+                .Where(t => Build(t.main, t.sub, 0f, new float[3], new float[3], new float[3]) == null);
+            Assert.Empty(missing);
         }
 
         [Theory]
