@@ -79,17 +79,6 @@ namespace Simulation.Domain
                 return false;
             }
 
-            // 現在位置と空間移動を考慮した目標位置を作る
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
-            // In relative mode the already-masked values are offsets, so masked components add
-            // zero.
             if (isAbsolute == false)
             {
                 targetPos = new Position(
@@ -103,6 +92,16 @@ namespace Simulation.Domain
                 currentPos.E2 + targetPos.E2
                 );
             }
+
+            // 現在位置と空間移動を考慮した目標位置を作る
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
             var aryResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
             targetPos.AxisVal = aryResult.Axis;
             if(aryResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Robot.Common;
 using Robot.RobotInfo.Interface;
 
 namespace Simulation.Domain
@@ -90,7 +89,7 @@ namespace Simulation.Domain
             }
 
             var errorCode = robot.CheckIsPossibleInterpolationOperation(currentPos.AxisVal);
-            if (errorCode != Robot.RobotInfo.Interface.RobotError.Success)
+            if (errorCode != Robot.RobotInfo.Interface.RobotError.no_error)
             {
                 this.NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), errorCode));
                 return false;
@@ -279,18 +278,6 @@ namespace Simulation.Domain
                 return true;
             }
 
-            // Disabled axes and unused end effectors keep their current values. This happens
-            // before the relative offset is added, so in relative mode those axes end up at twice
-            // their current value.
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
-
             if(isAbsolute == false)
             {
                 targetPos = new Position(
@@ -305,9 +292,19 @@ namespace Simulation.Domain
                 );
             }
 
-            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz);
+            // Disabled axes and unused end effectors keep their current values, also in relative mode.
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
+
+            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
             targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.Success)
+            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
             {
                 this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
                 return false;
@@ -380,15 +377,6 @@ namespace Simulation.Domain
         {
             this.startPos = currentPos;
 
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
-
             (float X, float Y) viaPosition = viaPoint;
 
             if (isAbsolute == false)
@@ -407,9 +395,18 @@ namespace Simulation.Domain
                 viaPosition = (startPos.X + viaPoint.X, startPos.Y + viaPoint.Y);
             }
 
-            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz);
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
+
+            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
             targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.Success)
+            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
             {
                 this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
                 return false;
@@ -470,15 +467,6 @@ namespace Simulation.Domain
             this.startPos = currentPos;
             float r = Math.Abs(radius);
 
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
-
             if (isAbsolute == false)
             {
                 targetPos = new Position(
@@ -493,11 +481,20 @@ namespace Simulation.Domain
                 );
             }
 
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
+
             Position circularCenterPos;
 
-            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz);
+            var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
             targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.Success)
+            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
             {
                 this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
                 return false;
@@ -597,9 +594,9 @@ namespace Simulation.Domain
             // Z follows the arc fraction, so height rises linearly with the arc, which makes the
             // path helical.
             var z = startPos.Z + ((totalHeight * circularDistance) / this.circularDistance);
-            var nextAxisPosResult = robot.GetAxisValue(relativeCircularPos.X, relativeCircularPos.Y, z, rx, ry, rz);
+            var nextAxisPosResult = robot.GetAxisValue(relativeCircularPos.X, relativeCircularPos.Y, z, rx, ry, rz, true);
 
-            if (nextAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.Success)
+            if (nextAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
             {
                 this.NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), nextAxisPosResult.Error));
                 return null;

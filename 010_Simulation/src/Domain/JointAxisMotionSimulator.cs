@@ -50,7 +50,7 @@ namespace Simulation.Domain {
             //0始まりのterget軸番号を保存
             this.targetIndex = targetAxisNum - 1;
             this.startAxisPositions = startPos.AxisVal;
-            if(startAxisPositions.Length < targetIndex)
+            if(startAxisPositions.Length <= targetIndex)
             {
                 return true;
             }

@@ -1,5 +1,4 @@
 using System;
-using Robot.Common;
 using Robot.RobotInfo.Interface;
 
 namespace Simulation.Domain

@@ -70,7 +70,7 @@ namespace Simulation.Domain
             // Checked against the current joint values before any state is stored, so a rejected
             // start leaves the previous move's fields untouched.
             RobotError checkResult = robot.CheckIsPossibleInterpolationOperation(currentPos.AxisVal);
-            if (checkResult != RobotError.NoError)
+            if (checkResult != RobotError.no_error)
             {
                 NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), checkResult));
                 return false;
@@ -80,18 +80,6 @@ namespace Simulation.Domain
             startPos = currentPos;
             prePos = startPos;
             positioningEnd = false;
-
-            // Inactive axes keep the current value, so a relative move adds zero on them and an
-            // absolute move cannot drive them.
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            // E1 moves only with one or more end effectors and E2 only with two or more.
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
 
             if (!isAbsolute) //상대좌표인 경우
             {
@@ -105,11 +93,23 @@ namespace Simulation.Domain
                         currentPos.Rz + targetPos.Rz,
                         currentPos.E2 + targetPos.E2);
             }
+
+            // Inactive axes keep the current value, so neither a relative nor an absolute move
+            // drives them.
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            // E1 moves only with one or more end effectors and E2 only with two or more.
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
             // Joint values for the target are solved before the equality check, so an unreachable
             // target is reported even if it equals the current pose.
             var result = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
             targetPos.AxisVal = result.pos;
-            if (result.error != RobotError.NoError)
+            if (result.error != RobotError.no_error)
             {
                 NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
                 return false;
@@ -260,7 +260,7 @@ namespace Simulation.Domain
             float nextRz = (rDistance == 0) ? targetPos.Rz : startPos.Rz + rzDistance * rNextDistance / rDistance;
 
             var result = robot.GetAxisValue(nextX, nextY, nextZ, nextRx, nextRy, nextRz, true);
-            if (result.Item2 != RobotError.NoError)
+            if (result.Item2 != RobotError.no_error)
             {
                 NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), result.Item2));
                 return null;

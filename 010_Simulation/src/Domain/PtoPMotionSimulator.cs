@@ -63,16 +63,6 @@ namespace Simulation.Domain
             this.elapsedTime = 0;
             positioningEnd = false;
 
-            //타겟 위치에 해당하는 축의 상태
-            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
-            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
-            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
-            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
-            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
-            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
-            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
-            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
-
             //상대좌표
             if (!isAbsolute)
             {
@@ -87,9 +77,19 @@ namespace Simulation.Domain
                         currentPos.E2 + targetPos.E2);
             }
 
+            //타겟 위치에 해당하는 축의 상태
+            targetPos.X = robotInfo.IsActiveX ? targetPos.X : currentPos.X;
+            targetPos.Y = robotInfo.IsActiveY ? targetPos.Y : currentPos.Y;
+            targetPos.Z = robotInfo.IsActiveZ ? targetPos.Z : currentPos.Z;
+            targetPos.Rx = robotInfo.IsActiveRx ? targetPos.Rx : currentPos.Rx;
+            targetPos.Ry = robotInfo.IsActiveRy ? targetPos.Ry : currentPos.Ry;
+            targetPos.Rz = robotInfo.IsActiveRz ? targetPos.Rz : currentPos.Rz;
+            targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
+            targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
+
             //축값을 구한다.
             var result = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            if (result.error != RobotError.NoError)
+            if (result.error != RobotError.no_error)
             {
                 NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
                 return false;
@@ -98,7 +98,7 @@ namespace Simulation.Domain
             Array.Copy(result.pos, targetAxisValues, result.pos.Length);
             targetAxisValues[6] = targetPos.E1;
             targetAxisValues[7] = targetPos.E2;
-            if (result.error != RobotError.NoError)
+            if (result.error != RobotError.no_error)
             {
                 NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
                 return false;
@@ -254,7 +254,7 @@ namespace Simulation.Domain
 
             //다음 축값으로 현재위치를 계산한다.
             var nextPosResult = robot.GetEndPositionValue(nextAxisPositions.ToArray());
-            if (nextPosResult.Item2 != RobotError.NoError)
+            if (nextPosResult.Item2 != RobotError.no_error)
             {
                 NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), nextPosResult.Item2));
                 return null;

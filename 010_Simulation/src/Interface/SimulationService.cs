@@ -178,7 +178,7 @@ namespace Simulation.Interface
             // Pallets 1 to 6 always exist. ChangePalletParameter accepts only this range.
             for (int i = 1; i <= 6; i++)
             {
-                palletTable.Add(i, new Pallet(palletNum: i));
+                palletTable.Add(i, new Pallet(num: i));
             }
         }
 
