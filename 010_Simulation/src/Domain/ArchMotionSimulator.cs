@@ -103,10 +103,10 @@ namespace Simulation.Domain
             targetPos.E1 = endeffectorNum > 0 ? targetPos.E1 : currentPos.E1;
             targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
             var aryResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            targetPos.AxisVal = aryResult.Axis;
-            if(aryResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            targetPos.AxisVal = aryResult.Item1;
+            if(aryResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)aryResult.Error));
+                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)aryResult.Item2));
                 return false;
             }
 
@@ -450,13 +450,13 @@ namespace Simulation.Domain
             float newRYValue = startPos.Ry + ryNextPosition;
             float newRZValue = startPos.Rz + rzNextPosition;
             var axisResult = robot.GetAxisValue(nextPos.X, nextPos.Y, nextPos.Z, newRXValue, newRYValue, newRZValue, true);
-            if(axisResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            if(axisResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)axisResult.Error));
+                NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)axisResult.Item2));
                 return null;
             }
 
-            var targetAxisPositions = axisResult.Axis;
+            var targetAxisPositions = axisResult.Item1;
 
             Position returnPos = new Position(nextPos.X, nextPos.Y, nextPos.Z, newE1, newRXValue, newRYValue, newRZValue, newE2, targetAxisPositions);
             currentArchDistance = arcNextPosition;

@@ -303,10 +303,10 @@ namespace Simulation.Domain
             targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
 
             var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            targetPos.AxisVal = absTargetAxisPosResult.Item1;
+            if (absTargetAxisPosResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
+                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Item2));
                 return false;
             }
 
@@ -405,10 +405,10 @@ namespace Simulation.Domain
             targetPos.E2 = endeffectorNum > 1 ? targetPos.E2 : currentPos.E2;
 
             var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            targetPos.AxisVal = absTargetAxisPosResult.Item1;
+            if (absTargetAxisPosResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
+                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Item2));
                 return false;
             }
 
@@ -493,10 +493,10 @@ namespace Simulation.Domain
             Position circularCenterPos;
 
             var absTargetAxisPosResult = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            targetPos.AxisVal = absTargetAxisPosResult.Position;
-            if (absTargetAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            targetPos.AxisVal = absTargetAxisPosResult.Item1;
+            if (absTargetAxisPosResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Error));
+                this.NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), absTargetAxisPosResult.Item2));
                 return false;
             }
 
@@ -596,14 +596,14 @@ namespace Simulation.Domain
             var z = startPos.Z + ((totalHeight * circularDistance) / this.circularDistance);
             var nextAxisPosResult = robot.GetAxisValue(relativeCircularPos.X, relativeCircularPos.Y, z, rx, ry, rz, true);
 
-            if (nextAxisPosResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+            if (nextAxisPosResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
             {
-                this.NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), nextAxisPosResult.Error));
+                this.NotifyOperationError((OperationError)Enum.ToObject(typeof(OperationError), nextAxisPosResult.Item2));
                 return null;
             }
 
             // 절대 위치 좌표 반환
-            return new Position(relativeCircularPos.X, relativeCircularPos.Y, z, e1, rx, ry, rz, e2, nextAxisPosResult.Position);
+            return new Position(relativeCircularPos.X, relativeCircularPos.Y, z, e1, rx, ry, rz, e2, nextAxisPosResult.Item1);
         }
 
         /// <summary>

@@ -120,15 +120,15 @@ namespace Simulation.Domain {
                 // The tool pose comes from forward kinematics of the joint values; E1 and E2 are
                 // held at their start values.
                 var endeffectorResult = mechanismInfo.GetEndPositionValue(nextAxisPositions);
-                if(endeffectorResult.Error != Robot.RobotInfo.Interface.RobotError.no_error)
+                if(endeffectorResult.Item2 != Robot.RobotInfo.Interface.RobotError.no_error)
                 {
-                    NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)endeffectorResult.Error));
+                    NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), (int)endeffectorResult.Item2));
                     RequestStop?.Invoke();
                     return;
                 }
-                var pos = endeffectorResult.Endeffector;
+                var pos = endeffectorResult.Item1;
 
-                var nextPos = new Position(pos.X, pos.Y, pos.Z, startPos.E1, pos.Rx, pos.Ry, pos.Rz, startPos.E2, nextAxisPositions);
+                var nextPos = new Position(pos.Item1, pos.Item2, pos.Item3, startPos.E1, pos.Item4, pos.Item5, pos.Item6, startPos.E2, nextAxisPositions);
 
                 SendPosition.Invoke(nextPos);
 

@@ -108,10 +108,10 @@ namespace Simulation.Domain
             // Joint values for the target are solved before the equality check, so an unreachable
             // target is reported even if it equals the current pose.
             var result = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            targetPos.AxisVal = result.pos;
-            if (result.error != RobotError.no_error)
+            targetPos.AxisVal = result.Item1;
+            if (result.Item2 != RobotError.no_error)
             {
-                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
+                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.Item2));
                 return false;
             }
 

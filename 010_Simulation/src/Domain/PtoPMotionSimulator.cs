@@ -89,18 +89,18 @@ namespace Simulation.Domain
 
             //축값을 구한다.
             var result = robot.GetAxisValue(targetPos.X, targetPos.Y, targetPos.Z, targetPos.Rx, targetPos.Ry, targetPos.Rz, true);
-            if (result.error != RobotError.no_error)
+            if (result.Item2 != RobotError.no_error)
             {
-                NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
+                NotifyOperationError.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.Item2));
                 return false;
             }
             float[] targetAxisValues = new float[8];
-            Array.Copy(result.pos, targetAxisValues, result.pos.Length);
+            Array.Copy(result.Item1, targetAxisValues, result.Item1.Length);
             targetAxisValues[6] = targetPos.E1;
             targetAxisValues[7] = targetPos.E2;
-            if (result.error != RobotError.no_error)
+            if (result.Item2 != RobotError.no_error)
             {
-                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.error));
+                NotifyOperationError?.Invoke((OperationError)Enum.ToObject(typeof(OperationError), result.Item2));
                 return false;
             }
 
