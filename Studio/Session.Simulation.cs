@@ -102,7 +102,7 @@ namespace Studio
             Add("sim-error", "[reset]", a =>
             {
                 if (a.Length > 0 && a[0] == "reset") simulation.ResetOperationError();
-                Out.WriteLine($"operation error: {simulation.LastOperationError}");
+                Out.WriteLine($"last operation error: {simulation.LastOperationError}");
             });
             Add("sim-test-speed", "<limit>", a => { simulation.SetTestModeLimitSpd(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Out.WriteLine($"test-mode speed limit {simulation.TestModeLimitSpd}"); });
             Add("sim-tool-offset", "", a => { simulation.UpdateToolOffset(); Out.WriteLine(PoseText(position)); });
@@ -136,6 +136,7 @@ namespace Studio
         private void SetSimPosition(Position pos)
         {
             position = pos;
+            positionRobot = CurrentRobot();
             graphic.SendData(pos.X, pos.Y, pos.Z, pos.E1, pos.E2, pos.Rx, pos.Ry, pos.Rz, pos.AxisVal, null, null, 0);
         }
 
