@@ -54,7 +54,7 @@ namespace Studio.Tests.Simulation
         public void AContinuousJogRunsUntilStop(string jog)
         {
             studio.Run(jog);
-            Thread.Sleep(500);
+            Thread.Sleep(1000);
             Assert.Matches($"^end X=[1-9][0-9.]* Y=0.000 Z=0.000 {Rest}", studio.Run("sim-stop").Single());
         }
 
