@@ -117,8 +117,8 @@ namespace Studio
         private static string Setting(string key, string fallback) => ConfigurationManager.AppSettings[key] ?? fallback;
 
         /// <summary>
-        /// The current pose; a newly selected robot starts at its initial joint positions.
-        /// A copy, since the simulator changes what it gets.
+        /// The current pose; a newly selected robot starts at its initial joint positions (padded
+        /// to six, as the robots index them). A copy, since the simulator changes what it gets.
         /// </summary>
         private Position GetSimPosition()
         {
@@ -126,7 +126,8 @@ namespace Studio
             if (position == null || robot != positionRobot)
             {
                 positionRobot = robot;
-                var joints = CurrentRobotInfo()?.AxisInitialPositionList.ToArray() ?? new float[6];
+                var initial = CurrentRobotInfo()?.AxisInitialPositionList ?? new float[0];
+                var joints = initial.Concat(new float[6]).Take(Math.Max(6, initial.Count())).ToArray();
                 var (x, y, z, rx, ry, rz) = robot?.GetEndPositionValue(joints).Item1 ?? default;
                 position = new Position(x, y, z, 0, rx, ry, rz, 0, joints);
             }
