@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace WaveViewer.Domain
 {
     /// <summary>
-    /// デジタル信号用補間器: a digital level holds until the next sample, so each sample gets a
+    /// Interpolator for digital signals: a digital level holds until the next sample, so each sample gets a
     /// point at its time with the previous level before it, drawing steps.
     /// </summary>
     internal class DigitalWaveInterpolator : IWaveInterpolator
