@@ -43,6 +43,7 @@ namespace Studio
             {
                 var values = args.Select(arg => arg.Split('=')).ToDictionary(pair => pair[0], pair => pair[1].Split(',').Select(int.Parse).ToArray());
                 waveDataBase.BeginSave();
+                traceDataBase.BeginSave();
                 foreach (var pair in values.Where(pair => pair.Key != "time")) waveDataBase.AddRangeWaveEncodedData(pair.Key, pair.Value);
                 if (values.TryGetValue("time", out var times)) traceDataBase.AddRangeTimeDatas(times);
                 waveDataBase.EndSave();

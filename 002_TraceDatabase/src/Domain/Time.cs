@@ -22,13 +22,18 @@ namespace TraceDatabase.Domain
 
       private Queue<decimal[]> envelope;
 
+      public void BeginSave()
+      {
+         innerDataQueue.Clear();
+      }
+
       public void SaveEncodedValue(int value)
       {
          innerDataQueue.Enqueue(value);
       }
 
       /// <summary>
-      /// Every time value saved so far, in the order saved.
+      /// The time values of the pass, in the order saved.
       /// </summary>
       public decimal[] GetDatas()
       {

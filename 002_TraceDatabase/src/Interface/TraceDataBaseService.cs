@@ -129,6 +129,7 @@ namespace TraceDatabase.Interface
          {
             ch.BeginSave();
          }
+         time.BeginSave();
       }
 
       public void AddWaveData(string channelKey, int val)

@@ -21,12 +21,12 @@ namespace Studio.Tests.Wave
         [Fact]
         public void StoredCountsReadBackDecodedWithTheirTimesAndEnvelope()
         {
-            studio.Run("wave-store ch1=10,30 time=0,1", "wave-store ch1=20,5");
+            studio.Run("wave-store ch1=10,30 time=0,1", "wave-store ch1=20,5 time=1,2");
             var lines = studio.Run("wave-data ch1");
             Assert.Equal("ch1 Current [%]: 2.0 0.5", lines[0]);
             Assert.Equal("time [ms]: 0 1", lines[1]);
             Assert.Equal("envelope lower: 1.0 0.5 upper: 2.0 3.0", lines[2]);
-            Assert.Equal("trace time: 0 1", lines[3]);
+            Assert.Equal("trace time: 1 2", lines[3]);
         }
 
         [Fact]
