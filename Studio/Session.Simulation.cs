@@ -105,12 +105,12 @@ namespace Studio
                 Out.WriteLine($"last operation error: {simulation.LastOperationError}");
             });
             Add("sim-test-speed", "<limit>", a => { simulation.SetTestModeLimitSpd(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Out.WriteLine($"test-mode speed limit {simulation.TestModeLimitSpd}"); });
-            Add("sim-tool-offset", "", a => { simulation.UpdateToolOffset(); Out.WriteLine(PoseText(position)); });
+            Add("sim-tool-offset", "", a => { simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); });
             Add("sim-user-offset", "<base x,y,z,rx,ry,rz> <offset x,y,z>", a =>
             {
                 var offset = Pose(a[1]);
                 simulation.UpdateUserOffset(Pose(a[0]), new[] { offset.X, offset.Y, offset.Z });
-                Out.WriteLine(PoseText(position));
+                Out.WriteLine(PoseText(simulation.CurrentRobotPositon));
             });
         }
 
@@ -161,8 +161,8 @@ namespace Studio
         private void Moved(bool started)
         {
             if (!started) Out.WriteLine($"rejected: {simulation.LastOperationError}");
-            else if (simulation.CalcOperationTimeMode) Out.WriteLine($"end {PoseText(position)} time {simulation.CalculatedTimeSec} s");
-            else moveEnd = simulation.WaitPositioningEnd().ContinueWith(t => Out.WriteLine($"end {PoseText(position)}"));
+            else if (simulation.CalcOperationTimeMode) Out.WriteLine($"end {PoseText(simulation.CurrentRobotPositon)} time {simulation.CalculatedTimeSec} s");
+            else moveEnd = simulation.WaitPositioningEnd().ContinueWith(t => Out.WriteLine($"end {PoseText(simulation.CurrentRobotPositon)}"));
         }
 
         private static string PoseText(Position p) => FormattableString.Invariant(

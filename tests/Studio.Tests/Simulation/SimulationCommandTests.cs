@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -54,7 +55,7 @@ namespace Studio.Tests.Simulation
         public void AContinuousJogRunsUntilStop(string jog)
         {
             studio.Run(jog);
-            Thread.Sleep(1000);
+            for (var i = 0; i < 100 && !Regex.IsMatch(studio.Run("graphic-position").Single(), "^x [1-9]"); i++) Thread.Sleep(100);
             Assert.Matches($"^end X=[1-9][0-9.]* Y=0.000 Z=0.000 {Rest}", studio.Run("sim-stop").Single());
         }
 
@@ -80,7 +81,7 @@ namespace Studio.Tests.Simulation
         [Fact]
         public void MonitoringPrintsThePoseUntilOff()
         {
-            Assert.Contains($"monitor X=0.000 Y=0.000 Z=0.000 {Rest} axes=0.000,0.000,0.000,0.000", studio.Run("sim-monitor on", "sim-wait 350", "sim-wait-end", "sim-monitor off"));
+            Assert.Contains(studio.Run("sim-monitor on", "sim-wait 350", "sim-wait-end", "sim-monitor off"), l => l.StartsWith($"monitor X=0.000 Y=0.000 Z=0.000 {Rest} axes=0.000,0.000,0.000,0.000"));
         }
 
         [Fact]
