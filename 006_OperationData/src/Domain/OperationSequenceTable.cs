@@ -716,12 +716,6 @@ namespace OperationData.Domain
 
         AckNack RaiseChanged(bool isNotifyOpdrationDataChangedToUndoRedo = true)
         {
-            if (isNotifyOpdrationDataChangedToUndoRedo)
-            {
-                // Undo/redo receives the whole table as a clone before addons and the controller
-                // run, so it records the change even if they refuse it.
-                this.OperationDataChanged?.Invoke(this.DataTable);
-            }
             if (changedTempolaryQueue.Count > 0)
             {
                 //アドオン機能に変更コマンドを通知
@@ -730,6 +724,15 @@ namespace OperationData.Domain
                 {
                     return retAdd;
                 }
+            }
+            if (isNotifyOpdrationDataChangedToUndoRedo)
+            {
+                // Undo/redo receives the whole table as a clone after the addons, so it records
+                // the values they set.
+                this.OperationDataChanged?.Invoke(this.DataTable);
+            }
+            if (changedTempolaryQueue.Count > 0)
+            {
                 //さらにエンジンに変更コマンドを通知
                 var ret = this.OperationDataUpdated?.Invoke(this.changedTempolaryQueue.ToArray()) ?? new AckNack();
                 this.changedTempolaryQueue.Clear();

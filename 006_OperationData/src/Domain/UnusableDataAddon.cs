@@ -35,8 +35,8 @@ namespace OperationData.Domain
             //キー毎に使用不可状態を決定する
             foreach (OperationData param in table.Enumerate())
             {
-                // Only settings whose data index had its source key changed are reevaluated.
-                if (!FirstDataIndex.ContainsKey(param.Index)) { continue; }
+                // Only the listed keys, in steps whose source key changed, are reevaluated.
+                if (!FirstDataIndex.ContainsKey(param.Index) || !sourceValueTargetKeyTable.Values.Any(keys => keys.Contains(param.OperationDataKey))) { continue; }
 
                 OperationDataImage currentImage = param.CreateSnapShot();
                 OperateType operateType = OperateType.ProgramSet;

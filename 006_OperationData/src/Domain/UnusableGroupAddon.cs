@@ -3,8 +3,8 @@ using System.Linq;
 namespace OperationData.Domain
 {
     /// <summary>
-    /// Marks every setting in the target group unusable while the source setting equals
-    /// SourceValue, and usable otherwise.
+    /// Marks every setting in the target group of a step unusable while that step's source
+    /// setting equals SourceValue, and usable otherwise.
     /// </summary>
     internal class UnusableGroupAddon : IOperationDataAddon
     {
@@ -21,9 +21,9 @@ namespace OperationData.Domain
                               , OperationSequenceTable table)
         {
             // ベースキー以外は変更しない
-            Data val = images.FirstOrDefault(img => img.Before.OperationDataKey.Equals(SourceOperationDataKey))?.After.Data;
+            var sources = images.Where(img => img.Before.OperationDataKey.Equals(SourceOperationDataKey)).ToList();
 
-            if (val != null) {
+            if (sources.Count > 0) {
                 IEnumerable<OperationDataImage> targets
                       = table.SnapShotAll().ToList().Where(ss => ss.GroupKeys.Contains(TargetGroupKey));
                 if (targets == null) { return new AckNack(); }
@@ -31,6 +31,10 @@ namespace OperationData.Domain
                 {
                     // The source itself is skipped even when it belongs to the target group.
                     if (currentImage.OperationDataKey == SourceOperationDataKey) { continue; }
+                    // Each step follows its own source value; a step whose source is not in the batch
+                    // keeps its flags.
+                    Data val = sources.FirstOrDefault(img => img.After.DataIndex == currentImage.DataIndex)?.After.Data;
+                    if (val == null) { continue; }
 
                     OperateType operateType = OperateType.ProgramSet;
                    State    cs = currentImage.State;

@@ -17,11 +17,6 @@ namespace OperationData.Interface
         static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
         static readonly ClassCode classCode = ClassCode.OperationDataService;
 
-        private enum ErrorList
-        {
-            CHANGEOPERATIONDATA_DATA_NOT_FOUND
-        }
-
         readonly List<IOperationDataAddon> addons = new List<IOperationDataAddon>();
         readonly UndoRedoTable undoRedoTable;
         readonly List<Action<IEnumerable<(int dataIndex, string key)>>> changedObservers = new List<Action<IEnumerable<(int dataIndex, string key)>>>();
@@ -95,7 +90,7 @@ namespace OperationData.Interface
 
         /// <summary>
         /// Sets new values in one step as an edit: the addons run on the batch and it becomes one
-        /// undo step. An unknown key rejects the whole batch before anything changes.
+        /// undo step. An unknown step or key is left to the sequence, which reports it.
         /// </summary>
         public AckNack ChangeOperationData(int dataIndex, IDictionary<string, Data> values)
         {
@@ -105,7 +100,8 @@ namespace OperationData.Interface
                 var data = this.Sequence.Get(dataIndex, value.Key);
                 if (data == null)
                 {
-                    return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.CHANGEOPERATIONDATA_DATA_NOT_FOUND, optionText: value.Key));
+                    images.Add(new OperationDataImage(dataIndex, value.Key, value.Value, null, null, null));
+                    continue;
                 }
 
                 var now = data.CreateSnapShot();

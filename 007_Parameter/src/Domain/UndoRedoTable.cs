@@ -120,7 +120,9 @@ namespace Parameter.Domain
             // Detached for the same reason as in Redo, so the restored Before images are not
             // recorded as a new edit.
             this.DetatchMakeCommand();       
-            var images = cmd.Before;
+            // Last to first, so a key changed twice in one command (an edit, then a rule) ends at
+            // its first before image.
+            var images = cmd.Before.Reverse();
 
             this.parameterTable.ChangeParameter(OperateType.Undo, images);
             this.AttatchMakeCommand();

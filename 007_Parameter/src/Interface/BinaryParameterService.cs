@@ -15,11 +15,6 @@ namespace Parameter.Interface
         static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
         static readonly ClassCode classCode = ClassCode.BinaryParameterService;
 
-        private enum ErrorList
-        {
-            CHANGEPARAMETER_PARAMETER_NOT_FOUND
-        }
-
         readonly List<IParameterAddon> addons = new List<IParameterAddon>();
         readonly UndoRedoTable undoRedoTable;
 
@@ -47,7 +42,7 @@ namespace Parameter.Interface
 
         /// <summary>
         /// Sets new values as an edit: the addons run on the batch and it becomes one undo step.
-        /// An unknown key rejects the whole batch before anything changes.
+        /// An unknown key is left to the table, which reports it and applies the rest.
         /// </summary>
         public AckNack ChangeParameter(IDictionary<string, Data> values)
         {
@@ -57,7 +52,8 @@ namespace Parameter.Interface
                 var parameter = this.Table.Get(value.Key);
                 if (parameter == null)
                 {
-                    return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.CHANGEPARAMETER_PARAMETER_NOT_FOUND, optionText: value.Key));
+                    images.Add(new ParameterImage(value.Key, value.Value, null, null, null));
+                    continue;
                 }
 
                 var now = parameter.CreateSnapShot();

@@ -17,16 +17,18 @@ namespace Parameter.Interface
 
         public Type Type => typeof(SingleBinding);
 
+        protected virtual string TargetAttributeName => "objectkey";
+
         public IBinding ConvertToBinding(XElement element)
         {
             if (element.Name.LocalName.Equals(this.ElementName) == false) { throw new ArgumentException(); }
 
-            return new SingleBinding(element.Attribute("parameterkey").Value, element.Attribute("objectkey").Value);
+            return new SingleBinding(element.Attribute("parameterkey").Value, element.Attribute(this.TargetAttributeName).Value);
         }
 
         public XElement ConvertToElement(IBinding binding)
         {
-            return new XElement(this.ElementName, new XAttribute("parameterkey", binding.ParameterKey), new XAttribute("objectkey", binding.TargetKeys.Single()));
+            return new XElement(this.ElementName, new XAttribute("parameterkey", binding.ParameterKey), new XAttribute(this.TargetAttributeName, binding.TargetKeys.Single()));
         }
     }
 }

@@ -69,17 +69,34 @@ namespace Studio.Tests.OperationData
         }
 
         [Fact]
-        public void UndoKeepsTheStatesOfTheStepsItRestores()
+        public void UndoKeepsTheStatesAndRuleValuesOfTheStepsItRestores()
         {
             programs.SetCurrentProgram(1);
             service.AddStep();
             Set(0, "D04", 1);
+            Set(0, "D01", 2);
             Set(0, "D03", 5);
             service.Undo();
             service.TryGetState(0, "D04", out var state);
             Assert.True(state.IsEdited);
             service.TryGetState(0, "D05", out state);
             Assert.True(state.IsUnusable);
+            service.TryGetValue(0, "D02", out var value);
+            Assert.Equal(100, value.ToInt32());
+        }
+
+        [Fact]
+        public void UnusableRulesFlagOnlyTheirOwnStepsAndKeys()
+        {
+            programs.SetCurrentProgram(1);
+            service.AddStep();
+            service.AddStep();
+            Set(0, "D01", 3);
+            Set(0, "D04", 1);
+            service.TryGetState(0, "D02", out var state);
+            Assert.True(state.IsUnusable);
+            service.TryGetState(1, "D02", out state);
+            Assert.False(state.IsUnusable);
         }
 
         [Fact]

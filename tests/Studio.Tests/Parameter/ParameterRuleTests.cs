@@ -92,11 +92,11 @@ namespace Studio.Tests.Parameter
         }
 
         [Fact]
-        public void UnknownKeyRejectsTheEdit()
+        public void UnknownKeyIsReportedAndTheRestApplied()
         {
             Assert.False(Set(("P001", 1), ("NONE", 1)).Success);
-            Assert.Equal(100, Value("P001"));
-            Assert.Empty(changed);
+            Assert.Equal(1, Value("P001"));
+            Assert.Equal(new[] { "P001" }, changed);
         }
 
         [Fact]
@@ -109,6 +109,11 @@ namespace Studio.Tests.Parameter
             Assert.True(service.Redo().Success);
             Assert.Equal(7, Value("P021"));
             Assert.False(service.Redo().Success);
+
+            Set(("P001", 10), ("P030", 1));
+            service.Undo();
+            Assert.Equal(100, Value("P001"));
+            Assert.False(Unusable("P001"));
         }
 
         [Fact]
