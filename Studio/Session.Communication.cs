@@ -14,10 +14,11 @@ namespace Studio
     public partial class Session
     {
         private Pclink2CommunicationService link;
+        private CommunicationTracer tracer;
 
         partial void StartCommunication()
         {
-            link = new Pclink2CommunicationService(new CommunicationTracer(Out));
+            link = new Pclink2CommunicationService(tracer = new CommunicationTracer(Out));
             link.OnError += e => Out.WriteLine($"link error: {Describe(e)}");
             link.IsRunningChanged += () =>
             {
@@ -79,13 +80,20 @@ namespace Studio
             });
             Add("link-pace", "<high|safe> <on|off>", args =>
             {
-                var on = args[1] == "on" ? true : args[1] == "off" ? false : throw new FormatException($"on or off, not {args[1]}");
+                var on = IsOn(args[1]);
                 if (args[0] == "high") { if (on) link.EnableHighSpeedMode(); else link.DisableHighSpeedMode(); }
                 else if (args[0] == "safe") { if (on) link.EnableSafeDriveMode(); else link.DisableSafeDriveMode(); }
                 else throw new FormatException($"high or safe, not {args[0]}");
                 Out.WriteLine($"{args[0]} pacing {args[1]}");
             });
+            Add("link-trace", "<on|off>", args =>
+            {
+                tracer.IsOn = IsOn(args[0]);
+                Out.WriteLine($"tracing {args[0]}");
+            });
         }
+
+        private static bool IsOn(string word) => word == "on" ? true : word == "off" ? false : throw new FormatException($"on or off, not {word}");
 
         private static bool IsNv(string[] args) => args[0] == "nv" ? true : args[0] == "vol" ? false : throw new FormatException($"nv or vol, not {args[0]}");
 
@@ -95,7 +103,7 @@ namespace Studio
     }
 
     /// <summary>
-    /// Prints each exchange on the link: the login bytes, or the packet sent and the packet received.
+    /// Prints each exchange on the link while tracing is on: the login bytes, or the packet sent and the packet received.
     /// </summary>
     public class CommunicationTracer : ICommunicationTracer
     {
@@ -106,14 +114,18 @@ namespace Studio
             this.output = output;
         }
 
+        public bool IsOn { get; set; } = true;
+
         public void NotifySendReceive(string name, SendFrameSet frame, ResponseFrameSet responseFrameSet)
         {
+            if (!IsOn) return;
             var received = responseFrameSet == null ? "nothing" : BitConverter.ToString(responseFrameSet.GetPacket().ToByteArray());
             output.WriteLine($"trace {name}: sent {BitConverter.ToString(frame.Packet.ToByteArray())} received {received}");
         }
 
         public void NotifySendReceiveLogin(string name, byte[] login, byte[] loginResponse)
         {
+            if (!IsOn) return;
             output.WriteLine($"trace {name}: login {BitConverter.ToString(login)} received {BitConverter.ToString(loginResponse)}");
         }
     }

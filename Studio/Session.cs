@@ -78,7 +78,7 @@ namespace Studio
             {
                 found.Run(words.Skip(1).ToArray());
             }
-            catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException || ex is InvalidOperationException || ex is IOException || ex is KeyNotFoundException || ex is UnauthorizedAccessException)
+            catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException || ex is InvalidOperationException || ex is IOException || ex is KeyNotFoundException || ex is UnauthorizedAccessException || ex is OverflowException)
             {
                 Out.WriteLine($"error: {ex.Message} (usage: {words[0]} {found.Usage})");
             }

@@ -13,11 +13,13 @@ namespace Studio.Tests.Communication
     {
         private readonly Controller controller = new Controller();
         private readonly StringWriter trace = new StringWriter();
+        private readonly CommunicationTracer tracer;
         private readonly Pclink2CommunicationService link;
 
         public CommunicationTests()
         {
-            link = new Pclink2CommunicationService(new CommunicationTracer(trace));
+            tracer = new CommunicationTracer(trace);
+            link = new Pclink2CommunicationService(tracer);
             link.ChangeTarget(controller);
         }
 
@@ -34,22 +36,30 @@ namespace Studio.Tests.Communication
         [InlineData("link-connect COM9", "connect COM9: error Asm=10")]
         [InlineData("link-disconnect", "disconnected")]
         [InlineData("link-read nv 1 2 3", "read: ok")]
+        [InlineData("link-read nv 300 2", "error: ")]
         [InlineData("link-write vol 1 2=5", "write: ok")]
         [InlineData("link-poll vol 1 2", "polling ")]
         [InlineData("link-cancel 6f9619ff-8b86-d011-b42d-00c04fc964ff", "cancelled 6f9619ff")]
         [InlineData("link-wait vol 1 2 3 1 5", "wait: cancelled")]
         [InlineData("link-pace safe on", "safe pacing on")]
+        [InlineData("link-trace off", "tracing off")]
         public void CommandRunsWithoutAController(string command, string printed)
         {
             Assert.StartsWith(printed, new StudioRun().Run(command).Last());
         }
 
         [Fact]
-        public async Task TestLoginLogsInAndOut()
+        public async Task TestLoginLogsInAndOutTracedWhileTracingIsOn()
         {
             Assert.True(await link.TestLogin(controller));
             Assert.Equal(new byte[] { 0x06, 0x03 }, controller.Commands);
             Assert.Contains("trace controller: login 06 received 86", trace.ToString());
+            Assert.Contains("trace controller: sent 05-00-03-00-06 received 05-00-00-", trace.ToString());
+
+            tracer.IsOn = false;
+            trace.GetStringBuilder().Clear();
+            Assert.True(await link.TestLogin(controller));
+            Assert.Equal("", trace.ToString());
         }
 
         [Fact]

@@ -1,7 +1,11 @@
 using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Graphic.Interface;
+using Pclink2Communication.Interface;
+using Studio.Tests.Communication;
 using Xunit;
 
 namespace Studio.Tests.Graphic
@@ -59,10 +63,24 @@ namespace Studio.Tests.Graphic
             Assert.Equal("", Slot(channel, 830, 430));
         }
 
+        private T Field<T>(string name) => (T)typeof(Session).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session);
+
         [Fact]
         public void PositionCommandPrintsThePoseReadBack()
         {
-            Assert.Equal("x 0 y 0 z 0 e 0 rx 0 ry 0 rz 0 axes", Run("graphic-position"));
+            Field<GraphicService>("graphic").SendData(1.5f, -2f, 3f, 4f, 5f, 10f, 20f, -30f, new[] { 0.5f, 90f }, null, null, 0);
+            Assert.Equal("x 1.5 y -2 z 3 e 4 rx 10 ry 20 rz -30 axes 0.5 90", Run("graphic-position"));
+        }
+
+        [Fact]
+        public async Task OnlineStateFollowsTheLink()
+        {
+            var link = Field<Pclink2CommunicationService>("link");
+            link.ChangeTarget(new Controller());
+            Assert.True((await link.StartCommunicationAsync()).Success);
+            Assert.Equal(" -isonline True", Slot(channel, 420, 20));
+            await link.StopCommunication();
+            Assert.Equal(" -isonline False", Slot(channel, 420, 20));
         }
 
         [Fact]

@@ -44,11 +44,20 @@ namespace Studio.Tests.Xml
         [Fact]
         public void CacheTakesTheGivenFileByMovingIt()
         {
-            var source = NewFile(NewFolder(), "new-cache.xml", "<cache>1</cache>");
-            var printed = new StudioRun().Run($"xml-cache {source.FullName}");
-            var cache = printed.Single().Substring("cache: ".Length);
-            Assert.Equal("<cache>1</cache>", File.ReadAllText(cache));
-            Assert.False(File.Exists(source.FullName));
+            // The cache is the user's own: it is put back afterwards.
+            var cache = new XmlCacheService().CacheFile().FullName;
+            var kept = File.ReadAllText(cache);
+            try
+            {
+                var source = NewFile(NewFolder(), "new-cache.xml", "<cache>1</cache>");
+                Assert.Equal($"cache: {cache}", new StudioRun().Run($"xml-cache {source.FullName}").Single());
+                Assert.Equal("<cache>1</cache>", File.ReadAllText(cache));
+                Assert.False(File.Exists(source.FullName));
+            }
+            finally
+            {
+                File.WriteAllText(cache, kept);
+            }
         }
 
         [Fact]
