@@ -33,7 +33,7 @@ namespace Studio.Tests.Robot
         [Fact]
         public void SelectSendsTheModelToTheViewer()
         {
-            Assert.Equal("current robot o, model OVRx80K5N sent to the viewer", Select("robot-add o 3 30 height=176 link=300,300,34 extendofs=84", "o").Last());
+            Assert.Equal("current robot o, model OVRx80K5N sent to the viewer", Select("robot-add o 3 30 height=176 link=300,300,34 linkofs=84", "o").Last());
         }
 
         [Fact]
@@ -48,7 +48,7 @@ namespace Studio.Tests.Robot
         [Fact]
         public void CheckRefusesANearlyStraightElbow()
         {
-            Select("robot-add o 3 30 height=176 link=300,300,34 extendofs=84", "o");
+            Select("robot-add o 3 30 height=176 link=300,300,34 linkofs=84", "o");
             Assert.Equal(new[] { "no_error", "singularity_region" }, studio.Run("robot-check 20 10 30 40", "robot-check 20 100 20 40"));
         }
 
@@ -73,7 +73,10 @@ namespace Studio.Tests.Robot
         public void ToolRotationOnSixAxisRobots()
         {
             Select("robot-add six 3 11 height=300 link=250,250,100", "six");
-            Assert.StartsWith("pose 53.58 443.139 450.06 ", studio.Run("robot-rotate rz 10 53.58 443.139 450.06 31.327 38.934 37.034").Single());
+            // The pose of axes 10 30 60 20 45 30: turning the tool about its own z keeps the point and moves J6 only.
+            var rotated = studio.Run("robot-rotate rz 10 53.58 443.139 450.06 31.327 38.934 37.034").Single();
+            Assert.StartsWith("pose 53.58 443.139 450.06 ", rotated);
+            Assert.EndsWith(" axes 10 30 60 20 45 40", rotated);
             Select("robot-add c 1 4", "c");
             Assert.StartsWith("error: c has no tool rotation", studio.Run("robot-rotate rz 10 0 0 0 0 0 0").Single());
         }
