@@ -69,7 +69,7 @@ namespace Robot.RobotInfo.Interface
         /// </summary>
         /// <returns>축각도、エラー情報</returns>
         (float[], RobotError) GetAxisValue(float x, float y, float z,
-                                          float rx, float ry, float rz, bool isInterpolationOperation = false);
+                                          float rx, float ry, float rz, bool isInterpolationOperation);
 
         /// <summary>
         /// 関数概要:ツール座標系で指定距離分移動した際の位置を取得する

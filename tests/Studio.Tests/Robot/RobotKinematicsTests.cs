@@ -61,7 +61,7 @@ namespace Studio.Tests.Robot
             Assert.Equal(RobotError.ax_out_of_range_ax4, linearRz.GetEndPositionValue(new[] { 100f, 30f, 60f, 175f, 0, 0 }).Item2);
             var ovArm = Build(3, 30, 176f, new[] { 300f, 300f, 34f }, new float[3], new float[3]);
             Assert.Equal(RobotError.ax_out_of_range_ax3, ovArm.GetEndPositionValue(new[] { 20f, 10f, 171f, 0, 0, 0 }).Item2);
-            Assert.Equal(RobotError.out_range, ovArm.GetAxisValue(2000, 0, 0, 0, 0, 0).Item2);
+            Assert.Equal(RobotError.out_range, ovArm.GetAxisValue(2000, 0, 0, 0, 0, 0, false).Item2);
         }
 
         [Fact]
@@ -69,9 +69,9 @@ namespace Studio.Tests.Robot
         {
             var scalar = Build(2, 1, 0f, new[] { 200f, 150f, 0f }, new float[3], new float[3]);
             var hand = (IHandsystemSupportedRobot)scalar;
-            var left = scalar.GetAxisValue(200, 150, 10, 0, 0, 0).Item1;
+            var left = scalar.GetAxisValue(200, 150, 10, 0, 0, 0, false).Item1;
             hand.SetHandSystem(HandSystem.Right);
-            var right = scalar.GetAxisValue(200, 150, 10, 0, 0, 0).Item1;
+            var right = scalar.GetAxisValue(200, 150, 10, 0, 0, 0, false).Item1;
             Assert.Equal(HandSystem.Left, hand.GetHandSystem(left));
             Assert.Equal(HandSystem.Right, hand.GetHandSystem(right));
             Assert.Equal(200f, scalar.GetEndPositionValue(right).Item1.Item1, 2);
