@@ -71,7 +71,7 @@ namespace OperationData.Interface {
         #region public method
 
         /// <summary>
-        /// Replaces the selected slot with a new info holding the live data, marked saved and
+        /// Replaces the selected slot with a new info holding the live data, still selected and
         /// edited. A program must already be selected, or currentProgramInfo is null here.
         /// </summary>
         private AckNack saveCurrentProgramData() {
