@@ -163,6 +163,7 @@ namespace Studio
                 var pose = Floats(args.Skip(2)).ToArray();
                 var degrees = float.Parse(args[1], CultureInfo.InvariantCulture);
                 var axis = args[0].ToUpperInvariant();
+                if (axis != "RX" && axis != "RY" && axis != "RZ") throw new ArgumentException($"unknown tool axis {args[0]}");
                 ((float, float, float, float, float, float, float[]), RobotError) result;
                 switch (RequireRobot())
                 {
