@@ -19,13 +19,8 @@ namespace UnityEngine
         public static float deltaTime { get; set; }
     }
 
-    public struct Ray
-    {
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-
-        public Vector3 origin { get; }
-        public Vector3 direction { get; }
-    }
+    /// <summary>Raycasts find nothing, so a ray carries nothing.</summary>
+    public struct Ray { }
 
     public struct RaycastHit
     {

@@ -10,13 +10,13 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        internal Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     }
 
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x, y, z;
 
@@ -25,17 +25,15 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        internal static Vector3 Minus(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        internal static Vector3 Times(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 
         internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         internal float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
-        internal Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : new Vector3();
+        internal Vector3 normalized => magnitude > 1e-5f ? Times(this, 1 / magnitude) : new Vector3();
 
         public bool Equals(Vector3 other) => x == other.x && y == other.y && z == other.z;
-        public override bool Equals(object other) => other is Vector3 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 
         /// <summary>Unity's form, "(0.00, 0.00, 0.00)".</summary>
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
@@ -43,9 +41,9 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
@@ -74,8 +72,8 @@ namespace UnityEngine
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             var u = new Vector3(q.x, q.y, q.z);
-            var t = Vector3.Cross(u, v) * 2;
-            return v + t * q.w + Vector3.Cross(u, t);
+            var t = Vector3.Times(Vector3.Cross(u, v), 2);
+            return v + Vector3.Times(t, q.w) + Vector3.Cross(u, t);
         }
 
         /// <summary>The z-x-y angles of Euler, each in 0..360.</summary>
@@ -86,7 +84,10 @@ namespace UnityEngine
                 var right = this * new Vector3(1, 0, 0);
                 var up = this * new Vector3(0, 1, 0);
                 var forward = this * new Vector3(0, 0, 1);
-                var ax = Mathf.Asin(Math.Max(-1f, Math.Min(1f, -forward.y)));
+                var level = Mathf.Sqrt(forward.x * forward.x + forward.z * forward.z);
+                var ax = (float)Math.Atan2(-forward.y, level);
+                // Looking straight up or down, y and z turn about the same axis: y takes it all.
+                if (level < 1e-4f) return new Vector3(Degrees(ax), Degrees((float)Math.Atan2(-right.z, right.x)), 0);
                 var ay = (float)Math.Atan2(forward.x, forward.z);
                 var az = (float)Math.Atan2(right.y, up.y);
                 return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
@@ -146,6 +147,5 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        internal static float Asin(float f) => (float)Math.Asin(f);
     }
 }

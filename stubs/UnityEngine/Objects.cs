@@ -55,7 +55,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public bool activeSelf { get; private set; } = true;
+        internal bool activeSelf { get; private set; } = true;
         internal bool activeInHierarchy => activeSelf && (transform.parent?.gameObject.activeInHierarchy ?? true);
 
         public void SetActive(bool value) => activeSelf = value;
@@ -123,15 +123,15 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get; private set; }
+        internal Transform parent { get; private set; }
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 
         public Vector3 position
         {
-            get => parent == null ? localPosition : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, localPosition);
-            set => localPosition = parent == null ? value : Vector3.Scale(Inverse(parent.lossyScale), Quaternion.Inverse(parent.rotation) * (value - parent.position));
+            get => parent == null ? localPosition : parent.position + parent.Apply(localPosition);
+            set => localPosition = parent == null ? value : parent.Unapply(Vector3.Minus(value, parent.position));
         }
 
         public Quaternion rotation
@@ -140,12 +140,21 @@ namespace UnityEngine
             set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
 
-        public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
+        /// <summary>The world scale along this object's own axes, as Unity reads it from the matrix.</summary>
+        public Vector3 lossyScale => Diagonal(Quaternion.Inverse(rotation), Apply);
         public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { set => localRotation = Quaternion.Euler(value); }
         public Vector3 right => rotation * new Vector3(1, 0, 0);
 
         static Vector3 Inverse(Vector3 s) => new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
+
+        /// <summary>The rotation and scale of the local-to-world matrix applied to a vector, and its inverse.</summary>
+        Vector3 Apply(Vector3 v) => parent == null ? localRotation * Vector3.Scale(localScale, v) : parent.Apply(localRotation * Vector3.Scale(localScale, v));
+        Vector3 Unapply(Vector3 v) => Vector3.Scale(Inverse(localScale), Quaternion.Inverse(localRotation) * (parent == null ? v : parent.Unapply(v)));
+
+        /// <summary>The diagonal of the matrix of r after map.</summary>
+        static Vector3 Diagonal(Quaternion r, Func<Vector3, Vector3> map) =>
+            new Vector3((r * map(new Vector3(1, 0, 0))).x, (r * map(new Vector3(0, 1, 0))).y, (r * map(new Vector3(0, 0, 1))).z);
 
         /// <summary>A child by name, or a path of names separated by '/'.</summary>
         public Transform Find(string n)
@@ -173,7 +182,7 @@ namespace UnityEngine
             if (!worldPositionStays) return;
             position = pos;
             rotation = rot;
-            localScale = p == null ? scale : Vector3.Scale(scale, Inverse(p.lossyScale));
+            localScale = p == null ? scale : Diagonal(Quaternion.Inverse(localRotation), v => p.Unapply(rot * Vector3.Scale(scale, v)));
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -188,11 +197,11 @@ namespace UnityEngine
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
+            position = point + q * Vector3.Minus(position, point);
             rotation = q * rotation;
         }
 
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
+        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(Vector3.Minus(worldPosition, position), Vector3.up);
     }
 
     public class RectTransform : Transform { }
@@ -205,8 +214,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5;
         public Color backgroundColor { get; set; }
 
-        /// <summary>Nothing is on screen: the ray starts at the camera and looks ahead.</summary>
-        public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position, transform.rotation * new Vector3(0, 0, 1));
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray();
     }
 
     public class Shader : Object
