@@ -23,6 +23,15 @@ namespace Viewer
         private static void Main(string[] args)
         {
             Console.OutputEncoding = new UTF8Encoding(false);
+            Run(args);
+        }
+
+        /// <summary>
+        /// Unity's part, printing to Console.Out (Mono replaces it when the encoding is set, so a
+        /// test that sets its own calls this).
+        /// </summary>
+        private static void Run(string[] args)
+        {
             var frames = Array.IndexOf(args, "-frames") is var i && i >= 0 ? int.Parse(args[i + 1]) : int.MaxValue;
             var stopped = false;
             new Thread(() => { Console.In.ReadToEnd(); stopped = true; }) { IsBackground = true }.Start();
