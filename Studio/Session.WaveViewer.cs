@@ -145,7 +145,7 @@ namespace Studio
                 ViewerDo(() => waveViewer.ChangeStateText(text));
                 Out.WriteLine($"state: {text}");
             });
-            Add("waveview-triggertime", "on|off|toggle|<ms> (a time comes as the wave database's trigger time)", args =>
+            Add("waveview-triggertime", "on|off|toggle|<ms> (hidden at start; whole ms come as the wave database's trigger time)", args =>
             {
                 if (int.TryParse(args[0], out var millisec)) waveDataBase.UpdateTriggerTime(millisec);
                 else ViewerDo(args[0] == "toggle" ? (Action)waveViewer.ToggleTriggerTime : ViewerOnOff(args[0]) ? (Action)waveViewer.ShowTriggerTime : waveViewer.HideTriggerTime);

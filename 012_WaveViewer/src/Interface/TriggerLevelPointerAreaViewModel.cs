@@ -35,9 +35,9 @@ namespace WaveViewer.Interface
 
 		internal void MoveTo(float divs)
 		{
-			// The marker gives an absolute target, but the collection moves by a difference, so
-			// the current level is subtracted; from 2.0 to 3.5 the move is 1.5.
-			var diff = divs - triggerModel.TriggerLevel.Divs;
+			// The marker gives divs from the visible start, but the collection moves by a
+			// difference, so the current level is subtracted; from 2.0 to 3.5 the move is 1.5.
+			var diff = divs + VisibleStartDiv - triggerModel.TriggerLevel.Divs;
 			// Moving by layer id lets the whole selection shift by the same amount.
 			selectables.MoveDivs(triggerModel.TriggerLevel.LayerId, diff);
 		}

@@ -118,10 +118,17 @@ namespace Studio.Tests.WaveViewer
         }
 
         [Fact]
-        public void StateAndTriggerTime()
+        public void StateAndTriggerTimeShowAtTheTop()
         {
-            Assert.Equal(new[] { "state: stopped", "trigger time: on", "trigger time: 42" },
-                studio.Run("waveview-state stopped", "waveview-triggertime on", "waveview-triggertime 42"));
+            var file = Path.Combine(Path.GetTempPath(), "waveview-top.png");
+            studio.Run("waveview-open", "waveview-state stopped", "waveview-triggertime on", "waveview-triggertime 42", $"waveview-copy {file}");
+            using (var image = new Bitmap(file))
+            {
+                // The top strip: the state in (smoothed) light green, the trigger time in white.
+                var top = Enumerable.Range(0, 300).SelectMany(x => Enumerable.Range(0, 24).Select(y => image.GetPixel(x, y))).ToList();
+                Assert.Contains(top, c => c.G > c.R + 50 && c.G > c.B + 50);
+                Assert.Contains(top, c => c.R > 150 && c.R == c.G && c.G == c.B);
+            }
         }
     }
 }

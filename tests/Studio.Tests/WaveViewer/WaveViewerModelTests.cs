@@ -1,4 +1,5 @@
 using WaveViewer.Domain;
+using WaveViewer.Interface;
 using Xunit;
 
 namespace Studio.Tests.WaveViewer
@@ -29,6 +30,21 @@ namespace Studio.Tests.WaveViewer
             Assert.Equal((0, 10), (grid.VisibleStartColumn, grid.VisibleColumns));
             grid.ChangeSelectColumns(12, 12);
             Assert.Equal((9, 1), (grid.VisibleStartColumn, grid.VisibleColumns));
+        }
+
+        [Fact]
+        public void DraggingTheTriggerLevelCountsFromTheZoomedBottom()
+        {
+            var grid = Grid();
+            grid.ChangeSelectRows(2, 6);
+            var trigger = new TriggerModel(new TimeScale(grid));
+            trigger.InitializeTriggerLevel(new VerticalLocationModel(grid, 5, 0), null);
+            var selectables = new SelectableModelCollection();
+            selectables.Add(trigger.TriggerLevel);
+            trigger.TriggerLevel.Select();
+            // One row above the visible bottom is row 3.
+            new TriggerLevelPointerAreaViewModel(trigger, grid, selectables).MoveTo(1);
+            Assert.Equal(3f, trigger.TriggerLevel.Divs);
         }
 
         [Fact]
