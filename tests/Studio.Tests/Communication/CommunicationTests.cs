@@ -120,11 +120,11 @@ namespace Studio.Tests.Communication
         [Fact]
         public async Task StopCancelsEveryQueuedRequest()
         {
-            await Start();
             var release = new TaskCompletionSource<bool>();
             controller.Hold = release.Task;
-            var seen = controller.Commands.Count;
-            Assert.True(SpinWait.SpinUntil(() => controller.Commands.Count > seen, 3000));
+            await Start();
+            // Held from before the start, the first NOP after the login keeps the reads queued.
+            Assert.True(SpinWait.SpinUntil(() => controller.Commands.Count > 1, 3000));
 
             var reads = Enumerable.Range(0, 3).Select(i => link.SendReadObjectOneShotAsync(false, new[] { new Pclink2Address(1, (short)i) }, null)).ToArray();
             var stop = link.StopCommunication();

@@ -20,7 +20,7 @@ namespace Studio.Tests.Communication
         /// <summary>The command of each exchange, 0x06 for a login.</summary>
         public readonly ConcurrentQueue<byte> Commands = new ConcurrentQueue<byte>();
 
-        /// <summary>Each exchange waits for this before it is answered.</summary>
+        /// <summary>Each framed exchange waits for this before it is answered.</summary>
         public Task Hold = Task.CompletedTask;
 
         /// <summary>When set, read replies come back with a broken frame checksum.</summary>
@@ -35,7 +35,6 @@ namespace Studio.Tests.Communication
             if (sendData.Length == 1)
             {
                 Commands.Enqueue(sendData[0]);
-                await Hold;
                 return Tuple.Create(Ok, new byte[] { 0x86 });
             }
             var packet = Enumerable.Range(0, sendData.Length / 40).SelectMany(i => sendData.Skip(i * 40 + 4).Take(32)).ToArray();
