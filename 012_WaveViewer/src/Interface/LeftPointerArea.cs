@@ -64,13 +64,8 @@ namespace WaveViewer.Interface
 
         internal bool MouseMove(Point mousePoint) => FrontFirst.Select(p => p.MouseMove(mousePoint)).ToList().Any(b => b);
         internal void MouseUp() => pointers.ForEach(p => p.MouseUp());
-        internal bool MouseDown()
-        {
-            if (FrontFirst.Any(p => p.MouseDown())) { return true; }
-            // A press that hits no pointer clears the selection.
-            vm.Deselect();
-            return false;
-        }
+        internal bool MouseDown() => FrontFirst.Any(p => p.MouseDown());
+        internal void Deselect() => vm.Deselect();
         internal void MoveSelected(int layerId, float divs) => vm.MoveSelected(layerId, divs);
 
         private static readonly AssemblyCode assemblyCode = AssemblyCode.Code;

@@ -129,8 +129,12 @@ namespace WaveViewer.Interface
             base.OnMouseDown(e);
             Focus();
             OnMouseMove(e);
-            bool unused = topPointerArea.MouseDown() || leftPointerArea.MouseDown() || leftScaleArea.MouseDown()
-                || rightScaleArea.MouseDown() || gridArea.MouseDown() || topInfoArea.MouseDown() || bottomInfoArea.MouseDown();
+            // A press that hits nothing clears the selection.
+            if ((topPointerArea.MouseDown() || leftPointerArea.MouseDown() || leftScaleArea.MouseDown()
+                || rightScaleArea.MouseDown() || gridArea.MouseDown() || topInfoArea.MouseDown() || bottomInfoArea.MouseDown()) == false)
+            {
+                leftPointerArea.Deselect();
+            }
             Invalidate();
         }
 
