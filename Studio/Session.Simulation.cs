@@ -55,7 +55,6 @@ namespace Studio
             Add("sim-wait", "<ms>", a => { simulation.Wait(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Moved(true); });
             Add("sim-jog", "axis X|Y|Z|E1|RX|RY|RZ|E2 <speed> | joint <axis 1..> <speed> | tool Tx|Ty|Tz <speed> (runs until sim-stop)", a =>
             {
-                if (simulation.CalcOperationTimeMode) throw new InvalidOperationException("a continuous jog never ends in cycle-time mode (sim-calc off)");
                 switch (a[0])
                 {
                     case "axis": simulation.StartContJog(Parse<Axis>(a[1]), F(a[2])); break;
@@ -66,7 +65,7 @@ namespace Studio
                 Moved(true);
             });
             Add("sim-step", "axis X|Y|Z|E1|RX|RY|RZ|E2 | tool Tx|Ty|Tz, then <speed> <distance>", a => Moved(a[0] == "tool"
-                ? simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), F(a[2]), F(a[3]))
+                ? RequireRobot() != null && simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), F(a[2]), F(a[3]))
                 : simulation.StartStepJog(Parse<Axis>(a[1]), F(a[2]), F(a[3]))));
             Add("sim-home", "X|Y|Z|E1|RX|RY|RZ|E2 <speed>", a => Moved(simulation.StartHomeOperation(Parse<Axis>(a[0]), F(a[1]))));
             Add("sim-pallet-set", "<pallet 1-6> <columns> <rows> <cells> <A x,y,z> <B x,y,z> Col_OneWay|Col_Zigzag|Row_OneWay|Row_Zigzag", a =>
@@ -105,7 +104,7 @@ namespace Studio
                 Out.WriteLine($"last operation error: {simulation.LastOperationError}");
             });
             Add("sim-test-speed", "<limit>", a => { simulation.SetTestModeLimitSpd(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Out.WriteLine($"test-mode speed limit {simulation.TestModeLimitSpd}"); });
-            Add("sim-tool-offset", "", a => { simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); });
+            Add("sim-tool-offset", "", a => { RequireRobot(); simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); });
             Add("sim-user-offset", "<base x,y,z,rx,ry,rz> <offset x,y,z>", a =>
             {
                 var offset = Pose(a[1]);

@@ -9,7 +9,17 @@ namespace Studio.Tests
     /// </summary>
     internal class StudioRun
     {
-        private readonly StringWriter output = new StringWriter();
+        private readonly StringWriter output = new Output();
+
+        /// <summary>
+        /// Keeps each line whole, as the console does, since timers print too; readers lock it.
+        /// </summary>
+        private class Output : StringWriter
+        {
+            public override void Write(char value) { lock (this) base.Write(value); }
+            public override void Write(string value) { lock (this) base.Write(value); }
+            public override void WriteLine(string value) { lock (this) base.WriteLine(value); }
+        }
 
         public StudioRun()
         {
@@ -24,9 +34,9 @@ namespace Studio.Tests
         /// </summary>
         public string[] Run(params string[] lines)
         {
-            output.GetStringBuilder().Clear();
+            lock (output) output.GetStringBuilder().Clear();
             foreach (var line in lines) Session.Execute(line);
-            return output.ToString().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToArray();
+            lock (output) return output.ToString().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToArray();
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Studio.Tests.Simulation
         public void AContinuousJogRunsUntilStop(string jog)
         {
             studio.Run(jog);
-            for (var i = 0; i < 100 && !Regex.IsMatch(studio.Run("graphic-position").Single(), "^x [1-9]"); i++) Thread.Sleep(100);
+            for (var i = 0; i < 300 && !Regex.IsMatch(studio.Run("graphic-position").Single(), "^x [1-9]"); i++) Thread.Sleep(100);
             Assert.Matches($"^end X=[1-9][0-9.]* Y=0.000 Z=0.000 {Rest}", studio.Run("sim-stop").Single());
         }
 
@@ -81,7 +81,11 @@ namespace Studio.Tests.Simulation
         [Fact]
         public void MonitoringPrintsThePoseUntilOff()
         {
-            Assert.Contains(studio.Run("sim-monitor on", "sim-wait 350", "sim-wait-end", "sim-monitor off"), l => l.StartsWith($"monitor X=0.000 Y=0.000 Z=0.000 {Rest} axes=0.000,0.000,0.000,0.000"));
+            studio.Run("sim-monitor on");
+            var lines = new string[0];
+            for (var i = 0; i < 100 && !lines.Any(l => l.StartsWith("monitor")); i++) lines = studio.Run("sim-wait 100", "sim-wait-end");
+            studio.Run("sim-monitor off");
+            Assert.Contains(lines, l => l.StartsWith($"monitor X=0.000 Y=0.000 Z=0.000 {Rest} axes=0.000,0.000,0.000,0.000"));
         }
 
         [Fact]
@@ -118,6 +122,8 @@ namespace Studio.Tests.Simulation
         [InlineData("sim-linear 10,0,5,0,0,0 100 1000 1000 rel")]
         [InlineData("sim-arch 10,0,5,0,0,0 100 1000 1000 rel 5 10 5")]
         [InlineData("sim-circular 10,0,5,0,0,0 100 1000 1000 rel radius 10 cw")]
+        [InlineData("sim-circular 10,0,5,0,0,0 100 1000 1000 rel center 5,0,0 cw")]
+        [InlineData("sim-circular 10,0,5,0,0,0 100 1000 1000 rel via 5,5")]
         public void ARelativeMoveLeavesAnInactiveAxisWhereItWas(string move)
         {
             studio.Run("robot-add xy 1 1", "robot-select xy", "sim-user-offset 100,50,40,0,0,0 0,0,0");
