@@ -94,10 +94,10 @@ namespace Studio
                 var pallet = simulation.GetPalletInfo(n) ?? throw new ArgumentException($"no pallet {n}");
                 Out.WriteLine($"pallet {n}: next cell {pallet.NextCellNum} of {pallet.SumCellNum} (row, column {pallet.GetNextRowColNum()}), current cell {pallet.CurrentCellNum}, last pallet moved {simulation.CurrentPalletNum}");
             });
-            Add("sim-calc", "on|off (on: each move runs at once and prints its time)", a => simulation.ChangeCalcOperationTimeMode(OnOff(a[0])));
+            Add("sim-calc", "on|off (on: each move runs at once and prints its time)", a => simulation.ChangeCalcOperationTimeMode(IsOn(a[0])));
             Add("sim-stop", "", a => { simulation.Stop(); moveEnd.Wait(); });
             Add("sim-wait-end", "", a => { simulation.WaitPositioningEnd().Wait(); moveEnd.Wait(); Out.WriteLine("positioning end"); });
-            Add("sim-monitor", "on|off", a => { if (OnOff(a[0])) simulation.StartPolling(); else simulation.StopPolling(); });
+            Add("sim-monitor", "on|off", a => { if (IsOn(a[0])) simulation.StartPolling(); else simulation.StopPolling(); });
             Add("sim-error", "[reset]", a =>
             {
                 if (a.Length > 0 && a[0] == "reset") simulation.ResetOperationError();
@@ -181,7 +181,5 @@ namespace Studio
         private static bool Absolute(string text) => text == "abs" ? true : text == "rel" ? false : throw new ArgumentException($"abs or rel, not {text}");
 
         private static bool Ccw(string text) => text == "ccw" ? true : text == "cw" ? false : throw new ArgumentException($"cw or ccw, not {text}");
-
-        private static bool OnOff(string text) => text == "on" ? true : text == "off" ? false : throw new ArgumentException($"on or off, not {text}");
     }
 }
