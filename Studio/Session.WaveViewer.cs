@@ -45,13 +45,13 @@ namespace Studio
             Add("waveview-visible", "<channel>|all on|off|toggle", args => EachViewerChannel(args[0], key =>
             {
                 if (args[1] == "toggle") waveViewer.ToggleChannelVisible(key);
-                else if (key == null) { if (ViewerOnOff(args[1])) waveViewer.ShowAllChannel(); else waveViewer.HideAllChannel(); }
-                else waveViewer.ChangeChannelVisibled(key, ViewerOnOff(args[1]));
+                else if (key == null) { if (IsOn(args[1])) waveViewer.ShowAllChannel(); else waveViewer.HideAllChannel(); }
+                else waveViewer.ChangeChannelVisibled(key, IsOn(args[1]));
             }));
             Add("waveview-invert", "<channel> on|off|toggle", args => EachViewerChannel(args[0], key =>
             {
                 if (args[1] == "toggle") waveViewer.ToggleChannelInvert(key);
-                else waveViewer.ChangeChannelInverted(key, ViewerOnOff(args[1]));
+                else waveViewer.ChangeChannelInverted(key, IsOn(args[1]));
             }));
             Add("waveview-position", "<channel> <divs>|up|down|stepup|stepdown|default, or all default|align", args => EachViewerChannel(args[0], key =>
             {
@@ -64,7 +64,7 @@ namespace Studio
                     case "default" when key == null: waveViewer.AllChannelMoveToDefault(); break;
                     case "align" when key == null: waveViewer.AlignVisibleChannel(); break;
                     case "default": waveViewer.ChannelMoveToDefault(key); break;
-                    default: waveViewer.ChannelMoveToDivs(key, ViewerNumber(args[1])); break;
+                    default: waveViewer.ChannelMoveToDivs(key, F(args[1])); break;
                 }
             }));
             Add("waveview-signalname", "<channel>|analog (toggle), or digital on|off|toggle", args =>
@@ -73,7 +73,7 @@ namespace Studio
                 {
                     if (args[0] == "analog") waveViewer.ToggleAnalogSignalNameVisible();
                     else if (args[0] != "digital") waveViewer.ToggleSignalNameVisible(ViewerKey(args[0]));
-                    else if (args.Length > 1 && args[1] != "toggle") waveViewer.ChangeDigitalSignalNameVisible(ViewerOnOff(args[1]));
+                    else if (args.Length > 1 && args[1] != "toggle") waveViewer.ChangeDigitalSignalNameVisible(IsOn(args[1]));
                     else waveViewer.ToggleDigitalSignalNameVisible();
                 });
                 Out.WriteLine($"digital signal names shown: {waveViewer.DigitalSignalNameVisible}");
@@ -120,14 +120,14 @@ namespace Studio
                     {
                         case "": break;
                         case "time" when args[1] == "toggle": waveViewer.ToggleTimeMeasureVisible(); break;
-                        case "time": waveViewer.ChangeTimeMeasureVisibled(ViewerOnOff(args[1])); break;
+                        case "time": waveViewer.ChangeTimeMeasureVisibled(IsOn(args[1])); break;
                         case "value" when args[1] == "toggle": waveViewer.ToggleValueMeasureVisible(); break;
-                        case "value": waveViewer.ChangeValueMeasureVisibled(ViewerOnOff(args[1])); break;
+                        case "value": waveViewer.ChangeValueMeasureVisibled(IsOn(args[1])); break;
                         case "channel": waveViewer.ChangeMeasureChannel(ViewerKey(args[1])); break;
-                        case "left": waveViewer.MoveTimeLeftMeasureToDivs(ViewerNumber(args[1])); break;
-                        case "right": waveViewer.MoveTimeRightMeasureToDivs(ViewerNumber(args[1])); break;
-                        case "top": waveViewer.MoveValueTopMeasureToDivs(ViewerNumber(args[1])); break;
-                        case "bottom": waveViewer.MoveValueButtomMeasureToDivs(ViewerNumber(args[1])); break;
+                        case "left": waveViewer.MoveTimeLeftMeasureToDivs(F(args[1])); break;
+                        case "right": waveViewer.MoveTimeRightMeasureToDivs(F(args[1])); break;
+                        case "top": waveViewer.MoveValueTopMeasureToDivs(F(args[1])); break;
+                        case "bottom": waveViewer.MoveValueButtomMeasureToDivs(F(args[1])); break;
                         default: throw new ArgumentException($"no measure setting {args[0]}");
                     }
                 });
@@ -148,7 +148,7 @@ namespace Studio
             Add("waveview-triggertime", "on|off|toggle|<ms> (hidden at start; whole ms come as the wave database's trigger time)", args =>
             {
                 if (int.TryParse(args[0], out var millisec)) waveDataBase.UpdateTriggerTime(millisec);
-                else ViewerDo(args[0] == "toggle" ? (Action)waveViewer.ToggleTriggerTime : ViewerOnOff(args[0]) ? (Action)waveViewer.ShowTriggerTime : waveViewer.HideTriggerTime);
+                else ViewerDo(args[0] == "toggle" ? (Action)waveViewer.ToggleTriggerTime : IsOn(args[0]) ? (Action)waveViewer.ShowTriggerTime : waveViewer.HideTriggerTime);
                 Out.WriteLine($"trigger time: {args[0]}");
             });
             Add("waveview-copy", "<file.png> (the window as an image)", args =>
@@ -258,10 +258,6 @@ namespace Studio
             if (error != null) throw new InvalidOperationException("the viewer window can't open: " + error.Message);
             Out.WriteLine("waveview: open");
         }
-
-        private static float ViewerNumber(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
-
-        private static bool ViewerOnOff(string word) => word == "on" ? true : word == "off" ? false : throw new ArgumentException("on or off");
 
         private string ViewerKey(string waveChannel) =>
             waveViewerKeys.TryGetValue(waveChannel, out var key) ? key : throw new KeyNotFoundException($"no channel {waveChannel}");
