@@ -41,6 +41,7 @@ namespace Studio
             });
             Add("link-connect", "<port>", args =>
             {
+                link.StopCommunication().Wait();
                 link.ChangeTarget(new VirtualComPort(args[0], args[0]));
                 var started = link.StartCommunicationAsync(end => Out.WriteLine($"link ended: {Describe(end)}")).Result;
                 Out.WriteLine($"connect {args[0]}: {Describe(started)}");

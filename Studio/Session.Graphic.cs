@@ -26,8 +26,9 @@ namespace Studio
             });
             Add("graphic-tcplimit", "<X+> <X-> <Y+> <Y-> <Z+> <Z->", args =>
             {
-                tcpLimitArea = ParseArea(args, 0, AreaType.Limit);
-                graphic.SendTcpLimitOnBaseCoordinates(tcpLimitArea);
+                var area = ParseArea(args, 0, AreaType.Limit);
+                graphic.SendTcpLimitOnBaseCoordinates(area);
+                tcpLimitArea = area;
                 Out.WriteLine("tcp limit area sent");
             });
             Add("graphic-userarea", "[<Prohibit|OutputSignal|Limit> <X+> <X-> <Y+> <Y-> <Z+> <Z->]... (none clears them)", args =>

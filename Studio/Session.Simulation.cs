@@ -37,9 +37,9 @@ namespace Studio
             simulation.SimulationDataUpdated += () => Out.WriteLine($"monitor {PoseText(simulation.CurrentRobotPositon)}");
 
             const string move = "<x,y,z,rx,ry,rz[,e1,e2]> <speed> <acc> <dec> abs|rel";
-            Add("sim-ptp", move, a => Moved(simulation.StartPtoPMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4]))));
-            Add("sim-linear", move, a => Moved(simulation.StartLinearMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4]))));
-            Add("sim-circular", move + " center <x,y,z> cw|ccw [tolerance] | radius <r> cw|ccw | via <x,y>", a =>
+            Add("sim-ptp", move, WithRobot(a => Moved(simulation.StartPtoPMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4])))));
+            Add("sim-linear", move, WithRobot(a => Moved(simulation.StartLinearMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4])))));
+            Add("sim-circular", move + " center <x,y,z> cw|ccw [tolerance] | radius <r> cw|ccw | via <x,y>", WithRobot(a =>
             {
                 var (target, spd, acc, dec, abs) = (Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4]));
                 switch (a[5])
@@ -49,11 +49,11 @@ namespace Studio
                     case "via": var via = Pose(a[6]); Moved(simulation.StartCircularMotionViaPoint(target, spd, acc, dec, (via.X, via.Y), abs)); break;
                     default: throw new ArgumentException($"center, radius or via, not {a[5]}");
                 }
-            });
-            Add("sim-arch", move + " <up height> <max height> <down distance>", a => Moved(simulation.StartArchMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[5]), F(a[6]), F(a[7]), Absolute(a[4]))));
-            Add("sim-joint", "<axis 1..> <value> <speed> <acc> <dec> abs|rel", a => Moved(simulation.StartJointAxisMotion(int.Parse(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[4]), Absolute(a[5]))));
+            }));
+            Add("sim-arch", move + " <up height> <max height> <down distance>", WithRobot(a => Moved(simulation.StartArchMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[5]), F(a[6]), F(a[7]), Absolute(a[4])))));
+            Add("sim-joint", "<axis 1..> <value> <speed> <acc> <dec> abs|rel", WithRobot(a => Moved(simulation.StartJointAxisMotion(int.Parse(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[4]), Absolute(a[5])))));
             Add("sim-wait", "<ms>", a => { simulation.Wait(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Moved(true); });
-            Add("sim-jog", "axis X|Y|Z|E1|RX|RY|RZ|E2 <speed> | joint <axis 1..> <speed> | tool Tx|Ty|Tz <speed> (runs until sim-stop)", a =>
+            Add("sim-jog", "axis X|Y|Z|E1|RX|RY|RZ|E2 <speed> | joint <axis 1..> <speed> | tool Tx|Ty|Tz <speed> (runs until sim-stop)", WithRobot(a =>
             {
                 switch (a[0])
                 {
@@ -63,16 +63,17 @@ namespace Studio
                     default: throw new ArgumentException($"axis, joint or tool, not {a[0]}");
                 }
                 Moved(true);
-            });
-            Add("sim-step", "axis X|Y|Z|E1|RX|RY|RZ|E2 | tool Tx|Ty|Tz, then <speed> <distance>", a => Moved(a[0] == "tool"
-                ? RequireRobot() != null && simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), F(a[2]), F(a[3]))
-                : simulation.StartStepJog(Parse<Axis>(a[1]), F(a[2]), F(a[3]))));
-            Add("sim-home", "X|Y|Z|E1|RX|RY|RZ|E2 <speed>", a => Moved(simulation.StartHomeOperation(Parse<Axis>(a[0]), F(a[1]))));
+            }));
+            Add("sim-step", "axis X|Y|Z|E1|RX|RY|RZ|E2 | tool Tx|Ty|Tz, then <speed> <distance>", WithRobot(a => Moved(a[0] == "tool"
+                ? simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), F(a[2]), F(a[3]))
+                : simulation.StartStepJog(Parse<Axis>(a[1]), F(a[2]), F(a[3])))));
+            Add("sim-home", "X|Y|Z|E1|RX|RY|RZ|E2 <speed>", WithRobot(a => Moved(simulation.StartHomeOperation(Parse<Axis>(a[0]), F(a[1])))));
             Add("sim-pallet-set", "<pallet 1-6> <columns> <rows> <cells> <A x,y,z> <B x,y,z> Col_OneWay|Col_Zigzag|Row_OneWay|Row_Zigzag", a =>
                 Out.WriteLine(simulation.ChangePalletParameter(int.Parse(a[0]), int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]), Pose(a[4]), Pose(a[5]), Parse<PalletRoute>(a[6])) ? "ok" : "no such pallet"));
-            Add("sim-pallet", "ptp|linear|arch <pallet> <start x,y,z,rx,ry,rz> <speed> <acc> <dec> abs|rel [<up height> <max height> <down distance>]", a =>
+            Add("sim-pallet", "ptp|linear|arch <pallet> <start x,y,z,rx,ry,rz> <speed> <acc> <dec> abs|rel [<up height> <max height> <down distance>]", WithRobot(a =>
             {
                 var (n, start, spd, acc, dec, abs) = (int.Parse(a[1]), Pose(a[2]), F(a[3]), F(a[4]), F(a[5]), Absolute(a[6]));
+                if ((simulation.GetPalletInfo(n) ?? throw new ArgumentException($"no pallet {n}")).A == null) throw new InvalidOperationException($"pallet {n} is not set up (sim-pallet-set)");
                 switch (a[0])
                 {
                     case "ptp": Moved(simulation.StartPalletPtoP(n, start, spd, acc, dec, abs)); break;
@@ -80,7 +81,7 @@ namespace Studio
                     case "arch": Moved(simulation.StartPalletArch(n, start, spd, acc, dec, F(a[7]), F(a[8]), F(a[9]), abs)); break;
                     default: throw new ArgumentException($"ptp, linear or arch, not {a[0]}");
                 }
-            });
+            }));
             Add("sim-pallet-cell", "<pallet> [<next cell>|reset] | all (resets every pallet)", a =>
             {
                 if (a[0] == "all")
@@ -107,11 +108,14 @@ namespace Studio
             Add("sim-tool-offset", "", a => { RequireRobot(); simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); });
             Add("sim-user-offset", "<base x,y,z,rx,ry,rz> <offset x,y,z>", a =>
             {
-                var offset = Pose(a[1]);
-                simulation.UpdateUserOffset(Pose(a[0]), new[] { offset.X, offset.Y, offset.Z });
+                var (pose, offset) = (Pose(a[0]), Pose(a[1]));
+                pose.AxisVal = simulation.CurrentJointPositon;
+                simulation.UpdateUserOffset(pose, new[] { offset.X, offset.Y, offset.Z });
                 Out.WriteLine(PoseText(simulation.CurrentRobotPositon));
             });
         }
+
+        private Action<string[]> WithRobot(Action<string[]> run) => a => { RequireRobot(); run(a); };
 
         private static string Setting(string key, string fallback) => ConfigurationManager.AppSettings[key] ?? fallback;
 

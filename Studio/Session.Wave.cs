@@ -42,6 +42,8 @@ namespace Studio
             Add("wave-store", "<channel>=<count>,<count>,... [...] [time=<t>,<t>,...]", args =>
             {
                 var values = args.Select(arg => arg.Split('=')).ToDictionary(pair => pair[0], pair => pair[1].Split(',').Select(int.Parse).ToArray());
+                var unknown = values.Keys.Except(waveDataBase.GetChannelItems().Select(item => item.Item2)).FirstOrDefault(key => key != "time");
+                if (unknown != null) throw new KeyNotFoundException($"no channel {unknown}");
                 waveDataBase.BeginSave();
                 traceDataBase.BeginSave();
                 foreach (var pair in values.Where(pair => pair.Key != "time")) waveDataBase.AddRangeWaveEncodedData(pair.Key, pair.Value);
@@ -123,6 +125,7 @@ namespace Studio
             });
             Add("trace-enable", "<trigger> (the only one enabled)", args =>
             {
+                if (!traceTriggerKeys.Contains(args[0])) throw new KeyNotFoundException($"no trace trigger {args[0]}");
                 traceDataBase.EnableSingleTrigger(args[0]);
                 Out.WriteLine($"enabled: {traceDataBase.GetFirstEnabledTriggerKey()} single={traceDataBase.IsTriggerChannelSingle}");
             });

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -156,7 +160,8 @@ namespace Studio
                 if (waveView == null) throw new InvalidOperationException("the viewer window is not open (waveview-open)");
                 using (var image = ViewerDo(waveViewer.CreateImage))
                 {
-                    image.Save(args[0], ImageFormat.Png);
+                    try { image.Save(args[0], ImageFormat.Png); }
+                    catch (Exception ex) when (ex is ExternalException || ex.GetType() == typeof(Exception)) { throw new IOException($"{args[0]} can't be saved: {ex.Message}", ex); }
                     Out.WriteLine($"copied {image.Width}x{image.Height} to {args[0]}");
                 }
             });
@@ -285,7 +290,9 @@ namespace Studio
         {
             Func<T> run = () => { var result = func(); waveViewer.UpdateView(); return result; };
             var view = waveView;
-            return view != null && view.InvokeRequired ? (T)view.Invoke(run) : run();
+            if (view == null || !view.InvokeRequired) return run();
+            try { return (T)view.Invoke(run); }
+            catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); throw; }
         }
 
         private void ToViewer(Action action) => ViewerDo(() =>

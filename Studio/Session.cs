@@ -80,7 +80,7 @@ namespace Studio
             }
             catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException || ex is InvalidOperationException || ex is IOException || ex is KeyNotFoundException || ex is UnauthorizedAccessException || ex is OverflowException)
             {
-                Out.WriteLine($"error: {ex.Message} (usage: {words[0]} {found.Usage})");
+                Out.WriteLine($"error: {ex.Message.Split('\n')[0].TrimEnd()} (usage: {words[0]} {found.Usage})");
             }
             return true;
         }

@@ -79,6 +79,20 @@ namespace Studio.Tests.Simulation
         }
 
         [Fact]
+        public void APalletNotSetUpIsRefused()
+        {
+            Assert.StartsWith("error: pallet 2 is not set up (sim-pallet-set)", studio.Run("sim-pallet ptp 2 0,0,0,0,0,0 100 1000 1000 abs").Single());
+        }
+
+        [Theory]
+        [InlineData("sim-ptp 100,0,0,0,0,0 100 1000 1000 abs")]
+        [InlineData("sim-jog axis X 50")]
+        public void AMoveNeedsASelectedRobot(string move)
+        {
+            Assert.StartsWith("error: no robot selected (robot-select)", new StudioRun().Run("sim-calc on", move).Single());
+        }
+
+        [Fact]
         public void MonitoringPrintsThePoseUntilOff()
         {
             studio.Run("sim-monitor on");

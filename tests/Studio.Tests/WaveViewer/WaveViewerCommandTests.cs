@@ -33,6 +33,14 @@ namespace Studio.Tests.WaveViewer
             }
         }
 
+        [Fact]
+        public void ABadArgumentOnTheWindowsThreadPrintsItsErrorAndTheStudioGoesOn()
+        {
+            var lines = studio.Run("waveview-open", "waveview-position ch1 abc", "waveview-visible ch1 off");
+            Assert.Equal(new[] { "waveview: open", "error: Input string was not in a correct format. (usage: waveview-position <channel> <divs>|up|down|stepup|stepdown|default, or all default|align)" }, lines.Take(2));
+            Assert.StartsWith("ch1 visible=False", lines[2]);
+        }
+
         /// <summary>
         /// Opens the window and drags at x from y by the given rows, through the view's own mouse
         /// handlers on its thread. Row 0 is the grid's bottom.
