@@ -76,16 +76,7 @@ namespace Studio
             Add("op-purge", "<id from op-bin>", args => operationPrograms.PermanentlyDeletedProgram(Guid.Parse(args[0])));
             Add("op-copy", "<program>", args => Out.WriteLine(operationPrograms.Copy(ProgramNumber(args[0])) ? "copied" : "not copied"));
             Add("op-paste", "<program>", args => Out.WriteLine(operationPrograms.Paste(ProgramNumber(args[0])) ? "pasted" : "nothing to paste"));
-            Add("op-steps", "", args =>
-            {
-                CurrentProgram();
-                var keys = operationData.Table.Enumerate().Select(d => d.OperationDataKey).ToList();
-                for (int i = 0; i < operationData.StepCount; i++)
-                {
-                    Out.WriteLine($"step {i}: " + string.Join(" ", keys.Select(key => DescribeStepData(i, key))));
-                }
-                Out.WriteLine($"{operationData.StepCount} steps");
-            });
+            Add("op-steps", "", args => { CurrentProgram(); WriteSteps(); });
             Add("op-add-step", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.AddStep())); });
             Add("op-insert-step", "<step>", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.InsertStep(int.Parse(args[0])))); });
             Add("op-copy-steps", "<step> <count> (added at the end)", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.CopySteps(int.Parse(args[0]), int.Parse(args[1])))); });
@@ -97,6 +88,19 @@ namespace Studio
                 var values = new Dictionary<string, Data>();
                 for (int i = 1; i < args.Length; i += 2) values[args[i]] = new Data(BitConverter.GetBytes(int.Parse(args[i + 1])));
                 Out.WriteLine(Describe(operationData.ChangeOperationData(int.Parse(args[0]), values)));
+            });
+            Add("op-default", "(every step of the current program, as one undo step)", args =>
+            {
+                CurrentProgram();
+                Out.WriteLine(Describe(operationData.ChangeToDefault()));
+                WriteSteps();
+            });
+            Add("op-sync", "[<step> <key> ...] (all when none)", args =>
+            {
+                CurrentProgram();
+                var datas = Enumerable.Range(0, args.Length / 2).Select(i => (int.Parse(args[2 * i]), args[2 * i + 1])).ToList();
+                Out.WriteLine(Describe(args.Length == 0 ? operationData.NotifySynchronized() : operationData.NotifySynchronized(datas)));
+                WriteSteps();
             });
             Add("op-undo", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.Undo())); });
             Add("op-redo", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.Redo())); });
@@ -137,6 +141,16 @@ namespace Studio
         private void CurrentProgram()
         {
             if (operationPrograms.CurrentProgramInfo == null) throw new InvalidOperationException("no program selected (op-select <program>)");
+        }
+
+        private void WriteSteps()
+        {
+            var keys = operationData.Table.Enumerate().Select(d => d.OperationDataKey).ToList();
+            for (int i = 0; i < operationData.StepCount; i++)
+            {
+                Out.WriteLine($"step {i}: " + string.Join(" ", keys.Select(key => DescribeStepData(i, key))));
+            }
+            Out.WriteLine($"{operationData.StepCount} steps");
         }
 
         private string DescribeStepData(int step, string key)

@@ -48,17 +48,19 @@ namespace Studio
             Add("waveview-open", "(the viewer window; closing it hides it)", args => OpenWaveViewer());
             Add("waveview-visible", "<channel>|all on|off|toggle", args => EachViewerChannel(args[0], key =>
             {
-                if (args[1] == "toggle") waveViewer.ToggleChannelVisible(key);
+                if (args[1] == "toggle") foreach (var k in key == null ? waveViewerKeys.Values.ToArray() : new[] { key }) waveViewer.ToggleChannelVisible(k);
                 else if (key == null) { if (IsOn(args[1])) waveViewer.ShowAllChannel(); else waveViewer.HideAllChannel(); }
                 else waveViewer.ChangeChannelVisibled(key, IsOn(args[1]));
             }));
             Add("waveview-invert", "<channel> on|off|toggle", args => EachViewerChannel(args[0], key =>
             {
+                if (key == null) throw new ArgumentException("all is not offered here; name a channel");
                 if (args[1] == "toggle") waveViewer.ToggleChannelInvert(key);
                 else waveViewer.ChangeChannelInverted(key, IsOn(args[1]));
             }));
             Add("waveview-position", "<channel> <divs>|up|down|stepup|stepdown|default, or all default|align", args => EachViewerChannel(args[0], key =>
             {
+                if (key == null && args[1] != "default" && args[1] != "align") throw new ArgumentException("all takes default or align only");
                 switch (args[1])
                 {
                     case "up": waveViewer.ChannelMoveToUpperDivision(key); break;

@@ -24,7 +24,7 @@ namespace Studio
         /// <summary>
         /// The program's folder, where the definition files lie.
         /// </summary>
-        public DirectoryInfo RootDirectory { get; set; } = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        public DirectoryInfo RootDirectory { get; } = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
 
         public void Start()
         {

@@ -131,6 +131,8 @@ namespace OperationData.Interface
 
         public AckNack NotifySynchronized() => this.Sequence.NotifySynchronized();
 
+        public AckNack NotifySynchronized(IEnumerable<(int index, string key)> datas) => this.Sequence.NotifySynchronized(datas);
+
         public bool TryGetValue(int dataIndex, string key, out Data data) => this.Sequence.TryGetValue(dataIndex, key, out data);
 
         public bool TryGetState(int dataIndex, string key, out State state) => this.Sequence.TryGetState(dataIndex, key, out state);

@@ -8,7 +8,6 @@ namespace WaveViewer.Interface
     /// </summary>
     internal class BottomInfoArea
     {
-        internal int Width { get; private set; }
         internal int Height { get; private set; }
         internal int Top { get; private set; }
         internal int Left { get; private set; }
@@ -46,7 +45,6 @@ namespace WaveViewer.Interface
             measureInfoArea?.CalcSize();
             Height = padding * 2 + Math.Max(triggerSettingInfoArea?.Height ?? 0, measureInfoArea?.Height ?? 0);
         }
-        internal void ResizeWidth(int width) => Width = width;
         private static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
         private static readonly ClassCode classCode = ClassCode.BottomInfoArea;
     }

@@ -20,8 +20,6 @@ namespace WaveViewer.Interface
         private Font font;
         private readonly List<IGridContentArea> contents = new List<IGridContentArea>();
 
-        internal int StepsPerRow => vm.StepsPerRow;
-        internal int StepsPerColumn => vm.StepsPerColumn;
         internal void SetViewModel(GridAreaViewModel vm) => this.vm = vm;
 
         internal void Add(IGridContentArea content)

@@ -11,9 +11,6 @@ namespace WaveViewer.Interface
     internal class LeftPointerArea
     {
         internal int Width { get; private set; }
-        internal int Height { get; private set; }
-        internal int Top { get; private set; }
-        internal int Left { get; private set; }
 
         private LeftPointerAreaViewModel vm;
         private Font font;
@@ -37,14 +34,11 @@ namespace WaveViewer.Interface
 
         internal void Relocate(int left, int top)
         {
-            Left = left;
-            Top = top;
             pointers.ForEach(p => p.SetParentLocation(left, top));
         }
 
         internal void ResizeHeight(int height)
         {
-            Height = height;
             pointers.ForEach(p => { p.SetParentHeight(height); p.SetParentWidth(Width); });
         }
 
@@ -66,7 +60,6 @@ namespace WaveViewer.Interface
         internal void MouseUp() => pointers.ForEach(p => p.MouseUp());
         internal bool MouseDown() => FrontFirst.Any(p => p.MouseDown());
         internal void Deselect() => vm.Deselect();
-        internal void MoveSelected(int layerId, float divs) => vm.MoveSelected(layerId, divs);
 
         private static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
         private static readonly ClassCode classCode = ClassCode.LeftPointerArea;

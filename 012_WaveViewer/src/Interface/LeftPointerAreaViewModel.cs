@@ -12,7 +12,6 @@ namespace WaveViewer.Interface
         }
 
         internal void Deselect() => selectables.DeselectAll();
-        internal void MoveSelected(int layerId, float divs) => selectables.MoveDivs(layerId, divs);
 
         private static readonly AssemblyCode assemblyCode = AssemblyCode.Code;
         private static readonly ClassCode classCode = ClassCode.LeftPointerAreaViewModel;

@@ -12,13 +12,6 @@ namespace WaveViewer.Interface
     /// </summary>
     internal class WaveView : UserControl
     {
-        /// <summary>
-        /// Layers of the selectables: channels and trigger level move up and down, the trigger
-        /// position left and right.
-        /// </summary>
-        const int verticalLayer = 0;
-        const int horizontalLayer = 2;
-
         private WaveViewModel vm;
         private LeftScaleArea leftScaleArea;
         private RightScaleArea rightScaleArea;
@@ -110,7 +103,6 @@ namespace WaveViewer.Interface
             gridArea.Relocate(gridLeft, gridTop);
             rightScaleArea.ResizeHeight(gridHeight);
             rightScaleArea.Relocate(gridLeft + gridWidth + 1, gridTop);
-            bottomInfoArea.ResizeWidth(ClientSize.Width);
             bottomInfoArea.Relocate(0, gridTop + gridHeight + 1);
         }
 
@@ -148,28 +140,6 @@ namespace WaveViewer.Interface
             gridArea.MouseUp();
             topInfoArea.MouseUp();
             bottomInfoArea.MouseUp();
-            Invalidate();
-        }
-
-        protected override bool IsInputKey(Keys keyData)
-        {
-            var key = keyData & Keys.KeyCode;
-            return key == Keys.Up || key == Keys.Down || key == Keys.Left || key == Keys.Right || base.IsInputKey(keyData);
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            float row = e.Shift ? 1 : 1f / Math.Max(1, gridArea.StepsPerRow);
-            float column = e.Shift ? 1 : 1f / Math.Max(1, gridArea.StepsPerColumn);
-            switch (e.KeyCode)
-            {
-                case Keys.Up: leftPointerArea.MoveSelected(verticalLayer, row); break;
-                case Keys.Down: leftPointerArea.MoveSelected(verticalLayer, -row); break;
-                case Keys.Right: leftPointerArea.MoveSelected(horizontalLayer, column); break;
-                case Keys.Left: leftPointerArea.MoveSelected(horizontalLayer, -column); break;
-                default: return;
-            }
             Invalidate();
         }
 

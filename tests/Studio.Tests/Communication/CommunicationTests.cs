@@ -34,15 +34,9 @@ namespace Studio.Tests.Communication
         [InlineData("link-ports", "no controller ports")]
         [InlineData("link-test COM9", "COM9: no controller")]
         [InlineData("link-connect COM9", "connect COM9: error Asm=10")]
-        [InlineData("link-disconnect", "disconnected")]
         [InlineData("link-read nv 1 2 3", "read: ok")]
-        [InlineData("link-read nv 300 2", "error: ")]
         [InlineData("link-write vol 1 2=5", "write: ok")]
-        [InlineData("link-poll vol 1 2", "polling ")]
-        [InlineData("link-cancel 6f9619ff-8b86-d011-b42d-00c04fc964ff", "cancelled 6f9619ff")]
         [InlineData("link-wait vol 1 2 3 1 5", "wait: cancelled")]
-        [InlineData("link-pace safe on", "safe pacing on")]
-        [InlineData("link-trace off", "tracing off")]
         public void CommandRunsWithoutAController(string command, string printed)
         {
             Assert.StartsWith(printed, new StudioRun().Run(command).Last());

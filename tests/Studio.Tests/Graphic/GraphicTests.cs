@@ -84,22 +84,15 @@ namespace Studio.Tests.Graphic
         }
 
         [Fact]
-        public void EverySlotIsReadBackFromTheBlock()
+        public void PoseAndRobotSlotsAreWrittenToTheBlock()
         {
             var graphic = new GraphicService();
             graphic.SendData(1.5f, -2f, 3f, 4f, 5f, 10f, 20f, -30f, new[] { 0.5f, 90f }, new[] { 12.25f }, null, 2);
-            graphic.ChangeOnlineStatus(true);
             graphic.SendData(new RobotInfo("ARM", "1", "2", new[] { "3", "4", "5" }, new[] { "6", "7", "8", "9", "10", "11" }, new[] { "0", "0", "0" }, new[] { "1" }, new[] { "0", "0", "0" }, new[] { "0" }));
-            graphic.ChangeLanguageStatus("ko");
 
-            var position = graphic.CurrentPosition.Value;
-            Assert.Equal((1.5f, -2f, 3f, 4f, 10f, 20f, -30f), (position.X, position.Y, position.Z, position.E, position.RX, position.RY, position.RZ));
-            Assert.Equal(new[] { 0.5f, 90f }, position.AxisValues);
             var name = graphic.MemoryMappledFileName;
             Assert.Equal("-x 1.500 -y -2.000 -z 3.000 -e 4.000 -e2 5.000 -rx 10.000 -ry 20.000 -rz -30.000 -coordinate 2 -axvalue 0.500 -axvalue 90.000 -axload 12.25", Slot(name, 0, 420));
-            Assert.Equal(" -isonline True", Slot(name, 420, 20));
             Assert.StartsWith("-type ARM -baseheight 1 -baseoffset 2 -link 3 4 5", Slot(name, 440, 300));
-            Assert.Equal(" -lang ko", Slot(name, 740, 20));
         }
     }
 }

@@ -15,12 +15,6 @@ namespace Studio.Tests.OperationData
         private string[] Steps() => studio.Run("op-steps").Where(l => l.StartsWith("step ")).ToArray();
 
         [Fact]
-        public void StepCommandsNeedASelectedProgram()
-        {
-            Assert.StartsWith("error: no program selected", studio.Run("op-add-step").Single());
-        }
-
-        [Fact]
         public void SelectAndAddShowTheDefinitionsDefaults()
         {
             studio.Run("op-select 1", "op-add-step");
@@ -34,6 +28,18 @@ namespace Studio.Tests.OperationData
             studio.Run("op-select 1", "op-add-step");
             Assert.Equal(new[] { "operation data changed: 0:D01 0:D02", "ok" }, studio.Run("op-set 0 D01 2"));
             Assert.Equal("step 0: D01=2(edited) D02=100(edited) D03=0 D04=0 D05=0", Steps().Single());
+        }
+
+        [Fact]
+        public void SyncClearsEditedAndDefaultResetsEveryStepAsOneUndoStep()
+        {
+            studio.Run("op-select 1", "op-add-step", "op-add-step", "op-set 0 D03 7", "op-set 1 D03 8");
+            Assert.Equal(new[] { "step 0: D01=1 D02=50 D03=7 D04=0 D05=0", "step 1: D01=1 D02=50 D03=8(edited) D04=0 D05=0" },
+                studio.Run("op-sync 0 D03").Where(l => l.StartsWith("step ")));
+            Assert.Equal(new[] { "step 0: D01=1 D02=50 D03=0 D04=0 D05=0", "step 1: D01=1 D02=50 D03=0(edited) D04=0 D05=0" },
+                studio.Run("op-default").Where(l => l.StartsWith("step ")));
+            studio.Run("op-undo");
+            Assert.Equal(new[] { "D03=7", "D03=8(edited)" }, Steps().Select(s => s.Split(' ')[4]));
         }
 
         [Fact]

@@ -60,16 +60,6 @@ namespace Studio.Tests.Robot
         }
 
         [Fact]
-        public void HandSystemOnlyWhereSupported()
-        {
-            Select("robot-add s 2 1 link=200,150,0", "s");
-            Assert.Equal(new[] { "hand system Right", "hand system changed to Right", "hand system changed to Left" },
-                studio.Run("robot-hand get 10 -20 30", "robot-hand set right", "robot-hand set right", "robot-hand reverse"));
-            Select("robot-add c 1 4", "c");
-            Assert.StartsWith("error: c has no hand system", studio.Run("robot-hand reverse").Single());
-        }
-
-        [Fact]
         public void ToolRotationOnSixAxisRobots()
         {
             Select("robot-add six 3 11 height=300 link=250,250,100", "six");

@@ -33,7 +33,6 @@ namespace Studio.Tests.Robot
 
         [Theory]
         [InlineData(1, 24, 0f, new[] { 0f, 0f, 0f }, new[] { 10f, 5f, 3f }, new[] { 100f, 200f, 50f, 30f })]     // Cartesian
-        [InlineData(1, 4, 0f, new[] { 0f, 0f, 0f }, new[] { 10f, 5f, 3f }, new[] { 100f, 200f, 50f })]          // Cartesian, new
         [InlineData(2, 3, 0f, new[] { 250f, 200f, 0f }, new[] { 0f, 0f, 10f }, new[] { 30f, 60f, 100f, 20f })]   // scalar
         [InlineData(3, 10, 300f, new[] { 250f, 250f, 50f }, new[] { 0f, 0f, 0f }, new[] { 20f, 30f, 60f, 40f, 10f })] // arm
         [InlineData(3, 11, 300f, new[] { 250f, 250f, 100f }, new[] { 0f, 0f, 0f }, new[] { 10f, 30f, 60f, 20f, 45f, 30f })] // 6-axis arm

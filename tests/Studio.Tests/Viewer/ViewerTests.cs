@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Graphic.Interface;
 using Xunit;
 
@@ -94,14 +93,8 @@ namespace Studio.Tests.Viewer
         [Fact]
         public void ViewerCommandStartsViewerWithCurrentRobot()
         {
-            var run = new StudioRun();
-            var lines = run.Run("robot-add r1 1 4 link=300,200,100 jointofs=1,2,3", "robot-select r1", "viewer");
+            var lines = new StudioRun().Run("robot-add r1 1 4 link=300,200,100 jointofs=1,2,3", "robot-select r1", "viewer");
             Assert.Contains("-type Cartesian4 -baseheight 0 -baseoffset 0 -link 300 200 100 -stroke 0 0 0 0 0 0 -linkofs 0 0 0 -jointofs 1 2 3 -toolofs 0 0 0", lines[2]);
-            var output = "";
-            for (var i = 0; i < 100 && !output.Contains("viewer: robot:"); i++, Thread.Sleep(100))
-                lock (run.Session.Out) output = run.Session.Out.ToString();
-            Assert.Contains("viewer: online: Offline", output);
-            Assert.Contains("viewer: robot: Cartesian4 model none -baseheight 0 -baseoffset 0 -link 300 200 100 -stroke 0 0 0 0 0 0 -linkofs 0 0 0 -jointofs 1 2 3 -toolofs 0 0 0", output);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Studio.Tests.WaveViewer
         /// Opens the window and drags at x from y by the given rows, through the view's own mouse
         /// handlers on its thread. Row 0 is the grid's bottom.
         /// </summary>
-        private Control Drag(Func<GridArea, int> x, float fromRow, float rows)
+        private void Drag(Func<GridArea, int> x, float fromRow, float rows)
         {
             studio.Run("waveview-open", "waveview-copy " + Path.Combine(Path.GetTempPath(), "waveview-drag.png"));
             var view = (Control)typeof(Session).GetField("waveView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(studio.Session);
@@ -58,26 +58,17 @@ namespace Studio.Tests.WaveViewer
             mouse("OnMouseDown", y);
             mouse("OnMouseMove", to);
             mouse("OnMouseUp", to);
-            return view;
         }
 
         private static decimal Number(string line, string name) =>
             decimal.Parse(Regex.Match(line, name + "=([-0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
 
         [Fact]
-        public void DraggingTheTriggerLevelPointerOrTheKeysChangeTheDatabasesLevel()
+        public void DraggingTheTriggerLevelPointerChangesTheDatabasesLevel()
         {
             // The level starts at 0 on CH1's ground, row 6; one row up is one division, 50 %.
-            var view = Drag(grid => grid.Left - 8, 6, 1);
-            var level = Number(studio.Run("wave-trigger").Single(), "level");
-            Assert.InRange(level, 49m, 51m);
-            // The dragged pointer stays selected: Up moves it a step (a fifth of a division), Shift+Down a division.
-            foreach (var key in new[] { Keys.Up, Keys.Down | Keys.Shift })
-            {
-                view.Invoke((Action)(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(view, new object[] { new KeyEventArgs(key) })));
-            }
-            Assert.InRange(Number(studio.Run("wave-trigger").Single(), "level"), level - 40.1m, level - 39.9m);
+            Drag(grid => grid.Left - 8, 6, 1);
+            Assert.InRange(Number(studio.Run("wave-trigger").Single(), "level"), 49m, 51m);
         }
 
         [Fact]
