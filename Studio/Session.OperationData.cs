@@ -98,7 +98,7 @@ namespace Studio
             Add("op-sync", "[<step> <key> ...] (all when none)", args =>
             {
                 CurrentProgram();
-                var datas = Enumerable.Range(0, args.Length / 2).Select(i => (int.Parse(args[2 * i]), args[2 * i + 1])).ToList();
+                var datas = Enumerable.Range(0, (args.Length + 1) / 2).Select(i => (int.Parse(args[2 * i]), args[2 * i + 1])).ToList();
                 Out.WriteLine(Describe(args.Length == 0 ? operationData.NotifySynchronized() : operationData.NotifySynchronized(datas)));
                 WriteSteps();
             });
