@@ -73,7 +73,7 @@ namespace Studio
             Add("sim-pallet", "ptp|linear|arch <pallet> <start x,y,z,rx,ry,rz> <speed> <acc> <dec> abs|rel [<up height> <max height> <down distance>]", WithRobot(a =>
             {
                 var (n, start, spd, acc, dec, abs) = (int.Parse(a[1]), Pose(a[2]), F(a[3]), F(a[4]), F(a[5]), Absolute(a[6]));
-                if ((simulation.GetPalletInfo(n) ?? throw new ArgumentException($"no pallet {n}")).A == null) throw new InvalidOperationException($"pallet {n} is not set up (sim-pallet-set)");
+                if (PalletInfo(n).A == null) throw new InvalidOperationException($"pallet {n} is not set up (sim-pallet-set)");
                 switch (a[0])
                 {
                     case "ptp": Moved(simulation.StartPalletPtoP(n, start, spd, acc, dec, abs)); break;
@@ -92,7 +92,7 @@ namespace Studio
                 var n = int.Parse(a[0]);
                 if (a.Length > 1 && a[1] == "reset") simulation.ResetNextCellNum(n);
                 else if (a.Length > 1) simulation.SetNextCellNum(n, int.Parse(a[1]));
-                var pallet = simulation.GetPalletInfo(n) ?? throw new ArgumentException($"no pallet {n}");
+                var pallet = PalletInfo(n);
                 Out.WriteLine($"pallet {n}: next cell {pallet.NextCellNum} of {pallet.SumCellNum} (row, column {pallet.GetNextRowColNum()}), current cell {pallet.CurrentCellNum}, last pallet moved {simulation.CurrentPalletNum}");
             });
             Add("sim-calc", "on|off (on: each move runs at once and prints its time)", a => simulation.ChangeCalcOperationTimeMode(IsOn(a[0])));
@@ -105,7 +105,7 @@ namespace Studio
                 Out.WriteLine($"last operation error: {simulation.LastOperationError}");
             });
             Add("sim-test-speed", "<limit>", a => { simulation.SetTestModeLimitSpd(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Out.WriteLine($"test-mode speed limit {simulation.TestModeLimitSpd}"); });
-            Add("sim-tool-offset", "", a => { RequireRobot(); simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); });
+            Add("sim-tool-offset", "", WithRobot(a => { simulation.UpdateToolOffset(); Out.WriteLine(PoseText(simulation.CurrentRobotPositon)); }));
             Add("sim-user-offset", "<base x,y,z,rx,ry,rz> <offset x,y,z>", a =>
             {
                 var (pose, offset) = (Pose(a[0]), Pose(a[1]));
@@ -116,6 +116,8 @@ namespace Studio
         }
 
         private Action<string[]> WithRobot(Action<string[]> run) => a => { RequireRobot(); run(a); };
+
+        private Pallet PalletInfo(int n) => simulation.GetPalletInfo(n) ?? throw new ArgumentException($"no pallet {n}");
 
         private static string Setting(string key, string fallback) => ConfigurationManager.AppSettings[key] ?? fallback;
 
