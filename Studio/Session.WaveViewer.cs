@@ -27,6 +27,7 @@ namespace Studio
         private WaveViewerService waveViewer;
         private Form waveViewerForm;
         private Control waveView;
+        private Thread waveViewerThread;
         /// <summary>
         /// The viewer's channel key for each wave database channel key.
         /// </summary>
@@ -263,7 +264,18 @@ namespace Studio
             thread.Start();
             shown.Wait();
             if (error != null) throw new InvalidOperationException("the viewer window can't open: " + error.Message);
+            waveViewerThread = thread;
             Out.WriteLine("waveview: open");
+        }
+
+        /// <summary>
+        /// Ends the window's message loop on its own thread, shown or hidden, and waits for it.
+        /// </summary>
+        partial void StopWaveViewer()
+        {
+            if (waveViewerThread == null) return;
+            waveViewerForm.Invoke((Action)Application.ExitThread);
+            waveViewerThread.Join();
         }
 
         private string ViewerKey(string waveChannel) =>

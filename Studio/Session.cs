@@ -50,6 +50,7 @@ namespace Studio
         partial void StartWave();
         partial void StartWaveViewer();
         partial void StartViewer();
+        partial void StopWaveViewer();
 
         private void Add(string name, string usage, Action<string[]> run)
         {
@@ -94,6 +95,7 @@ namespace Studio
                 var line = input.ReadLine();
                 if (line == null || !Execute(line)) break;
             }
+            StopWaveViewer();
         }
 
         /// <summary>
