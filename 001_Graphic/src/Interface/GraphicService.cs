@@ -43,7 +43,7 @@ namespace Graphic.Interface
         {
             MemoryMappledFileName = "mrcstudio" + Guid.NewGuid().ToString();
 
-            mmf = MemoryMappedFile.CreateOrOpen(MemoryMappledFileName, DataSize);
+            mmf = MemoryMappedFile.CreateOrOpen(MemoryMappledFileName, DataSize * sizeof(char));
             accessor = mmf.CreateViewAccessor();
         }
 
@@ -116,7 +116,7 @@ namespace Graphic.Interface
         public void SendData(float x, float y, float z, float e, float e2, float rx, float ry, float rz, float[] axisValues, float[] axisLoads, float[] userCoordinateOfs, int coordinateNum)
         {
             if (accessor?.CanWrite != true) return;
-            axisValues.Contains(float.NaN);
+            if (axisValues?.Contains(float.NaN) == true) return;
 
             List<string> positionArgumentsToSend = new();
             positionArgumentsToSend.Add("-x");
