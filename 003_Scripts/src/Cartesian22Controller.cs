@@ -48,7 +48,7 @@ public class Cartesian22Controller : MonoBehaviour
             return;
 
         // Both linear inputs move Link3; z is held at the value computed from its start position.
-        Link3.transform.position = new Vector3(Link3InitPos.x + ax1, Link3InitPos.y + ax2, Link3InitPos.z + Link3InitPos.z);
+        Link3.transform.position = new Vector3(Link3InitPos.x + ax1, Link3InitPos.y + ax2, Link3InitPos.z);
         // The angle is in degrees about local Y, so it turns relative to ToolZ.
         this.ax3.transform.localRotation = Quaternion.AngleAxis(ax3, new Vector3(0, 1, 0));
     }
