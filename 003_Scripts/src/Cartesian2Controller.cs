@@ -31,6 +31,6 @@ public class Cartesian2Controller : MonoBehaviour
 
         // Only x and y follow the inputs; z takes the value computed from the captured start
         // position.
-        Link3.transform.position = new Vector3(Link3InitPos.x + ax1, Link3InitPos.y + ax2, Link3InitPos.z + Link3InitPos.z);
+        Link3.transform.position = new Vector3(Link3InitPos.x + ax1, Link3InitPos.y + ax2, Link3InitPos.z);
     }
 }
