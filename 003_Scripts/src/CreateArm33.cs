@@ -72,8 +72,8 @@ public class CreateArm33 : MonoBehaviour
         ax2Offset = robotSelector.Ax2Offset;
         ax3Offset = robotSelector.Ax3Offset;
         ax4Offset = robotSelector.Ax4Offset;
-        // The tool X and Y offsets are never read here, so they stay zero and the tool plate
-        // always stays collapsed.
+        toolOffsetX = robotSelector.ToolOffsetX;
+        toolOffsetY = robotSelector.ToolOffsetY;
         toolOffsetZ = robotSelector.ToolOffsetZ;
         extendOfs1 = robotSelector.ExtendOfs1;
 
@@ -128,10 +128,10 @@ public class CreateArm33 : MonoBehaviour
         toolXY.position = new Vector3(posX, ax6.position.y + toolOffsetZ - toolSizeZ / 2 + ax5Height, ax6.position.z + posY);
         float ptPosY = toolOffsetY == 0 ? 0 : -toolOffsetY;
         float ptPosX = toolOffsetX == 0 ? 0 : toolOffsetX;
-        point.position = new Vector3(ptPosX, toolXY.position.y + toolXY.localScale.y / 2, ptPosY);
+        point.position = new Vector3(ptPosX, toolXY.position.y + toolXY.localScale.y / 2, ptPosY - extendOfs1);
         armDirOfs.position = new Vector3(0, ax1.position.y + ax5Height, armDirOfs.localScale.z / 2);
         // The extend bar spans from Ax5 back toward the arm, placed one flange below Ax5.
-        extendOfs.position = new Vector3(0, ax5.position.y - ax5Height, -armDirOfs.localScale.z / 2);
+        extendOfs.position = new Vector3(0, ax5.position.y - ax5Height, -extendOfs.localScale.z / 2);
         
         point.SetParent(toolXY);
         toolXY.SetParent(toolZ);
