@@ -104,6 +104,8 @@ public class CreateArmRobot10 : MonoBehaviour
         ax2Offset = robotSelector.Ax2Offset;
         ax3Offset = robotSelector.Ax3Offset;
         ax4Offset = robotSelector.Ax4Offset;
+        toolOffsetX = robotSelector.ToolOffsetX;
+        toolOffsetY = robotSelector.ToolOffsetY;
         toolOffsetZ = robotSelector.ToolOffsetZ;
         extendOfs1 = robotSelector.ExtendOfs1;
 
@@ -175,7 +177,7 @@ public class CreateArmRobot10 : MonoBehaviour
         toolXY.position = new Vector3(toolXYOfsX, ax6.position.y + toolOffsetZ - toolXYHeight / 2 + axHalfHeight, ax6.position.z + toolXYOfsZ);
 
         // The point marks the tool tip: X offset on X, Y offset on −Z, on the plate's top.
-        float pointOffsetZ = toolOffsetY == 0 ? 0 : -toolOffsetY;
+        float pointOffsetZ = (toolOffsetY == 0 ? 0 : -toolOffsetY) + ax6.position.z;
         float pointOffsetX = toolOffsetX == 0 ? 0 : toolOffsetX;
         point.position = new Vector3(pointOffsetX, toolXY.position.y + toolXY.localScale.y / 2, pointOffsetZ);
         armDirOfs.position = new Vector3(0f, ax1.position.y + axHalfHeight, armDirOfs.localScale.z / 2);
