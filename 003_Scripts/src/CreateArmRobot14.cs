@@ -121,9 +121,9 @@ public class CreateArmRobot14 : MonoBehaviour
         //モデルの大きさ定義
         ax1.localScale = new Vector3(axWidth * 1.5f, axHeight, axWidth * 1.5f);
         ax2.localScale = new Vector3(axWidth, (axWidth + Mathf.Abs(ax2Offset)) / 2, axWidth);
-        // Reads the link widths, which are robotWidth once sized: (30 + 30) / 2 + 1 = 31.
-        ax3.localScale = new Vector3(axWidth, (link1.localScale.x + link2.localScale.x) / 2 + 1, axWidth);
-        ax4.localScale = new Vector3(axWidth, (link2.localScale.x + link3.localScale.x) / 2 + 1, axWidth);
+        // Uses the link widths, which are robotWidth: (30 + 30) / 2 + 1 = 31.
+        ax3.localScale = new Vector3(axWidth, (robotWidth + robotWidth) / 2 + 1, axWidth);
+        ax4.localScale = new Vector3(axWidth, (robotWidth + robotWidth) / 2 + 1, axWidth);
         ax5.localScale = new Vector3(axWidth, axWidth / 2, axWidth);
         ax6.localScale = new Vector3(axWidth, axHeight, axWidth);
         // With axHeight = 31 / 4 = 7.75, a baseHeight of 300 gives a 292.25 tall base.
