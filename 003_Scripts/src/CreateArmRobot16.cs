@@ -57,6 +57,11 @@ public class CreateArmRobot16 : MonoBehaviour
         link1Length = this.robotSelector.Link1Length;
         link2Length = this.robotSelector.Link2Length;
         link3Length = this.robotSelector.Link3Length;
+        armDirOffset = this.robotSelector.ArmDirOffset1;
+        ax2Offset = this.robotSelector.Ax2Offset;
+        ax3Offset = this.robotSelector.Ax3Offset;
+        ax4Offset = this.robotSelector.Ax4Offset;
+        toolOffsetX = this.robotSelector.ToolOffsetX;
         toolOffsetY = this.robotSelector.ToolOffsetY;
         toolOffsetZ = this.robotSelector.ToolOffsetZ;
 
