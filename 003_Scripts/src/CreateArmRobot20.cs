@@ -133,6 +133,10 @@ public class CreateArmRobot20 : MonoBehaviour
 
         ax4Offset = robotSelector.Ax4Offset;
 
+        toolOffsetX = robotSelector.ToolOffsetX;
+
+        toolOffsetY = robotSelector.ToolOffsetY;
+
         toolOffsetZ = robotSelector.ToolOffsetZ;
 
         extendOfs1 = robotSelector.ExtendOfs1;
