@@ -49,7 +49,7 @@ public class CreateCartesian23 : MonoBehaviour
         // The plate is centred halfway to the Y offset so it spans from the column to the tool
         // point.
         float toolXYposZ = toolOffsetY / 2;
-        float toolZPosY = toolOffsetZ == 0 ? toolZ.localScale.y / 2 : -toolOffsetZ / 2;
+        float toolZPosY = toolOffsetZ == 0 ? 0 : -toolOffsetZ / 2;
         int toolZPosX = 0;
         toolZ.position = new Vector3(toolZPosX, toolZPosY + squareBase / 2, 0);
         toolXY.position = new Vector3(toolZPosX, -toolOffsetZ + toolXY.localScale.y / 2, toolXYposZ);
