@@ -108,7 +108,7 @@ public class CreateCartesian3 : MonoBehaviour
         float YOffsetV = (toolOffsetY) / 2;
         // With a zero offset the block sits above the pivot at half its height. Otherwise it is
         // centred on the offset, reaching down to the tool.
-        float toolXZOffsetZ = (toolOffsetZ == 0) ? toolZ.localScale.y / 2 : -toolOffsetZ / 2;
+        float toolXZOffsetZ = (toolOffsetZ == 0) ? toolZ.localScale.y / 2 - platewidth / 2 : -toolOffsetZ / 2;
 
         int toolZ_xOffset = 0;
 
