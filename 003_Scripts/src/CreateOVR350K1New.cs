@@ -33,6 +33,8 @@ public class CreateOVR350K1New : MonoBehaviour
     void CreateRobot()
     {
         Initialize();
+        toolOffsetX = robotSelector.ToolOffsetX;
+        toolOffsetY = robotSelector.ToolOffsetY;
         toolOffsetZ = robotSelector.ToolOffsetZ;
         float toolSizeZ = 30;
         // Below half the tool height the width stays 30. Beyond that it stretches to cover the
