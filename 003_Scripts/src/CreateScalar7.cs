@@ -117,7 +117,7 @@ public class CreateScalar7 : MonoBehaviour
         float toolZPositionY   = baseHeight - toolOffsetZ / 2;
 
         float toolXYPositionZ   = Mathf.Abs(toolOffsetY) <= linkWidth / 2 ?
-            link2.position.z                                                :
+            link2.position.z + (link2.localScale.z + toolOffsetY) / 2       :
             link2.position.z + (link2.localScale.z + (toolOffsetY / Mathf.Abs(toolOffsetY) * toolXYDepth)) / 2;
 
         toolZ.position  = new Vector3(link2.position.x, toolZPositionY, link2.position.z + (link2.localScale.z - toolZ.localScale.z) / 2);
