@@ -24,6 +24,7 @@ public class MotionProfile : MonoBehaviour
         }
     }
     private Vector3 targetPos;
+    private Vector3 startPos;
     private float totalDistance;
     private float maxSpd;
     private float acc;
@@ -77,6 +78,7 @@ public class MotionProfile : MonoBehaviour
         this.currentDistance = 0f;
         // 加速、一定速、減速の各段階を終了する時間を算出
         this.targetPos = targetPos;
+        this.startPos = CurrentPos;
         this.totalDistance = Mathf.Sqrt(Mathf.Pow(targetPos.x - CurrentPos.x, 2) + Mathf.Pow(targetPos.y - CurrentPos.y, 2) + Mathf.Pow(targetPos.z - CurrentPos.z, 2));
         this.maxSpd = targetSpd;
         this.acc = targetAcc;
@@ -91,13 +93,13 @@ public class MotionProfile : MonoBehaviour
         if (totalTime < (accEndTime + decDuration))
         {
             // 加速開始から加速終点に達する途中の残距離
-            var dist1 = totalDistance * acc / (acc + dec);
+            var dist1 = totalDistance * dec / (acc + dec);
             // 加速終点に達するまでの時間
             var acc1time = (float)System.Math.Sqrt(2 * dist1 / acc);
             this.accEndTime = acc1time;
             this.decStartTime = acc1time;
             // 減速開始点から減速終点に達する途中の残距離
-            var dist2 = totalDistance * dec / (acc + dec);
+            var dist2 = totalDistance * acc / (acc + dec);
             // 減速終点に達するまでの時間
             var dec2time = (float)System.Math.Sqrt(2 * dist2 / dec);
             this.totalTime = acc1time + dec2time;
@@ -110,9 +112,9 @@ public class MotionProfile : MonoBehaviour
         Vector3 nextPos = default;
         var distance = CalcNextDistance();
         // 位置更新
-        nextPos.x = targetPos.x * distance / totalDistance;
-        nextPos.y = targetPos.y * distance / totalDistance;
-        nextPos.z = targetPos.z * distance / totalDistance;
+        nextPos.x = startPos.x + (targetPos.x - startPos.x) * distance / totalDistance;
+        nextPos.y = startPos.y + (targetPos.y - startPos.y) * distance / totalDistance;
+        nextPos.z = startPos.z + (targetPos.z - startPos.z) * distance / totalDistance;
         currentDistance = distance;
 
         // Reaching the distance disables the component and snaps to the exact target.
