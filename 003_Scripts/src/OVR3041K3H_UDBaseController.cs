@@ -44,10 +44,13 @@ public class OVR3041K3H_UDBaseController : MonoBehaviour
 
     void Update(){
         // Get Axis' angle, If not, parse to float.
-        float ax1Angle = float.Parse(Ax1Input.text);
-        float ax2Angle = float.Parse(Ax2Input.text);
-        float ax3Angle = float.Parse(Ax3Input.text);
-        float ax4Angle = float.Parse(Ax4Input.text);
+        float ax1Angle, ax2Angle, ax3Angle, ax4Angle;
+        if (!float.TryParse(Ax1Input.text, out ax1Angle) ||
+            !float.TryParse(Ax2Input.text, out ax2Angle) ||
+            !float.TryParse(Ax3Input.text, out ax3Angle) ||
+            !float.TryParse(Ax4Input.text, out ax4Angle)) {
+            return;
+        }
 
         // Robot Base Offset
         float baseOffset = this.RobotSelector.BaseOffset;
