@@ -35,12 +35,12 @@ public class OVR3041K3H_UDTipController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // An empty or non-numeric field makes float.Parse throw, and the rest of that frame's
-        // update does not run.
-        float ax1 = float.Parse(Ax1Input.text);
-        float ax2 = float.Parse(Ax2Input.text);
-        float ax3 = float.Parse(Ax3Input.text);
-        float ax4 = float.Parse(Ax4Input.text);
+        // An empty or non-numeric field is read as zero, and the rest of that frame's
+        // update still runs.
+        float.TryParse(Ax1Input.text, out float ax1);
+        float.TryParse(Ax2Input.text, out float ax2);
+        float.TryParse(Ax3Input.text, out float ax3);
+        float.TryParse(Ax4Input.text, out float ax4);
 
         p1.transform.localRotation = Quaternion.AngleAxis(ax1, new Vector3(0, 1, 0));
         p2.transform.localRotation = Quaternion.AngleAxis(ax2, new Vector3(0, 1, 0));
