@@ -30,6 +30,12 @@ public class OVRx80K5NController : MonoBehaviour
     Quaternion ax2InitRotation;
     Quaternion ax3InitRotation;
     Quaternion ax4InitRotation;
+    Quaternion l1bInitRotation;
+    Quaternion l2bInitRotation;
+    Quaternion l2cInitRotation;
+    Quaternion p1aInitRotation;
+    Quaternion p1bInitRotation;
+    Quaternion p2InitRotation;
 
     void Start()
     {
@@ -47,12 +53,18 @@ public class OVRx80K5NController : MonoBehaviour
         P2 = Ax3_L2C.transform.Find("P2").gameObject;
         Ax4 = P2.transform.Find("Ax4").gameObject;
 
-        // Only the four driven joints are saved; the follower links keep their last local rotation
+        // The four driven joints and the follower links are saved so the whole linkage is restored
         // when input fails.
         ax1InitRotation = Ax1.transform.rotation;
         ax2InitRotation = Ax2_L1A.transform.rotation;
         ax3InitRotation = Ax3_L2A.transform.rotation;
         ax4InitRotation = Ax4.transform.rotation;
+        l1bInitRotation = Ax2_L1B.transform.localRotation;
+        l2bInitRotation = Ax3_L2B.transform.localRotation;
+        l2cInitRotation = Ax3_L2C.transform.localRotation;
+        p1aInitRotation = P1A.transform.localRotation;
+        p1bInitRotation = P1B.transform.localRotation;
+        p2InitRotation = P2.transform.localRotation;
     }
 
     void Update()
@@ -68,6 +80,13 @@ public class OVRx80K5NController : MonoBehaviour
             Ax1.transform.rotation = ax1InitRotation;
             Ax2_L1A.transform.rotation = ax2InitRotation;
             Ax3_L2A.transform.rotation = ax3InitRotation;
+            Ax2_L1B.transform.localRotation = l1bInitRotation;
+            Ax3_L2B.transform.localRotation = l2bInitRotation;
+            Ax3_L2C.transform.localRotation = l2cInitRotation;
+            P1A.transform.localRotation = p1aInitRotation;
+            P1B.transform.localRotation = p1bInitRotation;
+            P2.transform.localRotation = p2InitRotation;
+            // Ax4 hangs under Ax3_L2C and P2, so its world rotation is restored after them.
             Ax4.transform.rotation = ax4InitRotation;
             return;
         }
