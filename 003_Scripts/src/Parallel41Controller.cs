@@ -81,9 +81,9 @@ public class Parallel41Controller : MonoBehaviour {
 
         // These are saved as the starting pose that is restored whenever the input cannot be
         // parsed.
-        a1InitRotation = triPointA1.transform.rotation;
-        a2InitRotation = triPointA2.transform.rotation;
-        a3InitRotation = triPointA3.transform.rotation;
+        a1InitRotation = triPointA1.transform.localRotation;
+        a2InitRotation = triPointA2.transform.localRotation;
+        a3InitRotation = triPointA3.transform.localRotation;
 
         p0InitPosition = point0.transform.position;
 
