@@ -67,11 +67,11 @@ public class Parallel42Controller : MonoBehaviour
 
         // The build-time pose is saved so the robot can fall back to it whenever an input does not
         // parse.
-        a1InitRotation = triPointA1.transform.rotation;
-        a2InitRotation = triPointA2.transform.rotation;
-        a3InitRotation = triPointA3.transform.rotation;
+        a1InitRotation = triPointA1.transform.localRotation;
+        a2InitRotation = triPointA2.transform.localRotation;
+        a3InitRotation = triPointA3.transform.localRotation;
 
-        ax4InitRotation = p4.transform.rotation;
+        ax4InitRotation = p4.transform.localRotation;
 
         p0InitPosition = point0.transform.position;
     }
