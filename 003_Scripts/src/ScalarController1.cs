@@ -51,11 +51,11 @@ public class ScalarController1 : MonoBehaviour
 
     void Update()
     {
-        // float.Parse throws on empty or non-numeric text, so the fields must always hold a
-        // number.
-        float ax1Data = float.Parse(Ax1Input.text);
-        float ax2Data = float.Parse(Ax2Input.text);
-        float ax3Data = float.Parse(Ax3Input.text);
+        // While any field holds empty or non-numeric text, the model keeps its last pose.
+        if (!float.TryParse(Ax1Input.text, out float ax1Data) ||
+            !float.TryParse(Ax2Input.text, out float ax2Data) ||
+            !float.TryParse(Ax3Input.text, out float ax3Data))
+            return;
 
         // 0-1 : 각도 적용
         Ax1.transform.rotation = Quaternion.AngleAxis(ax1Data, new Vector3(0, 1, 0));
