@@ -43,9 +43,10 @@ public class ScalarController2 : MonoBehaviour
     void Update()
     {
       //入力された値に応じて可動域を決定
-      float ax1 = float.Parse(Ax1Input.text);
-      float ax2 = float.Parse(Ax2Input.text);
-      float ax3 = float.Parse(Ax3Input.text);
+      float ax1, ax2, ax3;
+      if (!float.TryParse(Ax1Input.text, out ax1)) return;
+      if (!float.TryParse(Ax2Input.text, out ax2)) return;
+      if (!float.TryParse(Ax3Input.text, out ax3)) return;
 
       float baseOffset = RobotSelector.BaseOffset;
       //値に応じて回転
