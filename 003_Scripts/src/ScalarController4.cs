@@ -57,10 +57,13 @@ public class ScalarController4 : MonoBehaviour
     void Update()
     {
         //入力欄から情報取得
-        float joint1Displacement = float.Parse(Ax1Input.text);
-        float joint2Angle = float.Parse(Ax2Input.text);
-        float joint3Angle = float.Parse(Ax3Input.text);
-        float joint4Angle = float.Parse(Ax4Input.text);
+        if (!float.TryParse(Ax1Input.text, out float joint1Displacement) ||
+            !float.TryParse(Ax2Input.text, out float joint2Angle) ||
+            !float.TryParse(Ax3Input.text, out float joint3Angle) ||
+            !float.TryParse(Ax4Input.text, out float joint4Angle))
+        {
+            return;
+        }
         // The offset is read each frame so a new selection applies without restarting.
         float baseOffset = RobotSelector.BaseOffset;
 
