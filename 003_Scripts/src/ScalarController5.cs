@@ -50,11 +50,16 @@ public class ScalarController5 : MonoBehaviour
     void Update()
     {
         //入力欄から情報取得
-        float joint1Angle = float.Parse(Ax1Input.text);
-        float joint2Angle = float.Parse(Ax2Input.text);
-        float joint3Angle = float.Parse(Ax3Input.text);
+        float joint1Angle, joint2Angle, joint3Angle;
         // The last field is a stroke, not an angle; there is no tool spin in this layout.
-        float joint4Displacement = float.Parse(Ax4Input.text);
+        float joint4Displacement;
+        if (!float.TryParse(Ax1Input.text, out joint1Angle) ||
+            !float.TryParse(Ax2Input.text, out joint2Angle) ||
+            !float.TryParse(Ax3Input.text, out joint3Angle) ||
+            !float.TryParse(Ax4Input.text, out joint4Displacement))
+        {
+            return;
+        }
 
         //Link, Axに設定
         Ax1.transform.rotation = Quaternion.AngleAxis(joint1Angle, new Vector3(0, 1, 0));
