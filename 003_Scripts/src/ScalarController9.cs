@@ -27,10 +27,13 @@ public class ScalarController9 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // float.Parse uses the current culture and throws on empty or non-numeric text.
-        float ax1Input = float.Parse(Ax1Input.text);
-        float ax2Input = float.Parse(Ax2Input.text);
-        float ax3Input = float.Parse(Ax3Input.text);
+        // float.TryParse uses the current culture; the frame is skipped on empty or non-numeric text.
+        if (!float.TryParse(Ax1Input.text, out float ax1Input) ||
+            !float.TryParse(Ax2Input.text, out float ax2Input) ||
+            !float.TryParse(Ax3Input.text, out float ax3Input))
+        {
+            return;
+        }
 
         Ax1.transform.rotation = Quaternion.AngleAxis(ax1Input, new Vector3(0, 1, 0));
         // Both turn about Y, so a world angle of ax1 + ax2 equals ax2 relative to Ax1. For
