@@ -587,10 +587,8 @@ namespace OperationData.Domain
 
         public AckNack InsertCommands(int insertDataIndex, IEnumerable<Dictionary<string, OperationData>> commandDataList)
         {
-            // The limit is checked against the insert position plus the added count, not the
-            // current length. For example, inserting 10 at index 0 into 125 steps passes the check
-            // and leaves 135.
-            if ((insertDataIndex + commandDataList.Count()) > MaxDataCount)
+            // The limit is checked against the current length plus the added count.
+            if ((dataTableList.Count() + commandDataList.Count()) > MaxDataCount)
             {
                 return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.MAX_DATA_COUNT_OVER));
             }
@@ -627,9 +625,24 @@ namespace OperationData.Domain
 
                 }
             }
-            // Only the inserted steps are queued below; the steps after them move forward without
-            // being reported again.
+            // The inserted steps are queued below, and the steps after them are queued again
+            // because their indexes have moved.
             this.dataTableList.InsertRange(insertDataIndex, queue);
+
+            for (int i = insertDataIndex + queue.Count; i < this.dataTableList.Count; i++)
+            {
+                foreach (var operationDataKV in this.dataTableList[i])
+                {
+                    var image = operationDataKV.Value.CreateSnapShot();
+                    var changedData = new OperationDataImage(image.DataIndex,
+                                                                image.OperationDataKey,
+                                                                        image.Data,
+                                                                            image.State,
+                                                                                image.Name,
+                                                                                    image.GroupKeys);
+                    this.changedTempolaryQueue.Enqueue(new OperationDataBeforeAfterImages(OperateType.ProgramSet, changedData, changedData));
+                }
+            }
 
             //追加したデータの数だけ、OperationDataUpdatedを実行する
             foreach (var table in queue)
@@ -722,6 +735,7 @@ namespace OperationData.Domain
                 var retAdd = this.ReflectAddon(this.changedTempolaryQueue);
                 if (!retAdd.Success)
                 {
+                    this.changedTempolaryQueue.Clear();
                     return retAdd;
                 }
             }
