@@ -27,8 +27,10 @@ namespace OperationData.Interface
         public void Import(XDocument doc)
         {
             // XPath searches the whole document, not only the root's children; a missing section
-            // makes XPathSelectElement return null and Elements throw.
-            var items = doc.XPathSelectElement("//paramobjbinddef").Elements();
+            // makes XPathSelectElement return null and nothing is imported.
+            var section = doc.XPathSelectElement("//paramobjbinddef");
+            if (section == null) return;
+            var items = section.Elements();
             foreach (var item in items)
             {
                 // Unknown element names are ignored, and the bindings they held are not written
