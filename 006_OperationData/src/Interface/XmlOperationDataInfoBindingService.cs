@@ -26,9 +26,10 @@ namespace OperationData.Interface
 
         public void Import(XDocument doc)
         {
-            // Searches the whole document; if no such element exists, Elements is called on null
-            // and throws.
-            var items = doc.XPathSelectElement("//operationdatainfobinddef").Elements();
+            // Searches the whole document; if no such element exists, there is nothing to import.
+            var section = doc.XPathSelectElement("//operationdatainfobinddef");
+            if (section == null) return;
+            var items = section.Elements();
             foreach (var item in items)
             {
                 // Elements with no matching converter are skipped and will be missing after the
