@@ -145,8 +145,6 @@ namespace Parameter.Domain
 				}
 			}
 
-			RaiseChanged();
-
 			result = result ?? new AckNack();
 
 			var result2 = RaiseChanged();
