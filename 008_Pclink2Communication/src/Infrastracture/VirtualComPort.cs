@@ -103,6 +103,7 @@ namespace Pclink2Communication.Infrastracture
                 tcs.TrySetResult(new Tuple<AckNack, byte[]>(new AckNack(error), ret));
             });
             port.ErrorReceived += errHandler;
+            tcs.Task.ContinueWith(t => { port.ErrorReceived -= errHandler; });
 
 
             // 応答受信 
