@@ -203,8 +203,8 @@ namespace Robot.RobotInfo.Domain
             // ry_rad is taken from rx, since ry is always 0.
             double ry_rad = deskPosition.Item1.Item4 / 180.0f * Math.PI;
             double rz_rad = deskPosition.Item1.Item6 / 180.0f * Math.PI;
-            // The rail value, read as degrees, steers only the Tz jog.
-            double ax0値_rad = startAxValue[0] / 180.0f * Math.PI;
+            // The rail is linear and the base does not rotate, so the Tz jog has no heading angle.
+            double ax0値_rad = 0;
 
             if (toolCoordinate == ToolCoordinate.Tx)
             {
