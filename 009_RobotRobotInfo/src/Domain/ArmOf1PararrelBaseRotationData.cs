@@ -49,9 +49,10 @@ namespace Robot.RobotInfo.Domain
 
             //计算angleDeg_ax4_1与angleDeg_ax6的半径
             double radius = Math.Sqrt(x * x + y * y - a * a);
-            // Base angle turns the target into the arm plane; the result is not wrapped, so it can
-            // leave ±170 only by sign convention.
+            // Base angle turns the target into the arm plane; the result is wrapped into ±180
+            // before the ±170 check.
             double angleRadian_ax4_1 = Math.Atan2(radius, a) - Math.Atan2(y,x);
+            if (angleRadian_ax4_1 > Math.PI) angleRadian_ax4_1 -= 2 * Math.PI;
 
             // radius replaces y of the base-less variant, and e holds the extend plus tool y
             // offset.
@@ -101,7 +102,7 @@ namespace Robot.RobotInfo.Domain
         }
         private bool CheckAngle(double angleDeg)
         {
-            if (angleDeg <= -170 || angleDeg >= 170)//工作域为正负170度
+            if (double.IsNaN(angleDeg) || angleDeg <= -170 || angleDeg >= 170)//工作域为正负170度
             {
                 return false;
             }
@@ -182,6 +183,8 @@ namespace Robot.RobotInfo.Domain
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             ((float x, float y, float z, float rx, float ry, float rz), RobotError endPositionErrorCode) = GetEndPositionValue(startAxValue);
+            if (endPositionErrorCode != RobotError.no_error)
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), endPositionErrorCode);
 
             double angleRadian_Rx = rx / 180f * Math.PI;
             // Here rz carries the base angle, so Tx and Ty directions turn with the base.
