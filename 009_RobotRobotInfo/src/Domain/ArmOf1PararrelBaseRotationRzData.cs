@@ -80,6 +80,8 @@ namespace Robot.RobotInfo.Domain
             double beta = Math.Sqrt(x * x + y * y - deltaH * deltaH);
             // alpha is the base rotation that brings the offset arm into line with the target.
             double alpha = Math.Atan2(beta, deltaH) - Math.Atan2(y, x);
+            if (alpha > Math.PI) alpha -= 2 * Math.PI;
+            else if (alpha < -Math.PI) alpha += 2 * Math.PI;
 
             // Links 3 and 2 are backed off along the rx tilt to get the wrist point, measured
             // relative to the shoulder at (deltaY1, BaseHeight).
@@ -135,7 +137,7 @@ namespace Robot.RobotInfo.Domain
             {
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax4);
             }
-            // A NaN angle passes CheckAngle, because comparisons with NaN are false.
+            // A NaN angle fails CheckAngle as well.
             if (!CheckAngle(xLink5_deg))
             {
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax5);
@@ -152,7 +154,7 @@ namespace Robot.RobotInfo.Domain
 
         private bool CheckAngle(double angleDeg)
         {
-            if (angleDeg <= -170 || angleDeg >= 170)
+            if (double.IsNaN(angleDeg) || angleDeg <= -170 || angleDeg >= 170)
             {
                 return false;
             }
@@ -238,6 +240,10 @@ namespace Robot.RobotInfo.Domain
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var (cmdvalue, err) = this.GetEndPositionValue(startAxValue);
+            if (err != RobotError.no_error)
+            {
+                return ((cmdvalue.Item1, cmdvalue.Item2, cmdvalue.Item3, cmdvalue.Item4, cmdvalue.Item5, cmdvalue.Item6, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), err);
+            }
 
             var x = cmdvalue.Item1;
             var y = cmdvalue.Item2;
