@@ -179,7 +179,7 @@ namespace Robot.RobotInfo.Domain
             // The "Ry" angle is taken from rz, which is always 0 here, so Tx moves pure x and Ty
             // moves along the arm plane at angle rx.
             double angleRadian_Ry = rz / 180f * Math.PI;
-            double angleRadian_Rz = startAxValue[0] / 180f * Math.PI;
+            double angleRadian_Rz = rz / 180f * Math.PI;
 
             if (toolCoordinate == ToolCoordinate.Tx)
             {
