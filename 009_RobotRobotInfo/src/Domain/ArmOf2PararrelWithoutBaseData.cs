@@ -37,7 +37,7 @@ namespace Robot.RobotInfo.Domain
                 return (new float[6] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, Interface.RobotError.singularity_region);
 
             // 아암 방향 오프셋의 총합
-            double offsetSum2 = (ArmDirOffset[2]);
+            double offsetSum2 = (ArmDirOffset[0] + ArmDirOffset[1] + ArmDirOffset[2]);
 
 
             double x2 = y - ToolOffset[1] - offsetSum2;
