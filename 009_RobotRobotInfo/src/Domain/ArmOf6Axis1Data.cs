@@ -212,6 +212,8 @@ namespace Robot.RobotInfo.Domain
 
 
             p = DotProduct(newOVec, e1Vec);
+            if (p < -1) p = -1;
+            else if (p > 1) p = 1;
             n = CrossProduct(newOVec, e1Vec);
             s = DotProduct(n, e3Vec);
             float thetaRad7 = 0f;
