@@ -241,12 +241,16 @@ namespace Robot.RobotInfo.Domain
 
         /// <summary>
         /// Moves the current tool pose by the given distance along one tool axis, then re-solves
-        /// the joints with the interpolation checks enabled. Any error from the forward solve is
-        /// not checked; NaN values from it flow into the inverse.
+        /// the joints with the interpolation checks enabled. An error from the forward solve is
+        /// returned as is, together with NaN values.
         /// </summary>
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var(cmdvalue, err) = this.GetEndPositionValue(startAxValue);
+            if (err != RobotError.no_error)
+            {
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), err);
+            }
 
             var x = cmdvalue.Item1;
             var y = cmdvalue.Item2;
