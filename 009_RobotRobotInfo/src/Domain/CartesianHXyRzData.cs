@@ -87,7 +87,9 @@ namespace Robot.RobotInfo.Domain
 
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
-            var (startPos, _) = GetEndPositionValue(startAxValue);
+            var (startPos, startError) = GetEndPositionValue(startAxValue);
+            if (startError != RobotError.no_error)
+                return ((startPos.Item1, startPos.Item2, startPos.Item3, startPos.Item4, startPos.Item5, startPos.Item6, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), startError);
 
             float startX = startPos.Item1;
             float startY = startPos.Item2;
