@@ -94,9 +94,11 @@ namespace Robot.RobotInfo.Domain
 
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
-            // If the start angle is out of range, startPos is NaN and the NaN spreads into the
-            // result.
-            var (startPos, _) = GetEndPositionValue(startAxValue);
+            // If the start angle is out of range, startPos is NaN and the range error is
+            // returned with it.
+            var (startPos, startError) = GetEndPositionValue(startAxValue);
+            if (startError != RobotError.no_error)
+                return ((startPos.Item1, startPos.Item2, startPos.Item3, startPos.Item4, startPos.Item5, startPos.Item6, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), startError);
 
             float startX = startPos.Item1;
             float startY = startPos.Item2;
