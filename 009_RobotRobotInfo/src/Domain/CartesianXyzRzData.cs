@@ -98,6 +98,7 @@ namespace Robot.RobotInfo.Domain
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var startEndPosition = GetEndPositionValue(startAxValue);
+            if (startEndPosition.Item2 != RobotError.no_error) { return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), startEndPosition.Item2); }
             float x = startEndPosition.Item1.Item1;
             float y = startEndPosition.Item1.Item2;
             float z = startEndPosition.Item1.Item3;
