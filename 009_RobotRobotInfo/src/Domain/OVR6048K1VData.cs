@@ -226,7 +226,7 @@ namespace Robot.RobotInfo.Domain
             }
 
             // 角度θ6算出
-            dotProduct = DotProduct(yx, toolXVec);
+            dotProduct = Math.Max(-1f, Math.Min(1f, DotProduct(yx, toolXVec)));
             oocrossvec = CrossProduct(yx, toolXVec);
             float a5dottool = DotProduct(oocrossvec, toolZVec);
             float a5deg = 0;
