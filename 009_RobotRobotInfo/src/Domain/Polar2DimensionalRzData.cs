@@ -62,9 +62,9 @@ namespace Robot.RobotInfo.Domain
             // check then reports ax_out_of_range_ax1.
             double ax2 = -L1b + Math.Sqrt(tempX * tempX + tempY * tempY - L2b * L2b);  //T轴水平长度 
             double ax1 = -Math.Atan2(tempY, tempX) + Math.Atan2(L1b + ax2, L2b);
-            if (tempX < 0 && tempY < 0)
+            if (ax1 > Math.PI)
             {
-                // This shifts by a full turn in the third quadrant. The ax3 calculation below uses
+                // Above half a turn the angle is shifted by one full turn. The ax3 calculation below uses
                 // the shifted ax1, so the two angles still add up to rz.
                 ax1 -= Math.PI * 2;
             }
