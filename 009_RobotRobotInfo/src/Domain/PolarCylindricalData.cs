@@ -63,9 +63,9 @@ namespace Robot.RobotInfo.Domain
             // Worked example: with L2b = 0, L1b = 100 and the target at (0, 300), ax2 = 200 and
             // ax1 = 0. Angle 0 points the arm along +Y, matching the forward formulas.
             double ax1 = -Math.Atan2(y, x) + Math.Atan2(L1b + ax2, L2b);
-            if (x < 0 && y < 0)
+            if (ax1 > Math.PI)
             {
-                // In the third quadrant the raw angle is shifted by one full turn. The pose is
+                // Above half a turn the raw angle is shifted by one full turn. The pose is
                 // unchanged and only the reported angle moves toward the range CheckAngle accepts.
                 ax1 -= Math.PI * 2;
             }
@@ -120,8 +120,8 @@ namespace Robot.RobotInfo.Domain
             float ax1 = axisValues[0]; double ax1Rad = axisValues[1] * Math.PI / 180; float ax2 = axisValues[2];
             // The perpendicular offset term runs along the cosine and the extension along the
             // sine, so at angle 0 the extension points along +Y.
-            double X = (JointOffsets[0] + ToolOffset[0]) * Math.Cos(ax1Rad) + (ArmDirOffset[0] + ax2 + ToolOffset[1]) * Math.Sin(ax1Rad);
-            double Y = -(JointOffsets[0] + ToolOffset[0]) * Math.Sin(ax1Rad) + (ArmDirOffset[0] + ax2 + ToolOffset[1]) * Math.Cos(ax1Rad);
+            double X = (JointOffsets[0] + JointOffsets[1] + JointOffsets[2] + ToolOffset[0]) * Math.Cos(ax1Rad) + (ArmDirOffset[0] + ArmDirOffset[1] + ArmDirOffset[2] + ax2 + ToolOffset[1]) * Math.Sin(ax1Rad);
+            double Y = -(JointOffsets[0] + JointOffsets[1] + JointOffsets[2] + ToolOffset[0]) * Math.Sin(ax1Rad) + (ArmDirOffset[0] + ArmDirOffset[1] + ArmDirOffset[2] + ax2 + ToolOffset[1]) * Math.Cos(ax1Rad);
             double Z = BaseOffset + ax1 - ToolOffset[2];
 
             // Rotations are always reported as 0 because this type has no tool rotation axis.
