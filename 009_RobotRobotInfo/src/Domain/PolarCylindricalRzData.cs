@@ -64,9 +64,9 @@ namespace Robot.RobotInfo.Domain
             // check then rejects it.
             double ax2 = -L1b + Math.Sqrt(tempX * tempX + tempY * tempY - L2b * L2b);  //T轴水平长度 
             double ax1 = -Math.Atan2(tempY, tempX) + Math.Atan2(L1b + ax2, L2b);
-            if (tempX < 0 && tempY < 0)
+            if (ax1 > Math.PI)
             {
-                // A full-turn shift in the third quadrant. ax3 below uses the shifted value, so
+                // A full-turn shift when the angle passes +180°. ax3 below uses the shifted value, so
                 // ax1 + ax3 still equals rz.
                 ax1 -= Math.PI * 2;
             }
