@@ -140,12 +140,12 @@ namespace Robot.RobotInfo.Domain
                 //axis 2 out of range
                 return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax2);
             }
-            // This uses the same ±170 angle limit on axis 3 even though axis 3 is converted as a
-            // length below.
-            if (!CheckAngle(axisValues[2]))
+            // Axis 3 is converted as a length below, so the angle limit does not apply to it;
+            // the rotary axis 4 gets the ±170 limit, as in GetAxisValue.
+            if (!CheckAngle(axisValues[3]))
             {
-                //axis 3 out of range 
-                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax3);
+                //axis 4 out of range
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN), RobotError.ax_out_of_range_ax4);
             }
 
             double ax1 = axisValues[0] * Math.PI / 180;
