@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Xml.XPath;
 
@@ -41,9 +42,9 @@ namespace Robot.RobotInfo.Interface
 					foreach (var axe in axesXE)
 					{
 						int type = int.Parse(axe.Attribute("type").Value);
-						// float.Parse uses the current culture, so the decimal separator in
-						// initpos has to match it.
-						float initPos = float.Parse(axe.Attribute("initpos").Value);
+						// initpos is read with the invariant culture, so its decimal separator
+						// is a point whatever the machine's regional settings.
+						float initPos = float.Parse(axe.Attribute("initpos").Value, CultureInfo.InvariantCulture);
 						types.Add(type);
 						intPosArray.Add(initPos);
 					}
