@@ -312,7 +312,7 @@ namespace Simulation.Domain
                 accEndTime = (float)Math.Sqrt(2 * accDis / targetAcc);
                 // In the triangle profile deceleration starts as soon as acceleration ends.
                 this.decStartTime = accEndTime;
-                var decDis = longestDistance * decStartTime / (accEndTime + decStartTime);
+                var decDis = longestDistance - accDis;
                 decStartTime = (float)Math.Sqrt(2 * decDis / targetDec);
                 totalTime = accEndTime + decStartTime;
 
