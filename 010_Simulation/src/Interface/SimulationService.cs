@@ -391,6 +391,7 @@ namespace Simulation.Interface
                 {
                     UpdateOperationError((OperationError)Enum.ToObject(typeof(OperationError), (int)errCode));
                     Stop();
+                    return;
                 }
 
                 pos = new Position(pos.X, pos.Y, pos.Z, pos.E1, pos.Rx, pos.Ry, pos.Rz, pos.E2, axisValues);
@@ -505,6 +506,7 @@ namespace Simulation.Interface
                 {
                     UpdateOperationError((OperationError)Enum.ToObject(typeof(OperationError), (int)errCode));
                     Stop();
+                    return;
                 }
 
                 pos = new Position(pos.X, pos.Y, pos.Z, pos.E1, pos.Rx, pos.Ry, pos.Rz, pos.E2, axisValues);
