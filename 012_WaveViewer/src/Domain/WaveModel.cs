@@ -33,12 +33,12 @@ namespace WaveViewer.Domain
 
 		public Tuple<float, float?>[] GetWaveDataPoints()
 		{
-			Tuple<float, float?>[] points = new Tuple<float, float?>[this.maxDataLength];
+			int pointCount = Math.Min(this.maxDataLength, this.times.Length);
+			Tuple<float, float?>[] points = new Tuple<float, float?>[pointCount];
 
-			for (int i = 0; i < this.maxDataLength; i++)
+			for (int i = 0; i < pointCount; i++)
 			{
-				// Assumes times holds at least maxDataLength entries; a shorter array throws
-				// IndexOutOfRangeException.
+				// Only as many points as there are times are built, up to maxDataLength.
 				decimal currentTime = times[i];
 				float divs = this.timeScale.ConvertToDivs(currentTime);
 
