@@ -777,7 +777,7 @@ namespace WaveViewer.Interface
             int count = 0;
             foreach (var ch in channels.OrderBy(ch => ch.Divs))
             {
-                var dest = (float)(start + count * each + half) / stepsPerRow;
+                var dest = (float)(start * stepsPerRow + count * each + half) / stepsPerRow;
                 ch.MoveToDivs(dest);
                 count++;
             }
