@@ -336,12 +336,13 @@ namespace Parameter.Domain
 		{
 			if (changedTempolaryQueue.Count > 0)
 			{
-				// An addon veto returns before notifying and leaves the queue intact, so its
-				// entries go out with the next batch.
+				// An addon veto returns before notifying and drops the queued entries, so they do
+				// not go out with the next batch.
 				var result = ReflectAddon(changedTempolaryQueue);
 
 				if (!result.Success)
 				{
+					changedTempolaryQueue.Clear();
 					return result;
 				}
 

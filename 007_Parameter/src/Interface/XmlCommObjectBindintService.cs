@@ -45,8 +45,9 @@ namespace Parameter.Interface
         public void Import(XDocument doc)
         {
             // The "//" search finds the first matching element at any depth. A document without it
-            // gives null, and Elements then throws NullReferenceException.
+            // gives null, and nothing is imported.
             var element = doc.XPathSelectElement("//" + elementName);
+            if (element == null) return;
 
             foreach (XElement tagElement in element.Elements())
             {

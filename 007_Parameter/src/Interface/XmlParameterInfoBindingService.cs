@@ -40,8 +40,9 @@ namespace Parameter.Interface
         public void Import(XDocument doc)
         {
             // Matches at any depth and takes the first in document order. A missing section gives
-            // null, and Elements then throws.
+            // null, and nothing is imported.
             var element = doc.XPathSelectElement("//" + elementName);
+            if (element == null) return;
 
             foreach (XElement tagElement in element.Elements())
             {
