@@ -210,12 +210,10 @@ namespace Simulation.Domain
             if (totalTime < accEndTime + decTime)
             {
                 var triangleArea = maxDistance * accEndTime / (accEndTime + decTime);
+                var triangleArea2 = maxDistance * decTime / (accEndTime + decTime);
                 accEndTime = (float)Math.Sqrt(2 * triangleArea / targetAcc);
-                // accEndTime is reassigned before triangleArea2 reads it, so the deceleration
-                // split uses the new value.
                 decStartTime = accEndTime;
 
-                var triangleArea2 = maxDistance * decTime / (accEndTime + decTime);
                 decTime = (float)Math.Sqrt(2 * triangleArea2 / targetDec);
 
                 totalTime = accEndTime + decTime;

@@ -91,7 +91,7 @@ namespace Simulation.Domain {
                 var accDis = totalDistance * accEndTime / (accEndTime + decStartTime);
                 accEndTime = (float)Math.Sqrt(2 * accDis / targetAcc);
                 this.decStartTime = accEndTime;
-                var decDis = totalDistance * decStartTime / (accEndTime + decStartTime);
+                var decDis = totalDistance - accDis;
                 decStartTime = (float)Math.Sqrt(2 * decDis / targetDec);
                 totalTime = accEndTime + decStartTime;
 
