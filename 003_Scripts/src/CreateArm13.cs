@@ -14,10 +14,6 @@ public class CreateArm13 : MonoBehaviour
     private float link3Length;
     private float armDirOffset;
     private float armDirOffset3;
-    /// <summary>
-    /// ax2Offset, ax3Offset, ax4Offset and toolOffsetX are never read from the selector, so they
-    /// stay zero in this class.
-    /// </summary>
     private float ax2Offset;
     private float ax3Offset;
     private float ax4Offset;
@@ -74,6 +70,10 @@ public class CreateArm13 : MonoBehaviour
         armDirOffset = robotSelector.ArmDirOffset1;
         // A zero offset becomes 0.001 so the pieces derived from it keep a nonzero size.
         armDirOffset3 = robotSelector.ArmDirOffset3==0?0.001f:robotSelector.ArmDirOffset3;
+        ax2Offset = robotSelector.Ax2Offset;
+        ax3Offset = robotSelector.Ax3Offset;
+        ax4Offset = robotSelector.Ax4Offset;
+        toolOffsetX = robotSelector.ToolOffsetX;
         toolOffsetY = robotSelector.ToolOffsetY;
         toolOffsetZ = robotSelector.ToolOffsetZ;
 

@@ -40,9 +40,9 @@ public class OVR3041K3H_NoUDController : MonoBehaviour
 
     void Update(){
         // Get Axis' angle, If not, parse to float.
-        float ax1Angle = float.Parse(Ax1Input.text);
-        float ax2Angle = float.Parse(Ax2Input.text);
-        float ax3Angle = float.Parse(Ax3Input.text);
+        float.TryParse(Ax1Input.text, out float ax1Angle);
+        float.TryParse(Ax2Input.text, out float ax2Angle);
+        float.TryParse(Ax3Input.text, out float ax3Angle);
 
         // Rotation Setting
         p1.transform.localRotation = Quaternion.AngleAxis(ax1Angle, new Vector3(0,1,0));

@@ -42,10 +42,13 @@ public class ScalarController7 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // float.Parse throws on empty or non-numeric text and depends on the current culture's
-        // decimal separator. While a field is being edited, the joints keep their last angles.
-        float val0 = float.Parse(Ax1Input.text);
-        float val1 = float.Parse(Ax2Input.text);
+        // float.TryParse depends on the current culture's decimal separator. While a field holds
+        // empty or non-numeric text, the frame is skipped and the joints keep their last angles.
+        if (!float.TryParse(Ax1Input.text, out float val0) ||
+            !float.TryParse(Ax2Input.text, out float val1))
+        {
+            return;
+        }
 
         Ax1.transform.rotation = Quaternion.AngleAxis(val0, new Vector3(0, 1, 0));
         // Ax2 is a child of Ax1, so a world angle of val0 + val1 leaves val1 as its angle relative

@@ -46,11 +46,14 @@ public class ScalarController8 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Any field with empty or non-numeric text makes float.Parse throw, which leaves all
-        // joints at their last angles.
-        float val0 = float.Parse(Ax1Input.text);
-        float val1 = float.Parse(Ax2Input.text);
-        float val2 = float.Parse(Ax3Input.text);
+        // Any field with empty or non-numeric text skips the frame, which leaves all joints at
+        // their last angles.
+        if (!float.TryParse(Ax1Input.text, out float val0) ||
+            !float.TryParse(Ax2Input.text, out float val1) ||
+            !float.TryParse(Ax3Input.text, out float val2))
+        {
+            return;
+        }
         
         // To change positoin of axes
         Ax1.transform.rotation = Quaternion.AngleAxis(val0, new Vector3(0, 1, 0));
