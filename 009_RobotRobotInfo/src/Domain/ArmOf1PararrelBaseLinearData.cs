@@ -217,8 +217,8 @@ namespace Robot.RobotInfo.Domain
             // The angle named ry_rad is built from rx, since ry is always 0 here.
             double ry_rad = deskPosition.Item1.Item4 / 180.0f * Math.PI;
             double rz_rad = deskPosition.Item1.Item6 / 180.0f * Math.PI;
-            // The raw rail value is treated as degrees here and is used only for the Tz direction.
-            double ax0値_rad = startAxValue[0] / 180.0f * Math.PI;
+            // The rail is linear and the base does not rotate, so the Tz jog has no heading angle.
+            double ax0値_rad = 0;
 
             if (toolCoordinate == ToolCoordinate.Tx)
             {

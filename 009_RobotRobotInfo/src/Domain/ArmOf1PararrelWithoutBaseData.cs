@@ -95,11 +95,11 @@ namespace Robot.RobotInfo.Domain
             return (new float[] { (float)angleDeg_ax1, (float)angleDeg_ax2, (float)angleDeg_ax3, 0, 0, 0 }, RobotError.no_error);
         }
         /// <summary>
-        /// Open range: exactly ±170 fails, and NaN also fails because both comparisons are false.
+        /// Open range: exactly ±170 fails, and NaN fails too.
         /// </summary>
         private bool CheckAngle(double angleDeg)
         {
-            if (angleDeg <= -170 || angleDeg >= 170)//工作域为正负170度
+            if (double.IsNaN(angleDeg) || angleDeg <= -170 || angleDeg >= 170)//工作域为正负170度
             {
                 return false;
             }
@@ -168,12 +168,13 @@ namespace Robot.RobotInfo.Domain
 
         /// <summary>
         /// Moves the tool by distance along one tool axis, then solves the new joint angles with
-        /// interpolation checks on. The forward-kinematics error is not checked, so a NaN start
-        /// pose flows on into GetAxisValue.
+        /// interpolation checks on. A forward-kinematics error is returned with NaN values.
         /// </summary>
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             ((float x, float y, float z, float rx, float ry, float rz), RobotError endPositionErrorCode) = GetEndPositionValue(startAxValue);
+            if (endPositionErrorCode != RobotError.no_error)
+                return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), endPositionErrorCode);
 
             double angleRadian_Rx = rx / 180f * Math.PI;
             // The "Ry" angle is taken from rz, which is always 0 here, so Tx moves pure x and Ty

@@ -91,7 +91,7 @@ namespace Robot.RobotInfo.Domain
             {
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN },  RobotError.out_range);
             }
-            double θ3RealVal = θ3 * 180.0 / Math.PI;
+            double θ3RealVal = Math.IEEERemainder(θ3 * 180.0 / Math.PI, 360);
             double theta1RealVal = theta1 * 180.0 / Math.PI;
             double theta3RealVal = theta3 * 180.0 / Math.PI;
 

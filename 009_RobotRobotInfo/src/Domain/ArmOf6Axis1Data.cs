@@ -230,7 +230,7 @@ namespace Robot.RobotInfo.Domain
 
             // Output order differs from the variable numbering: axis3 comes from thetaRad2, axis4
             // from thetaRad6 and axis5 from thetaRad4.
-            double axis1 = 180 / Math.PI * thetaRad1;
+            double axis1 = Math.IEEERemainder(180 / Math.PI * thetaRad1, 360);
             double axis2 = 180 / Math.PI * (thetaRad3);
             double axis3 = 180 / Math.PI * thetaRad2;
             double axis4 = 180 / Math.PI * thetaRad6;

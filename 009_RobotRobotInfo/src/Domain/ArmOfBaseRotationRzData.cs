@@ -156,7 +156,7 @@ namespace Robot.RobotInfo.Domain
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.out_range);
             }
             //转换角度
-            double J1Angle = (axis2 * 180) / Math.PI;
+            double J1Angle = Math.IEEERemainder((axis2 * 180) / Math.PI, 360);
             double J2Angle = (axis4 * 180) / Math.PI;
             double J3Angle = (axis5 * 180) / Math.PI;
             double J4Angle = (q4 * 180) / Math.PI;

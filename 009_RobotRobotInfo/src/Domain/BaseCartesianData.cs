@@ -88,6 +88,7 @@ namespace Robot.RobotInfo.Domain
             // Default jog: the tool axes are taken as parallel to the world axes, and Tz moves
             // down for a positive distance.
             var startEndPosition = GetEndPositionValue(startAxValue);
+            if (startEndPosition.Item2 != RobotError.no_error) { return ((float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }), startEndPosition.Item2); }
             float x = startEndPosition.Item1.Item1;
             float y = startEndPosition.Item1.Item2;
             float z = startEndPosition.Item1.Item3;

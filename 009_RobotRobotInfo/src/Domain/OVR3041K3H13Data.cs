@@ -97,12 +97,12 @@ namespace Robot.RobotInfo.Domain
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.out_range);
             }
 
-            double axT1 = θ1 * 180 / Math.PI;
+            double axT1 = Math.IEEERemainder(θ1 * 180 / Math.PI, 360);
             double axT2 = (θ2) * 180 / Math.PI;
 
             // The tool angle takes up whatever rz is left after the first two joints, so rz = ax1
             // + ax2 + ax3; for example, rz 90, ax1 30 and ax2 45 give ax3 15.
-            double axT3 = rz - axT1 - axT2;
+            double axT3 = Math.IEEERemainder(rz - axT1 - axT2, 360);
 
             // 角度確認------------------------
             if (!CheckAngle(axT1))

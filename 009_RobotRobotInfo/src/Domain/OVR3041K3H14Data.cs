@@ -114,13 +114,13 @@ namespace Robot.RobotInfo.Domain
             }
 
             // 计算出大臂的值
-            var angleDeg1 = angle1 * 180 / Math.PI;
+            var angleDeg1 = Math.IEEERemainder(angle1 * 180 / Math.PI, 360);
             // 计算出小臂的值
             var angleDeg2 = angle2 * 180 / Math.PI;
 
             // The end joint makes up the rest of rz, because the forward code reports rz as the
             // sum of all three angles.
-            var angleDeg3 = rz - angleDeg1 - angleDeg2;
+            var angleDeg3 = Math.IEEERemainder(rz - angleDeg1 - angleDeg2, 360);
 
             // Lift axis: the inverse of the axthree term in GetEndPositionValue.
             var axthree = (float)(z - BaseOffset + ToolOffset[2]);

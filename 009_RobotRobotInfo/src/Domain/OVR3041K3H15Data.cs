@@ -105,13 +105,13 @@ namespace Robot.RobotInfo.Domain
             // Lift axis, stored first in the result.
             var axOne = (float)(z - BaseOffset + ToolOffset[2]);
             // 计算出大臂的值
-            var angleDeg1 = angle1 * 180 / Math.PI;
+            var angleDeg1 = Math.IEEERemainder(angle1 * 180 / Math.PI, 360);
             // 计算出小臂的值
             var angleDeg2 = angle2 * 180 / Math.PI;
 
             // End joint takes what remains of rz, since the forward code reports rz as the sum of
             // the three angles.
-            var angleDeg3 = rz - angleDeg1- angleDeg2;
+            var angleDeg3 = Math.IEEERemainder(rz - angleDeg1- angleDeg2, 360);
 
 
             // 检查机械角度

@@ -241,7 +241,7 @@ namespace Robot.RobotInfo.Domain
             }
 
             // deg確認
-            double a1deg = 180 / Math.PI * a1;
+            double a1deg = Math.IEEERemainder(180 / Math.PI * a1, 360);
             // In the result, axis 2 comes from a4, axis 3 from a2, and axis 5 from a3_sign.
             double a2deg = 180 / Math.PI * a4;
             double a3deg = 180 / Math.PI * a2;

@@ -95,12 +95,12 @@ namespace Robot.RobotInfo.Domain
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.out_range);
             }
 
-            double axT1 = θ1 * 180 / Math.PI;
+            double axT1 = Math.IEEERemainder(θ1 * 180 / Math.PI, 360);
             double axT2 = (θ2) * 180 / Math.PI;
 
             // The rotation axis takes rz minus the first two joints, is reported with the joint 4
             // error code, and is stored in the third slot of the result.
-            double axT4 = rz - axT1 - axT2;
+            double axT4 = Math.IEEERemainder(rz - axT1 - axT2, 360);
 
             // 角度確認------------------------
             if (!CheckAngle(axT1))

@@ -92,11 +92,11 @@ namespace Robot.RobotInfo.Domain
             {
                 return (retVal, RobotError.out_range);
             }
-            double value1Deg = value1 * 180f / Math.PI;
+            double value1Deg = Math.IEEERemainder(value1 * 180f / Math.PI, 360);
             double value2Deg = value2 * 180f / Math.PI;
             // The last rotary joint takes whatever heading remains, so rz 90 with joints 30 and 40
             // gives 20.
-            double value3Deg = rz - value1Deg - value2Deg;
+            double value3Deg = Math.IEEERemainder(rz - value1Deg - value2Deg, 360);
             float value5 = z - BaseOffset + ToolOffset[2];
             if (CheckAngle(value1Deg) == false)
             {

@@ -76,11 +76,11 @@ namespace Robot.RobotInfo.Domain
             }
             // Lift height: z minus BaseOffset plus the tool Z offset, with no limit check.
             float ax1 = z - BaseOffset + ToolOffset[2];
-            double ax2 = O * 180 / Math.PI;
+            double ax2 = Math.IEEERemainder(O * 180 / Math.PI, 360);
             double ax3 = N * 180 / Math.PI;
             // Rz is the sum of axes 2, 3 and 4. For example, rz 0 with ax2 45 and ax3 -90 gives
             // ax4 45.
-            double ax4 = rz - ax2 - ax3;
+            double ax4 = Math.IEEERemainder(rz - ax2 - ax3, 360);
             //检查关节角度
             if (!CheckAngle(ax2))
             {

@@ -78,13 +78,13 @@ namespace Robot.RobotInfo.Domain
             {
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.out_range);
             }
-            double ax1 = O * 180 / Math.PI;
+            double ax1 = Math.IEEERemainder(O * 180 / Math.PI, 360);
             double ax2 = N * 180 / Math.PI;
             // Axis 3 is a linear height, so it is not checked against the angle limit.
             float ax3 = z - BaseOffset + ToolOffset[2];
             // Rz is the sum of axes 1, 2 and 4. For example, rz 90 with ax1 30 and ax2 40 gives
             // ax4 20.
-            double ax4 = rz - ax1 - ax2;
+            double ax4 = Math.IEEERemainder(rz - ax1 - ax2, 360);
             //检查关节角度
             if (!CheckAngle(ax1))
             {

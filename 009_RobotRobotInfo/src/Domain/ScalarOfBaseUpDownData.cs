@@ -113,7 +113,7 @@ namespace Robot.RobotInfo.Domain
             float z_final = z - BaseOffset + ToolOffset[2];
 
             //라디안 각도->도
-            double axDeg1 = ax1 * 180 / (Math.PI);
+            double axDeg1 = Math.IEEERemainder(ax1 * 180 / (Math.PI), 360);
             double axDeg2 = ax2 * 180 / (Math.PI);
 
 

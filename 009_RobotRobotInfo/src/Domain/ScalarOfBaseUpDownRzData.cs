@@ -102,14 +102,14 @@ namespace Robot.RobotInfo.Domain
                     RobotError.out_range);
             }
 
-            double a = ax * 180 / Math.PI;
+            double a = Math.IEEERemainder(ax * 180 / Math.PI, 360);
             double b = ay * 180 / Math.PI;
             // Vertical axis in mm: z less BaseOffset plus the tool height, the exact inverse of cz
             // in GetEndPositionValue.
             float c = (float)(z - BaseOffset + ToolOffset[2]);
             // The last rotary joint takes whatever is left of rz, so a + b + w always equals rz,
             // as rz is rebuilt in GetEndPositionValue.
-            double w = rz - a - b;
+            double w = Math.IEEERemainder(rz - a - b, 360);
 
             if (!CheckAngle(a))
             {

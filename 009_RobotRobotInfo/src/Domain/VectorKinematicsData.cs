@@ -344,10 +344,10 @@ namespace Robot.RobotInfo.Domain
             if (Double.IsNaN(A) || Double.IsNaN(B) || Double.IsNaN(C) || Double.IsNaN(D))
                 return (new float[] { Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN }, RobotError.out_range);
 
-            double deg_A = A * 180.0 / PI;
+            double deg_A = Math.IEEERemainder(A * 180.0 / PI, 360);
             double deg_B = B * 180.0 / PI;
             double deg_C = C * 180.0 / PI;
-            double deg_D = D * 180.0 / PI;
+            double deg_D = Math.IEEERemainder(D * 180.0 / PI, 360);
 
             if (CheckAngle(deg_A) == false)
                 return (new float[] { Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN }, RobotError.ax_out_of_range_ax1);
@@ -506,13 +506,13 @@ namespace Robot.RobotInfo.Domain
             float totalJointOffset = JointOffsets[0] + JointOffsets[1] + JointOffsets[2] + ToolOffset[0];
 
             // The extension is the reach along the arm once the side offset is removed. If the
-            // radius is smaller than |totalJointOffset|, Sqrt returns NaN. No NaN check follows,
-            // and CheckAngle(NaN) returns true.
+            // radius is smaller than |totalJointOffset|, Sqrt returns NaN, which CheckAngle
+            // refuses.
             var radAx3 = -totalBaseToArm_PlaneOffset + Sqrt(x * x + y * y - totalJointOffset * totalJointOffset);
             var radAx1 = -Atan2(y, x) + Atan2(totalBaseToArm_PlaneOffset + radAx3, totalJointOffset);
-            // The third-quadrant case is shifted by -360° to keep ax1 in one continuous range.
+            // An angle past +180° is shifted by -360° to keep ax1 in one continuous range.
             // Otherwise Atan2's jump at ±180° would flip the sign.
-            if (x < 0 && y < 0)
+            if (radAx1 > PI)
                 radAx1 -= 2 * PI;
 
             double ax1 = radAx1 * 180.0 / PI;
@@ -526,7 +526,7 @@ namespace Robot.RobotInfo.Domain
 
         bool CheckAngle(double angleDeg)
         {
-            return !(angleDeg <= -170 || angleDeg >= 170);
+            return !(double.IsNaN(angleDeg) || angleDeg <= -170 || angleDeg >= 170);
         }
 
         public override ((float, float, float, float, float, float), RobotError) GetEndPositionValue(float[] axisValues)
@@ -564,6 +564,8 @@ namespace Robot.RobotInfo.Domain
         public override ((float, float, float, float, float, float, float[]), RobotError) GetPositionAfterMovingInToolCoordinate(float[] startAxValue, float distance, ToolCoordinate toolCoordinate)
         {
             var endPos = GetEndPositionValue(startAxValue);
+            if (endPos.Item2 != RobotError.no_error)
+                return ((Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, new float[] { Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN, Single.NaN }), endPos.Item2);
             //x, y, z, rx, ry, rz
             var (tempX, tempY, tempZ, tempRx, tempRy, tempRz) = (endPos.Item1.Item1, endPos.Item1.Item2, endPos.Item1.Item3, endPos.Item1.Item4, endPos.Item1.Item5, endPos.Item1.Item6);
             // The tool axes are oriented from the start rotation axis, not from a tool rz, because
