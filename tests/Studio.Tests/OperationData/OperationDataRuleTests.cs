@@ -110,5 +110,30 @@ namespace Studio.Tests.OperationData
             Assert.True(state.IsUnusable);
             Assert.False(Set(0, "D09", 3).Success);
         }
+
+        [Fact]
+        public void ARefusedEditDoesNotRefuseTheNextOne()
+        {
+            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "operationdata.xml"));
+            doc.Descendants("relation").Single().Element("target").SetAttributeValue("parameterkey", "D09");
+            var broken = new OperationDataRuleTests(doc);
+            broken.programs.SetCurrentProgram(1);
+            broken.service.AddStep();
+            Assert.False(broken.Set(0, "D02", 7).Success);
+            Assert.True(broken.Set(0, "D03", 5).Success);
+        }
+
+        [Fact]
+        public void ADefinitionWithoutBindingSectionsImportsNoBindings()
+        {
+            var table = new BindingTable();
+            var objects = new XmlCommObjectBindintService();
+            var info = new XmlOperationDataInfoBindingService();
+            objects.SetTable(table);
+            info.SetTable(table);
+            objects.Import(new XDocument(new XElement("definition")));
+            info.Import(new XDocument(new XElement("definition")));
+            Assert.False(table.Contains("D01"));
+        }
     }
 }

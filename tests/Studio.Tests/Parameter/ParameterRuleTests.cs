@@ -131,5 +131,28 @@ namespace Studio.Tests.Parameter
             again.Set(("P040", 1));
             Assert.True(again.Unusable("P041"));
         }
+
+        [Fact]
+        public void ARefusedEditDoesNotRefuseTheNextOne()
+        {
+            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "parameter.xml"));
+            doc.Descendants("relation").Single().Element("target").SetAttributeValue("parameterkey", "P099");
+            var broken = new ParameterRuleTests(doc);
+            Assert.False(broken.Set(("P010", 1)).Success);
+            Assert.True(broken.Set(("P001", 5)).Success);
+        }
+
+        [Fact]
+        public void ADefinitionWithoutBindingSectionsImportsNoBindings()
+        {
+            var table = new BindingTable();
+            var objects = new XmlCommObjectBindintService();
+            var info = new XmlParameterInfoBindingService();
+            objects.SetTable(table);
+            info.SetTable(table);
+            objects.Import(new XDocument(new XElement("definition")));
+            info.Import(new XDocument(new XElement("definition")));
+            Assert.False(table.Contains("P001"));
+        }
     }
 }

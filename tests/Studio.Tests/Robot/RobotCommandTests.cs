@@ -60,6 +60,35 @@ namespace Studio.Tests.Robot
         }
 
         [Fact]
+        public void ToolMovesFollowTheToolAxisAndReportAnOutOfRangeStart()
+        {
+            Select("robot-add l 3 21 height=300 link=250,200,50", "l");
+            Assert.Equal("pose 100 369.32 468.624 110 0 25 axes 100 31.825 17.726 -37.726 25 0", studio.Run("robot-tool tz 10 100 30 20 -40 25").Single());
+            Select("robot-add c 1 21", "c");
+            Assert.Equal("pose NaN NaN NaN NaN NaN NaN error ax_out_of_range_ax3", studio.Run("robot-tool tx 10 100 50 175").Single());
+        }
+
+        [Fact]
+        public void AnglesPastHalfATurnAreWrappedAndAnUnreachablePoseRefused()
+        {
+            Select("robot-add a 3 17 height=300 link=250,200,50 jointofs=20", "a");
+            Assert.Equal(new[] { "axes -150 20 30 10 0 0", "error ax_out_of_range_ax2" }, studio.Run("robot-ik -165.827 -247.22 402.784 50 0 -150", "robot-ik 5000 4000 300"));
+            Select("robot-add s 2 9 link=250,200,50", "s");
+            Assert.Equal("axes 126.834 79.9 -63.334 0 0 0", studio.Run("robot-ik 139.934 -368.637 0 0 0 -216.6").Single());
+        }
+
+        [Fact]
+        public void InverseAndForwardAddTheSameOffsetsAndALiftIsNoAngle()
+        {
+            Select("robot-add w 3 13 height=300 link=250,200,50 linkofs=30,10,5", "w");
+            Assert.Equal("axes 30 20 0 0 0 0", studio.Run("robot-ik 0 357.939 398.102").Single());
+            Select("robot-add p 5 4 linkofs=30,10,5 jointofs=20,5,5", "p");
+            Assert.Equal("pose 227.176 96.519 50 0 0 0", studio.Run("robot-fk 50 60 200").Single());
+            Select("robot-add h 2 3 link=250,200,50", "h");
+            Assert.Equal("pose 325 216.506 200 0 0 100", studio.Run("robot-fk 30 60 200 10").Single());
+        }
+
+        [Fact]
         public void ToolRotationOnSixAxisRobots()
         {
             Select("robot-add six 3 11 height=300 link=250,250,100", "six");

@@ -41,6 +41,17 @@ namespace Studio.Tests.Simulation
             Assert.EndsWith("time 1.5 s", Calc("sim-wait 1500"));
         }
 
+        [Theory]
+        [InlineData("sim-ptp 10,0,0,0,0,0 1000 100 100 abs", "0.7")]
+        [InlineData("sim-linear 10,0,0,0,0,0 1000 100 100 abs", "0.7")]
+        [InlineData("sim-circular 10,0,0,0,0,0 1000 100 100 abs center 5,0,0 ccw", "0.8")]
+        [InlineData("sim-arch 10,0,0,0,0,0 1000 100 100 abs 1 2 1", "0.8")]
+        [InlineData("sim-joint 1 10 1000 100 100 abs", "0.7")]
+        public void AShortMoveSplitsItsTriangleByTheNominalTimes(string move, string time)
+        {
+            Assert.EndsWith($"time {time} s", Calc(move));
+        }
+
         [Fact]
         public void ATimedMoveEndsBeforeWaitEndReturns()
         {
