@@ -28,20 +28,20 @@ namespace OperationData.Interface
         {
             this.converter = converter ?? new StepwiseOperationDataXmlConverter();
 
-            var cv1 = new RelationAddonElementConverter();
-            var cv2 = new ValueRelationAddonElementConverter();
-            var cv3 = new UnusableGroupAddonElementConverter();
-            var cv4 = new UnusableDataAddonElementConverter();
+            var relationConverter = new RelationAddonElementConverter();
+            var valueRelationConverter = new ValueRelationAddonElementConverter();
+            var unusableGroupConverter = new UnusableGroupAddonElementConverter();
+            var unusableDataConverter = new UnusableDataAddonElementConverter();
 
-            addonConverterTable.Add(cv1.ElementName, cv1);
-            addonConverterTable.Add(cv2.ElementName, cv2);
-            addonConverterTable.Add(cv3.ElementName, cv3);
-            addonConverterTable.Add(cv4.ElementName, cv4);
+            addonConverterTable.Add(relationConverter.ElementName, relationConverter);
+            addonConverterTable.Add(valueRelationConverter.ElementName, valueRelationConverter);
+            addonConverterTable.Add(unusableGroupConverter.ElementName, unusableGroupConverter);
+            addonConverterTable.Add(unusableDataConverter.ElementName, unusableDataConverter);
 
-            addonDeconverterTable.Add(cv1.Type, cv1);
-            addonDeconverterTable.Add(cv2.Type, cv2);
-            addonDeconverterTable.Add(cv3.Type, cv3);
-            addonDeconverterTable.Add(cv4.Type, cv4);
+            addonDeconverterTable.Add(relationConverter.Type, relationConverter);
+            addonDeconverterTable.Add(valueRelationConverter.Type, valueRelationConverter);
+            addonDeconverterTable.Add(unusableGroupConverter.Type, unusableGroupConverter);
+            addonDeconverterTable.Add(unusableDataConverter.Type, unusableDataConverter);
         }
 
         public void Import(XDocument doc)

@@ -31,22 +31,22 @@ namespace Parameter.Interface
         {
             this.converter = converter == null ? new StepwiseParameterXmlConverter() : converter;
 
-            var value = new RelationAddonElementConverter();
-            var value2 = new ValueRelationAddonElementConverter();
-            var group = new UnusableGroupAddonElementConverter();
-            var data = new UnusableDataAddonElementConverter();
+            var relationConverter = new RelationAddonElementConverter();
+            var valueRelationConverter = new ValueRelationAddonElementConverter();
+            var unusableGroupConverter = new UnusableGroupAddonElementConverter();
+            var unusableDataConverter = new UnusableDataAddonElementConverter();
 
             // Dictionary.Add throws on a repeat, so every addon converter needs its own
             // ElementName and its own Type.
-            this.addonConverterTable.Add(value.ElementName, value);
-            this.addonConverterTable.Add(value2.ElementName, value2);
-            this.addonConverterTable.Add(group.ElementName, group);
-            this.addonConverterTable.Add(data.ElementName, data);
+            this.addonConverterTable.Add(relationConverter.ElementName, relationConverter);
+            this.addonConverterTable.Add(valueRelationConverter.ElementName, valueRelationConverter);
+            this.addonConverterTable.Add(unusableGroupConverter.ElementName, unusableGroupConverter);
+            this.addonConverterTable.Add(unusableDataConverter.ElementName, unusableDataConverter);
 
-            this.addonDeconverterTable.Add(value.Type, value);
-            this.addonDeconverterTable.Add(value2.Type, value2);
-            this.addonDeconverterTable.Add(group.Type, group);
-            this.addonDeconverterTable.Add(data.Type, data);
+            this.addonDeconverterTable.Add(relationConverter.Type, relationConverter);
+            this.addonDeconverterTable.Add(valueRelationConverter.Type, valueRelationConverter);
+            this.addonDeconverterTable.Add(unusableGroupConverter.Type, unusableGroupConverter);
+            this.addonDeconverterTable.Add(unusableDataConverter.Type, unusableDataConverter);
         }
 
         /// <summary>

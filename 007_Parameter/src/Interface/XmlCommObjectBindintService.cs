@@ -27,16 +27,16 @@ namespace Parameter.Interface
         /// </summary>
         public XmlCommObjectBindintService()
         {
-            var value1 = new ObjectmapSingleBindingElementConverter();
-            var value2 = new ObjectmapOctupleBindingElementConverter();
+            var singleBindingConverter = new ObjectmapSingleBindingElementConverter();
+            var octupleBindingConverter = new ObjectmapOctupleBindingElementConverter();
 
             // A repeated element name or Type makes Dictionary.Add throw, so each converter must
             // be distinct in both.
-            this.converterTable.Add(value1.ElementName, value1);
-            this.converterTable.Add(value2.ElementName, value2);
+            this.converterTable.Add(singleBindingConverter.ElementName, singleBindingConverter);
+            this.converterTable.Add(octupleBindingConverter.ElementName, octupleBindingConverter);
 
-            this.deConverterTable.Add(value1.Type, value1);
-            this.deConverterTable.Add(value2.Type, value2);
+            this.deConverterTable.Add(singleBindingConverter.Type, singleBindingConverter);
+            this.deConverterTable.Add(octupleBindingConverter.Type, octupleBindingConverter);
         }
 
         /// <summary>

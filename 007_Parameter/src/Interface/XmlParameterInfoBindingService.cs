@@ -27,11 +27,11 @@ namespace Parameter.Interface
         /// </summary>
         public XmlParameterInfoBindingService()
         {
-            var value1 = new ParameterInfoSingleBindingElementConverter();
+            var singleBindingConverter = new ParameterInfoSingleBindingElementConverter();
 
-            this.converterTable.Add(value1.ElementName, value1);
+            this.converterTable.Add(singleBindingConverter.ElementName, singleBindingConverter);
 
-            this.deConverterTable.Add(value1.Type, value1);
+            this.deConverterTable.Add(singleBindingConverter.Type, singleBindingConverter);
         }
 
         /// <summary>
