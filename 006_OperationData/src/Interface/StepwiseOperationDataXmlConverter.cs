@@ -27,7 +27,7 @@ namespace OperationData.Interface {
             // 汎用パラメータ
             var key = element.Attribute("datakey").Value;
             // Enum.Parse throws on an unknown timing name; it also accepts numeric strings.
-            var urt = (ReflectionTiming)Enum.Parse(typeof(ReflectionTiming), element.Attribute("timing").Value);
+            var reflectionTiming = (ReflectionTiming)Enum.Parse(typeof(ReflectionTiming), element.Attribute("timing").Value);
 
             // パラメータ名称
             var nameElem = element.Element("name");
@@ -37,7 +37,7 @@ namespace OperationData.Interface {
             var deflt = element.Element("default");
             var def = ConvertElementToDefault(deflt);
 
-            var parameter = new Domain.OperationData(key, name, def, urt);
+            var parameter = new Domain.OperationData(key, name, def, reflectionTiming);
 
             // グループ
             var groups = element.Elements("group");

@@ -18,7 +18,7 @@ namespace Parameter.Domain
             BEFORECHANGED_SNAPSHOT_FAIL = 0,
         }
 
-        public string SourceOperationDataKey { get; }
+        public string SourceParameterKey { get; }
         public Dictionary<int, string[]> SourceValueTargetKeyTable
         {
             get
@@ -32,9 +32,9 @@ namespace Parameter.Domain
         private Dictionary<int, string[]> sourceValueTargetKeyTable;
         List<string> targetParameterKeys = new List<string>();
 
-        public UnusableDataAddon(string sourceOperationDataKey, Dictionary<int, string[]> sourceValueTargetKeyTable)
+        public UnusableDataAddon(string sourceParameterKey, Dictionary<int, string[]> sourceValueTargetKeyTable)
         {
-            this.SourceOperationDataKey = sourceOperationDataKey;
+            this.SourceParameterKey = sourceParameterKey;
             this.sourceValueTargetKeyTable = sourceValueTargetKeyTable;
             // Keys from every entry are collected. A key listed under two values is kept twice and
             // changed twice per call.
@@ -46,7 +46,7 @@ namespace Parameter.Domain
 
         public AckNack BeforeChanged(IEnumerable<ParameterBeforeAfterImages> images, ParameterTable table)
         {
-            var sourceImage = images.FirstOrDefault(img => img.Before.ParameterKey.Equals(this.SourceOperationDataKey));
+            var sourceImage = images.FirstOrDefault(img => img.Before.ParameterKey.Equals(this.SourceParameterKey));
             // When the source parameter is not in this batch, nothing is changed.
             if (sourceImage == null) { return new AckNack(); }
 
@@ -67,11 +67,11 @@ namespace Parameter.Domain
                 // The flag is true only when the current value has an entry that lists this key.
                 // Every other target is cleared. For example, with {1:["A"], 2:["B"]} and a source
                 // value of 1, A is set and B is cleared.
-                bool isErrorValue = this.sourceValueTargetKeyTable.ContainsKey(sourceValue) && this.sourceValueTargetKeyTable[sourceValue].Contains(snapshot.ParameterKey);
+                bool isUnusable = this.sourceValueTargetKeyTable.ContainsKey(sourceValue) && this.sourceValueTargetKeyTable[sourceValue].Contains(snapshot.ParameterKey);
 
                 // The first three flags, the data, the name and the group keys are kept. Only the
                 // fourth flag is replaced.
-                State state = new State(beforeState.IsDefault, beforeState.IsEdited, beforeState.IsErrorValue, isErrorValue);
+                State state = new State(beforeState.IsDefault, beforeState.IsEdited, beforeState.IsErrorValue, isUnusable);
 
                 table.Get(snapshot.ParameterKey).Change(operateType, new ParameterImage(snapshot.ParameterKey, tempData, state, tempName, tempGroupKeys));
             }

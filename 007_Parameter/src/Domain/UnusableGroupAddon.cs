@@ -62,10 +62,10 @@ namespace Parameter.Domain
                     var tempGroupKeys = snapshot.GroupKeys;
                     // Bytes are compared with their length, so a four-byte 1 does not equal a
                     // two-byte 1.
-                    bool isErrorValue = sourceData.Same(new Data(this.SourceValue));
+                    bool isUnusable = sourceData.Same(new Data(this.SourceValue));
 
 
-                    State state = new State(beforeState.IsDefault, beforeState.IsEdited, beforeState.IsErrorValue, isErrorValue);
+                    State state = new State(beforeState.IsDefault, beforeState.IsEdited, beforeState.IsErrorValue, isUnusable);
 
                     table.Get(snapshot.ParameterKey).Change(operateType, new ParameterImage(snapshot.ParameterKey, tempData, state, tempName, tempGroupKeys));
                 }

@@ -29,11 +29,11 @@ namespace Parameter.Interface
 
         public XElement ConvertToElement(IParameterAddon addon)
         {
-            var addon2 = (RelationAddon)addon;
+            var convertedAddon = (RelationAddon)addon;
 
             var element = new XElement(this.ElementName);
-            element.Add(new XElement("source", new XAttribute("parameterkey", addon2.SourceParameterKey)));
-            element.Add(new XElement("target", new XAttribute("parameterkey", addon2.TargetParameterKey), new XAttribute("value", BitConverter.ToInt32(addon2.TargetValue, 0))));
+            element.Add(new XElement("source", new XAttribute("parameterkey", convertedAddon.SourceParameterKey)));
+            element.Add(new XElement("target", new XAttribute("parameterkey", convertedAddon.TargetParameterKey), new XAttribute("value", BitConverter.ToInt32(convertedAddon.TargetValue, 0))));
 
             return element;
         }

@@ -37,10 +37,10 @@ namespace Parameter.Interface
 
         public XElement ConvertToElement(IParameterAddon addon)
         {
-            var addon2 = (UnusableDataAddon)addon;
+            var convertedAddon = (UnusableDataAddon)addon;
 
-            var source = new XElement("source", new XAttribute("datakey", addon2.SourceOperationDataKey));
-            foreach (var item in addon2.SourceValueTargetKeyTable)
+            var source = new XElement("source", new XAttribute("datakey", convertedAddon.SourceParameterKey));
+            foreach (var item in convertedAddon.SourceValueTargetKeyTable)
             {
                 source.Add(new XElement("sourcevalue", new XAttribute("value", item.Key),
                     item.Value.Select(key => new XElement("target", new XAttribute("datakey", key)))));

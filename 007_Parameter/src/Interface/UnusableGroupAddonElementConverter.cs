@@ -30,11 +30,11 @@ namespace Parameter.Interface
 
         public XElement ConvertToElement(IParameterAddon addon)
         {
-            var addon2 = (UnusableGroupAddon)addon;
+            var convertedAddon = (UnusableGroupAddon)addon;
 
             var element = new XElement(this.ElementName);
-            element.Add(new XElement("source", new XAttribute("parameterkey", addon2.SourceParameterKey), new XAttribute("value", BitConverter.ToInt32(addon2.SourceValue, 0))));
-            element.Add(new XElement("target", new XAttribute("parametergroupkey", addon2.TargetGroupKey)));
+            element.Add(new XElement("source", new XAttribute("parameterkey", convertedAddon.SourceParameterKey), new XAttribute("value", BitConverter.ToInt32(convertedAddon.SourceValue, 0))));
+            element.Add(new XElement("target", new XAttribute("parametergroupkey", convertedAddon.TargetGroupKey)));
 
             return element;
         }

@@ -52,13 +52,13 @@ namespace Parameter.Interface
         {
             // The service picks this converter by exact Type, so only a ValueRelationAddon reaches
             // here. Any other type throws InvalidCastException.
-            var addon2 = (ValueRelationAddon)addon;
+            var convertedAddon = (ValueRelationAddon)addon;
 
             var element = new XElement(this.ElementName);
 
-            var sourceElement = new XElement("source", new XAttribute("parameterkey", addon2.SourceParameterKey));
+            var sourceElement = new XElement("source", new XAttribute("parameterkey", convertedAddon.SourceParameterKey));
             element.Add(sourceElement);
-            foreach (var val in addon2.ConditionValues)
+            foreach (var val in convertedAddon.ConditionValues)
             {
                 byte[] data = val;
                 // Each condition must hold at least four bytes. Only the first four are written.
@@ -66,7 +66,7 @@ namespace Parameter.Interface
                 sourceElement.Add(new XElement("condition", new XAttribute("value", i)));
             }
 
-            element.Add(new XElement("target", new XAttribute("parameterkey", addon2.TargetParameterKey), new XAttribute("value", BitConverter.ToInt32(addon2.TargetValue, 0))));
+            element.Add(new XElement("target", new XAttribute("parameterkey", convertedAddon.TargetParameterKey), new XAttribute("value", BitConverter.ToInt32(convertedAddon.TargetValue, 0))));
 
             return element;
         }
