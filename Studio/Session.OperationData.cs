@@ -76,34 +76,34 @@ namespace Studio
             Add("op-purge", "<id from op-bin>", args => operationPrograms.PermanentlyDeletedProgram(Guid.Parse(args[0])));
             Add("op-copy", "<program>", args => Out.WriteLine(operationPrograms.Copy(ProgramNumber(args[0])) ? "copied" : "not copied"));
             Add("op-paste", "<program>", args => Out.WriteLine(operationPrograms.Paste(ProgramNumber(args[0])) ? "pasted" : "nothing to paste"));
-            Add("op-steps", "", args => { CurrentProgram(); WriteSteps(); });
-            Add("op-add-step", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.AddStep())); });
-            Add("op-insert-step", "<step>", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.InsertStep(int.Parse(args[0])))); });
-            Add("op-copy-steps", "<step> <count> (added at the end)", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.CopySteps(int.Parse(args[0]), int.Parse(args[1])))); });
-            Add("op-remove-step", "<step>", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.Sequence.Remove(int.Parse(args[0])))); });
-            Add("op-move-step", "<step> <to>", args => { CurrentProgram(); operationData.MoveStep(int.Parse(args[0]), int.Parse(args[1])); });
+            Add("op-steps", "", args => { RequireProgram(); WriteSteps(); });
+            Add("op-add-step", "", args => { RequireProgram(); Out.WriteLine(Describe(operationData.AddStep())); });
+            Add("op-insert-step", "<step>", args => { RequireProgram(); Out.WriteLine(Describe(operationData.InsertStep(int.Parse(args[0])))); });
+            Add("op-copy-steps", "<step> <count> (added at the end)", args => { RequireProgram(); Out.WriteLine(Describe(operationData.CopySteps(int.Parse(args[0]), int.Parse(args[1])))); });
+            Add("op-remove-step", "<step>", args => { RequireProgram(); Out.WriteLine(Describe(operationData.Sequence.Remove(int.Parse(args[0])))); });
+            Add("op-move-step", "<step> <to>", args => { RequireProgram(); operationData.MoveStep(int.Parse(args[0]), int.Parse(args[1])); });
             Add("op-set", "<step> <key> <value> [<key> <value> ...]", args =>
             {
-                CurrentProgram();
+                RequireProgram();
                 var values = new Dictionary<string, Data>();
                 for (int i = 1; i < args.Length; i += 2) values[args[i]] = new Data(BitConverter.GetBytes(int.Parse(args[i + 1])));
                 Out.WriteLine(Describe(operationData.ChangeOperationData(int.Parse(args[0]), values)));
             });
             Add("op-default", "(every step of the current program, as one undo step)", args =>
             {
-                CurrentProgram();
+                RequireProgram();
                 Out.WriteLine(Describe(operationData.ChangeToDefault()));
                 WriteSteps();
             });
             Add("op-sync", "[<step> <key> ...] (all when none)", args =>
             {
-                CurrentProgram();
+                RequireProgram();
                 var datas = Enumerable.Range(0, (args.Length + 1) / 2).Select(i => (int.Parse(args[2 * i]), args[2 * i + 1])).ToList();
                 Out.WriteLine(Describe(args.Length == 0 ? operationData.NotifySynchronized() : operationData.NotifySynchronized(datas)));
                 WriteSteps();
             });
-            Add("op-undo", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.Undo())); });
-            Add("op-redo", "", args => { CurrentProgram(); Out.WriteLine(Describe(operationData.Redo())); });
+            Add("op-undo", "", args => { RequireProgram(); Out.WriteLine(Describe(operationData.Undo())); });
+            Add("op-redo", "", args => { RequireProgram(); Out.WriteLine(Describe(operationData.Redo())); });
             Add("op-time-set", "<total> [<step>=<time> ...]", args =>
             {
                 var times = args.Skip(1).Select(a => a.Split('=')).ToDictionary(a => int.Parse(a[0]), a => decimal.Parse(a[1], CultureInfo.InvariantCulture));
@@ -138,7 +138,7 @@ namespace Studio
             return number;
         }
 
-        private void CurrentProgram()
+        private void RequireProgram()
         {
             if (operationPrograms.CurrentProgramInfo == null) throw new InvalidOperationException("no program selected (op-select <program>)");
         }

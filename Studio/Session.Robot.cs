@@ -178,7 +178,7 @@ namespace Studio
 
         private IRobot RequireRobot() => CurrentRobot() ?? throw new InvalidOperationException("no robot selected (robot-select)");
 
-        private static IEnumerable<float> Floats(IEnumerable<string> words) => words.Select(F);
+        private static IEnumerable<float> Floats(IEnumerable<string> words) => words.Select(ParseFloat);
 
         /// <summary>
         /// Axis values padded with zeros to six, as the robots index them.

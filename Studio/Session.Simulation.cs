@@ -37,48 +37,48 @@ namespace Studio
             simulation.SimulationDataUpdated += () => Out.WriteLine($"monitor {PoseText(simulation.CurrentRobotPositon)}");
 
             const string move = "<x,y,z,rx,ry,rz[,e1,e2]> <speed> <acc> <dec> abs|rel";
-            Add("sim-ptp", move, WithRobot(a => Moved(simulation.StartPtoPMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4])))));
-            Add("sim-linear", move, WithRobot(a => Moved(simulation.StartLinearMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4])))));
+            Add("sim-ptp", move, WithRobot(a => Moved(simulation.StartPtoPMotion(Pose(a[0]), ParseFloat(a[1]), ParseFloat(a[2]), ParseFloat(a[3]), Absolute(a[4])))));
+            Add("sim-linear", move, WithRobot(a => Moved(simulation.StartLinearMotion(Pose(a[0]), ParseFloat(a[1]), ParseFloat(a[2]), ParseFloat(a[3]), Absolute(a[4])))));
             Add("sim-circular", move + " center <x,y,z> cw|ccw [tolerance] | radius <r> cw|ccw | via <x,y>", WithRobot(a =>
             {
-                var (target, spd, acc, dec, abs) = (Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), Absolute(a[4]));
+                var (target, spd, acc, dec, abs) = (Pose(a[0]), ParseFloat(a[1]), ParseFloat(a[2]), ParseFloat(a[3]), Absolute(a[4]));
                 switch (a[5])
                 {
-                    case "center": Moved(a.Length > 8 ? simulation.StartCircularMotion(target, spd, acc, dec, Pose(a[6]), Ccw(a[7]), abs, F(a[8])) : simulation.StartCircularMotion(target, spd, acc, dec, Pose(a[6]), Ccw(a[7]), abs, 1e-2f)); break;
-                    case "radius": Moved(simulation.StartCircularMotion(target, spd, acc, dec, F(a[6]), Ccw(a[7]), abs)); break;
+                    case "center": Moved(a.Length > 8 ? simulation.StartCircularMotion(target, spd, acc, dec, Pose(a[6]), Ccw(a[7]), abs, ParseFloat(a[8])) : simulation.StartCircularMotion(target, spd, acc, dec, Pose(a[6]), Ccw(a[7]), abs, 1e-2f)); break;
+                    case "radius": Moved(simulation.StartCircularMotion(target, spd, acc, dec, ParseFloat(a[6]), Ccw(a[7]), abs)); break;
                     case "via": var via = Pose(a[6]); Moved(simulation.StartCircularMotionViaPoint(target, spd, acc, dec, (via.X, via.Y), abs)); break;
                     default: throw new ArgumentException($"center, radius or via, not {a[5]}");
                 }
             }));
-            Add("sim-arch", move + " <up height> <max height> <down distance>", WithRobot(a => Moved(simulation.StartArchMotion(Pose(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[5]), F(a[6]), F(a[7]), Absolute(a[4])))));
-            Add("sim-joint", "<axis 1..> <value> <speed> <acc> <dec> abs|rel", WithRobot(a => Moved(simulation.StartJointAxisMotion(int.Parse(a[0]), F(a[1]), F(a[2]), F(a[3]), F(a[4]), Absolute(a[5])))));
+            Add("sim-arch", move + " <up height> <max height> <down distance>", WithRobot(a => Moved(simulation.StartArchMotion(Pose(a[0]), ParseFloat(a[1]), ParseFloat(a[2]), ParseFloat(a[3]), ParseFloat(a[5]), ParseFloat(a[6]), ParseFloat(a[7]), Absolute(a[4])))));
+            Add("sim-joint", "<axis 1..> <value> <speed> <acc> <dec> abs|rel", WithRobot(a => Moved(simulation.StartJointAxisMotion(int.Parse(a[0]), ParseFloat(a[1]), ParseFloat(a[2]), ParseFloat(a[3]), ParseFloat(a[4]), Absolute(a[5])))));
             Add("sim-wait", "<ms>", a => { simulation.Wait(decimal.Parse(a[0], CultureInfo.InvariantCulture)); Moved(true); });
             Add("sim-jog", "axis X|Y|Z|E1|RX|RY|RZ|E2 <speed> | joint <axis 1..> <speed> | tool Tx|Ty|Tz <speed> (runs until sim-stop)", WithRobot(a =>
             {
                 switch (a[0])
                 {
-                    case "axis": simulation.StartContJog(Parse<Axis>(a[1]), F(a[2])); break;
-                    case "joint": simulation.StartContJogJointAxis(int.Parse(a[1]), F(a[2])); break;
-                    case "tool": simulation.StartContJogTool(Parse<ToolCoordinate>(a[1]), F(a[2])); break;
+                    case "axis": simulation.StartContJog(Parse<Axis>(a[1]), ParseFloat(a[2])); break;
+                    case "joint": simulation.StartContJogJointAxis(int.Parse(a[1]), ParseFloat(a[2])); break;
+                    case "tool": simulation.StartContJogTool(Parse<ToolCoordinate>(a[1]), ParseFloat(a[2])); break;
                     default: throw new ArgumentException($"axis, joint or tool, not {a[0]}");
                 }
                 Moved(true);
             }));
             Add("sim-step", "axis X|Y|Z|E1|RX|RY|RZ|E2 | tool Tx|Ty|Tz, then <speed> <distance>", WithRobot(a => Moved(a[0] == "tool"
-                ? simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), F(a[2]), F(a[3]))
-                : simulation.StartStepJog(Parse<Axis>(a[1]), F(a[2]), F(a[3])))));
-            Add("sim-home", "X|Y|Z|E1|RX|RY|RZ|E2 <speed>", WithRobot(a => Moved(simulation.StartHomeOperation(Parse<Axis>(a[0]), F(a[1])))));
+                ? simulation.StartStepJogTool(Parse<ToolCoordinate>(a[1]), ParseFloat(a[2]), ParseFloat(a[3]))
+                : simulation.StartStepJog(Parse<Axis>(a[1]), ParseFloat(a[2]), ParseFloat(a[3])))));
+            Add("sim-home", "X|Y|Z|E1|RX|RY|RZ|E2 <speed>", WithRobot(a => Moved(simulation.StartHomeOperation(Parse<Axis>(a[0]), ParseFloat(a[1])))));
             Add("sim-pallet-set", "<pallet 1-6> <columns> <rows> <cells> <A x,y,z> <B x,y,z> Col_OneWay|Col_Zigzag|Row_OneWay|Row_Zigzag", a =>
                 Out.WriteLine(simulation.ChangePalletParameter(int.Parse(a[0]), int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]), Pose(a[4]), Pose(a[5]), Parse<PalletRoute>(a[6])) ? "ok" : "no such pallet"));
             Add("sim-pallet", "ptp|linear|arch <pallet> <start x,y,z,rx,ry,rz> <speed> <acc> <dec> abs|rel [<up height> <max height> <down distance>]", WithRobot(a =>
             {
-                var (n, start, spd, acc, dec, abs) = (int.Parse(a[1]), Pose(a[2]), F(a[3]), F(a[4]), F(a[5]), Absolute(a[6]));
+                var (n, start, spd, acc, dec, abs) = (int.Parse(a[1]), Pose(a[2]), ParseFloat(a[3]), ParseFloat(a[4]), ParseFloat(a[5]), Absolute(a[6]));
                 if (PalletInfo(n).A == null) throw new InvalidOperationException($"pallet {n} is not set up (sim-pallet-set)");
                 switch (a[0])
                 {
                     case "ptp": Moved(simulation.StartPalletPtoP(n, start, spd, acc, dec, abs)); break;
                     case "linear": Moved(simulation.StartPalletLinear(n, start, spd, acc, dec, abs)); break;
-                    case "arch": Moved(simulation.StartPalletArch(n, start, spd, acc, dec, F(a[7]), F(a[8]), F(a[9]), abs)); break;
+                    case "arch": Moved(simulation.StartPalletArch(n, start, spd, acc, dec, ParseFloat(a[7]), ParseFloat(a[8]), ParseFloat(a[9]), abs)); break;
                     default: throw new ArgumentException($"ptp, linear or arch, not {a[0]}");
                 }
             }));
@@ -175,12 +175,12 @@ namespace Studio
 
         private static Position Pose(string text)
         {
-            var v = text.Split(',').Select(F).ToArray();
+            var v = text.Split(',').Select(ParseFloat).ToArray();
             Array.Resize(ref v, Math.Max(v.Length, 8));
             return new Position(v[0], v[1], v[2], v[6], v[3], v[4], v[5], v[7]);
         }
 
-        private static float F(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+        private static float ParseFloat(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
         private static T Parse<T>(string text) => (T)Enum.Parse(typeof(T), text, true);
 

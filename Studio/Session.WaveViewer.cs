@@ -71,7 +71,7 @@ namespace Studio
                     case "default" when key == null: waveViewer.AllChannelMoveToDefault(); break;
                     case "align" when key == null: waveViewer.AlignVisibleChannel(); break;
                     case "default": waveViewer.ChannelMoveToDefault(key); break;
-                    default: waveViewer.ChannelMoveToDivs(key, F(args[1])); break;
+                    default: waveViewer.ChannelMoveToDivs(key, ParseFloat(args[1])); break;
                 }
             }));
             Add("waveview-signalname", "<channel>|analog (toggle), or digital on|off|toggle", args =>
@@ -131,10 +131,10 @@ namespace Studio
                         case "value" when args[1] == "toggle": waveViewer.ToggleValueMeasureVisible(); break;
                         case "value": waveViewer.ChangeValueMeasureVisibled(IsOn(args[1])); break;
                         case "channel": waveViewer.ChangeMeasureChannel(ViewerKey(args[1])); break;
-                        case "left": waveViewer.MoveTimeLeftMeasureToDivs(F(args[1])); break;
-                        case "right": waveViewer.MoveTimeRightMeasureToDivs(F(args[1])); break;
-                        case "top": waveViewer.MoveValueTopMeasureToDivs(F(args[1])); break;
-                        case "bottom": waveViewer.MoveValueButtomMeasureToDivs(F(args[1])); break;
+                        case "left": waveViewer.MoveTimeLeftMeasureToDivs(ParseFloat(args[1])); break;
+                        case "right": waveViewer.MoveTimeRightMeasureToDivs(ParseFloat(args[1])); break;
+                        case "top": waveViewer.MoveValueTopMeasureToDivs(ParseFloat(args[1])); break;
+                        case "bottom": waveViewer.MoveValueButtomMeasureToDivs(ParseFloat(args[1])); break;
                         default: throw new ArgumentException($"no measure setting {args[0]}");
                     }
                 });
