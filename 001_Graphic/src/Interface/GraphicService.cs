@@ -100,7 +100,7 @@ namespace Graphic.Interface
 
             // Padding with spaces overwrites any longer text left by an earlier call, so stale
             // tokens never survive.
-            char[] buffer = Enumerable.Range(0, RobotInfoDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, RobotInfoDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = String.Join(" ", robotArgumentsToSend).ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 
@@ -167,7 +167,7 @@ namespace Graphic.Interface
                 }
             }
 
-            char[] buffer = Enumerable.Range(0, RobotDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, RobotDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = String.Join(" ", positionArgumentsToSend).ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 
@@ -243,7 +243,7 @@ namespace Graphic.Interface
         {
             if (accessor?.CanWrite != true) return;
 
-            char[] buffer = Enumerable.Range(0, OnlineDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, OnlineDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = ($" -isonline {isOnline}").ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 
@@ -259,7 +259,7 @@ namespace Graphic.Interface
         {
             if (accessor?.CanWrite != true) return;
 
-            char[] buffer = Enumerable.Range(0, LanguageDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, LanguageDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = ($" -lang {key}").ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 
@@ -284,7 +284,7 @@ namespace Graphic.Interface
             sendtcpLimitOptions.Add(area.ZPlus.ToString("f3"));
             sendtcpLimitOptions.Add(area.ZMinus.ToString("f3"));
 
-            char[] buffer = Enumerable.Range(0, TcpLimitDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, TcpLimitDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = String.Join(" ", sendtcpLimitOptions).ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 
@@ -319,7 +319,7 @@ namespace Graphic.Interface
                 i++;
             }
 
-            char[] buffer = Enumerable.Range(0, UserAreaDataSize).Select(c => (char)' ').ToArray();
+            char[] buffer = Enumerable.Range(0, UserAreaDataSize).Select(c => ' ').ToArray();
             char[] stringBuffer = String.Join(" ", sendAreaOptions).ToCharArray();
             Array.Copy(stringBuffer, 0, buffer, 0, stringBuffer.Length);
 

@@ -26,8 +26,7 @@ namespace Robot.RobotInfo.Interface
 
 		public XElement Export()
 		{
-			var xe = new XElement("registeredrobot");
-			return xe;
+			return new XElement("registeredrobot");
 		}
 
 		public void SetDB(RegisterdRobotDB db)

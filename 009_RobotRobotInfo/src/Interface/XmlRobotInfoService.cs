@@ -88,8 +88,7 @@ namespace Robot.RobotInfo.Interface
 
 		public XElement Export()
 		{
-			var xe = new XElement("registeredrobotinfo");
-			return xe;
+			return new XElement("registeredrobotinfo");
 		}
 
 		public void SetDB(RobotInfoDB db)

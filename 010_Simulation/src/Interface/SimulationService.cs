@@ -72,7 +72,7 @@ namespace Simulation.Interface
         public bool CalcOperationTimeMode { get; private set; }
 
         /// <summary>テストモードにおける制限速度</summary>
-        public decimal TestModeLimitSpd { get; private set; } = 2000;
+        public decimal TestModeLimitSpd { get; private set; } = MRCSettingMaxSpeed;
 
         /// <summary>動作命令周期[msec]</summary>
         private decimal CurrentCycleTimeMmSec
@@ -83,11 +83,11 @@ namespace Simulation.Interface
                 {
                     // Calculation mode and timer mode use the same 100 ms cycle. This must stay
                     // equal to CurrentCycleTimeSec times 1000.
-                    return 100;
+                    return CalcCycleTimeMmsec;
                 }
                 else
                 {
-                    return 100;
+                    return NormalCycleTimeMmsec;
                 }
             }
         }
@@ -101,11 +101,11 @@ namespace Simulation.Interface
                 {
                     // The tick size is in seconds and must match CurrentCycleTimeMmSec. For
                     // example, 100 ms gives 0.1 s.
-                    return (decimal)0.1;
+                    return CalcCycleTimeSec;
                 }
                 else
                 {
-                    return (decimal)0.1;
+                    return NormalCycleTimeSec;
                 }
             }
         }
@@ -904,7 +904,7 @@ namespace Simulation.Interface
             }
 
             // MRC上限速度の初期値と同じで未設定と見なし、2000mm/sを指定したとみなす
-            if (TestModeLimitSpd == 2000 && (decimal)targetSpd > 2000) return (OperationError.no_error, 2000);
+            if (TestModeLimitSpd == MRCSettingMaxSpeed && (decimal)targetSpd > MRCSettingMaxSpeed) return (OperationError.no_error, (float)MRCSettingMaxSpeed);
 
             currentError = ValidiateTestModeSpeed((decimal)targetSpd);
             if (currentError != OperationError.no_error)
