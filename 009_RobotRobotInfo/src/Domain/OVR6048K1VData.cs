@@ -62,7 +62,7 @@ namespace Robot.RobotInfo.Domain
 
             //特異点による補間拒否領域を設定する
             double minLimitLength = 0;
-            // 拡張ja-1050 MiniRT対応のため、条件分け
+            // MiniRT対応のため、条件分け
             if (linealSynthesisOfs < 0) //Miniの場合
             {
                 // The radius is the size of the offset sum plus a 50 mm margin. For example, a sum

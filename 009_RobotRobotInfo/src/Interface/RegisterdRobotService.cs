@@ -87,7 +87,7 @@ namespace Robot.RobotInfo.Interface
 			// contiguous, and any pair not listed here leaves data null.
 			switch (mainType)
 			{
-				case 1:
+				case BaseCartesianData.MainType:
 					// Sub types 21 to 28 take the same order as 1 to 8, each with an added Rz
 					// axis.
 					switch(subType)
@@ -142,7 +142,7 @@ namespace Robot.RobotInfo.Interface
                             break;
                     }
                     break;
-				case 2:
+				case BaseScalarData.MainType:
 					switch (subType)
 					{
 						case 1:
@@ -192,7 +192,7 @@ namespace Robot.RobotInfo.Interface
 							break;
 					}
 					break;
-				case 3:
+				case BaseArmData.MainType:
 					switch (subType)
 					{
 						case 3:
@@ -276,7 +276,7 @@ namespace Robot.RobotInfo.Interface
                     break;
                 // Main type 5 is handled before 4 here; the order of the cases does not change the
                 // result.
-                case 5:
+                case BasePolarData.MainType:
                     switch (subType)
                     {
                         case 1:
@@ -293,7 +293,7 @@ namespace Robot.RobotInfo.Interface
                             break;
                     }
                     break;
-                case 4:
+                case BaseParallelData.MainType:
                     switch (subType)
                     {
                         case 41:
