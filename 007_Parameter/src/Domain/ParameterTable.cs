@@ -382,9 +382,9 @@ namespace Parameter.Domain
 				.ToList()
 				.Select(p =>
 				{
-					var snsp = p.CreateSnapShot();
-					ParameterImage pimg = new ParameterImage(p.ParameterKey, snsp.Data, snsp.State, snsp.Name, p.GroupKeys);
-					return new ParameterBeforeAfterImages(OperateType.ProgramSet, pimg, pimg);
+					var snapshot = p.CreateSnapShot();
+					ParameterImage image = new ParameterImage(p.ParameterKey, snapshot.Data, snapshot.State, snapshot.Name, p.GroupKeys);
+					return new ParameterBeforeAfterImages(OperateType.ProgramSet, image, image);
 				});
 			return ReflectAddon(images);
 		}

@@ -45,22 +45,22 @@ namespace Parameter.Domain
                 // the target is left alone.
                 if (editedImages.Any(s => s.Before.ParameterKey.Equals(this.TargetParameterKey)) == false)
                 {
-                    IEnumerable<ParameterImage> sses;
+                    IEnumerable<ParameterImage> snapshots;
 
                     // When the snapshot fails, the error is returned and the target is not
                     // changed.
-                    if (table.TrySnapShot(new string[] { this.TargetParameterKey }, out sses) == false)
+                    if (table.TrySnapShot(new string[] { this.TargetParameterKey }, out snapshots) == false)
                     {
                         return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.BEFORECHANGED_SNAPSHOT_FAIL));
                     }
 
-                    var ss = sses.First();
+                    var snapshot = snapshots.First();
 
-                    State beforeState = ss.State;
+                    State beforeState = snapshot.State;
 
-                    var tempName = ss.Name;
-                    var tempData = ss.Data;
-                    var tempGroupKeys = ss.GroupKeys;
+                    var tempName = snapshot.Name;
+                    var tempData = snapshot.Data;
+                    var tempGroupKeys = snapshot.GroupKeys;
 
                     Data targetData = new Data(this.TargetValue);
 

@@ -437,16 +437,16 @@ namespace Simulation.Interface
 
                 // The joint-space target is converted to Cartesian values. E1 and E2 are carried
                 // over unchanged.
-                var tmpTupple = robot.GetEndPositionValue(tmpCurrentJointPositons);
-                if (tmpTupple.Item2 != RobotError.no_error)
+                var endPositionResult = robot.GetEndPositionValue(tmpCurrentJointPositons);
+                if (endPositionResult.Item2 != RobotError.no_error)
                 {
-                    UpdateOperationError((OperationError)Enum.ToObject(typeof(OperationError), (int)tmpTupple.Item2));
+                    UpdateOperationError((OperationError)Enum.ToObject(typeof(OperationError), (int)endPositionResult.Item2));
                     Stop();
                     return;
                 }
 
-                var tmpPos = tmpTupple.Item1;
-                var pos = new Position(tmpPos.Item1, tmpPos.Item2, tmpPos.Item3, CurrentRobotPositon.E1, tmpPos.Item4, tmpPos.Item5, tmpPos.Item6, CurrentRobotPositon.E2, tmpCurrentJointPositons);
+                var endPose = endPositionResult.Item1;
+                var pos = new Position(endPose.Item1, endPose.Item2, endPose.Item3, CurrentRobotPositon.E1, endPose.Item4, endPose.Item5, endPose.Item6, CurrentRobotPositon.E2, tmpCurrentJointPositons);
 
                 SendPosition(pos);
             };
