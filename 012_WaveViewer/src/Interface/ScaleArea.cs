@@ -54,7 +54,7 @@ namespace WaveViewer.Interface
 				memoryMarginLeft +
 				axisMarginLeft +
 				axisWidth +
-				axisMarginLeft +
+				axisMarginRight +
 				memoryMarginRight +
 				(int)(0.5 + g.MeasureString(vm.SignalText, font).Height) + labelMarginLeft +
 				labelMarginRight +

@@ -66,9 +66,7 @@ namespace WaveViewer.Interface
 			pointerX += parentLeft;
 			var left = pointerX - pointerWidth / 2 - pointerPadding;
 			var width = pointerWidth + pointerPadding * 2;
-			// Uses pointerWidth for the height as well; both are 10, so the box is square at 14
-			// pixels.
-			var height = pointerWidth + pointerPadding * 2;
+			var height = pointerHeight + pointerPadding * 2;
 			RectangleF rect = new RectangleF(left, top, width, height);
 
 			if (rect.Contains(mx, my))
@@ -154,7 +152,7 @@ namespace WaveViewer.Interface
 					var pen = new Pen(triggerPositionColor);
 					pen.DashStyle = DashStyle.Dash;
 
-					g.DrawRectangle(pen, pointerX - pointerWidth / 2 - pointerPadding, pointerY - pointerPadding - pointerWidth, pointerWidth + pointerPadding * 2, pointerWidth + pointerPadding * 2);
+					g.DrawRectangle(pen, pointerX - pointerWidth / 2 - pointerPadding, pointerY - pointerPadding - pointerHeight, pointerWidth + pointerPadding * 2, pointerHeight + pointerPadding * 2);
 				}
 			}
 		}
