@@ -86,7 +86,7 @@ public class CreatePolar5 : MonoBehaviour
         float b = 10.0f + 1.0f;
         // Base block height leaves room for the b-high joint above it and is floored at 0.001 to
         // keep a nonzero scale, e.g. 400 gives 389.
-        float c = baseOffset > b ? (float)baseOffset - b : 0.001f;
+        float c = baseOffset > b ? baseOffset - b : 0.001f;
 
         bas.localScale = new Vector3(a * 1.5f, c, a * 1.5f);
         // Zero height here because Polar5Controller stretches Link_L from the Ax1 value.
@@ -96,7 +96,7 @@ public class CreatePolar5 : MonoBehaviour
         linkOfsPlate.localScale = new Vector3(bas.localScale.x, 0.1f, bas.localScale.z * 1.5f + Mathf.Abs(linkOffset));
         // Only a positive link offset lengthens the block. A negative one keeps the base-derived
         // length and moves the block backward instead.
-        float tempZ = linkOffset > 0 ? (float)linkOffset + bas.localScale.z * 1.5f : bas.localScale.z * 1.5f;
+        float tempZ = linkOffset > 0 ? linkOffset + bas.localScale.z * 1.5f : bas.localScale.z * 1.5f;
         linkOfs.localScale = new Vector3(bas.localScale.x + Mathf.Abs(jointOffset), a, tempZ);
         // Zero depth here because Polar5Controller stretches Link_T from the Ax3 value.
         link_T.localScale = new Vector3(a, a, 0.0f);
@@ -162,7 +162,7 @@ public class CreatePolar5 : MonoBehaviour
         RzPlate.localPosition = new Vector3(0.0f, RzPlate.localScale.y / 2.0f, 0.0f);
         toolZ.SetParent(armpoint);
         // The sign of the Z offset decides whether the tool hangs below or rises above ArmPoint.
-        float tZPosY = toolOffsetZ == 0 ? 0 : -toolZ.localScale.y / 2.0f * ((float)toolOffsetZ/Mathf.Abs(toolOffsetZ));
+        float tZPosY = toolOffsetZ == 0 ? 0 : -toolZ.localScale.y / 2.0f * (toolOffsetZ/Mathf.Abs(toolOffsetZ));
         toolZ.localPosition = new Vector3(0.0f, tZPosY, 0.0f);
         toolXY.SetParent(armpoint);
         // Shift the bar so one end lines up with the tool axis, on the side given by the offset's

@@ -116,12 +116,12 @@ public class CreateScalar6 : MonoBehaviour
 
         bas.transform.position = new Vector3(0f, 0f, 0f);  // ベース
         // Ax2 sits on top of the base, raised by half a link thickness so Link1 rests on it.
-        ax2.transform.position = new Vector3(0f, Linkwidth / 2 + (float)(baseOffset), 0f);
-        ax3.transform.position = new Vector3(0f, ax2.transform.position.y, ax2.transform.position.z + (float)(link1Length));
+        ax2.transform.position = new Vector3(0f, Linkwidth / 2 + baseOffset, 0f);
+        ax3.transform.position = new Vector3(0f, ax2.transform.position.y, ax2.transform.position.z + link1Length);
         // Sets the cylinder child to its parent's own position, so it stays centred on Ax3
         // whatever its stored local offset.
         ax3.transform.GetChild(0).position = new Vector3(ax3.transform.position.x, ax3.transform.position.y, ax3.transform.position.z);
-        ax4.transform.position = new Vector3(0f, ax3.transform.position.y, ax3.transform.position.z + (float)(link2Length));
+        ax4.transform.position = new Vector3(0f, ax3.transform.position.y, ax3.transform.position.z + link2Length);
         link1.transform.position = new Vector3(0f, ax2.transform.position.y, ax2.transform.position.z + link1.transform.localScale.z / 2);  // link1
         link2.transform.position = new Vector3(0f, ax3.transform.position.y, ax3.transform.position.z + link2.transform.localScale.z / 2);  // link2
         link3.transform.position = new Vector3(0f, ax4.transform.position.y, ax4.transform.position.z + link3.transform.localScale.z / 2);  // link3

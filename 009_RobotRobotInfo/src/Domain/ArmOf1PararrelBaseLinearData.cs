@@ -101,7 +101,7 @@ namespace Robot.RobotInfo.Domain
             if (isInterpolationOperation && ax1_degree - ax2_degree >= 75 && ax1_degree - ax2_degree <= 105)
                 return (new float[] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.singularity_region);
 
-            return (new float[] { (float)ax0, (float)ax1_degree, (float)ax2_degree, (float)ax3_degree, (float)ax4_degree, 0 }, RobotError.no_error);
+            return (new float[] { (float)ax0, (float)ax1_degree, (float)ax2_degree, (float)ax3_degree, ax4_degree, 0 }, RobotError.no_error);
         }
 
         /// <summary>

@@ -95,9 +95,9 @@ namespace Robot.RobotInfo.Domain
 
             // Removes the tool offset, expressed in the tool's own axes, to get the flange point.
             float[] centralPoint = new float[3];
-            centralPoint[0] = (float)(x - (ToolOffset[0] * e1Vec[0] + ToolOffset[1] * e2Vec[0] + ToolOffset[2] * e3Vec[0]));
-            centralPoint[1] = (float)(y - (ToolOffset[0] * e1Vec[1] + ToolOffset[1] * e2Vec[1] + ToolOffset[2] * e3Vec[1]));
-            centralPoint[2] = (float)(z - (ToolOffset[0] * e1Vec[2] + ToolOffset[1] * e2Vec[2] + ToolOffset[2] * e3Vec[2]));
+            centralPoint[0] = x - (ToolOffset[0] * e1Vec[0] + ToolOffset[1] * e2Vec[0] + ToolOffset[2] * e3Vec[0]);
+            centralPoint[1] = y - (ToolOffset[0] * e1Vec[1] + ToolOffset[1] * e2Vec[1] + ToolOffset[2] * e3Vec[1]);
+            centralPoint[2] = z - (ToolOffset[0] * e1Vec[2] + ToolOffset[1] * e2Vec[2] + ToolOffset[2] * e3Vec[2]);
 
 
             float[] stWristVec = new float[3];
@@ -136,7 +136,7 @@ namespace Robot.RobotInfo.Domain
             float[] jointVec2 = new float[3];
             jointVec2[0] = (float)(k * Math.Sin(thetaRad1) + f * Math.Cos(thetaRad1));
             jointVec2[1] = (float)(k * Math.Cos(thetaRad1) - f * Math.Sin(thetaRad1));
-            jointVec2[2] = (float)(BaseHeight);
+            jointVec2[2] = BaseHeight;
 
             float[] tmpArm = new float[3];
             for (int i = 0; i < 3; i++)

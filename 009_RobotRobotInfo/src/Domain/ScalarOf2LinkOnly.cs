@@ -199,7 +199,7 @@ namespace Robot.RobotInfo.Domain
                        - (ToolOffset[0] * Math.Sin(ax1 + ax2));
 
             return (((float)x - UserCoordinateOfs.Item1, (float)y - UserCoordinateOfs.Item2,
-                    (float)z - UserCoordinateOfs.Item3, 0, 0, 0), RobotError.no_error);
+                    z - UserCoordinateOfs.Item3, 0, 0, 0), RobotError.no_error);
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace Robot.RobotInfo.Domain
                 return (retVal, RobotError.singularity_region);
             }
 
-            retVal = new float[6] { (float)value1Deg, (float)value2Deg, (float)value3Deg, (float)value5, 0.0f, 0.0f };
+            retVal = new float[6] { (float)value1Deg, (float)value2Deg, (float)value3Deg, value5, 0.0f, 0.0f };
 
             return (retVal, RobotError.no_error);
         }

@@ -147,7 +147,7 @@ namespace Robot.RobotInfo.Domain
             double Px = LinkLengths[0] * Math.Sin(ax2) + LinkLengths[1] * Math.Sin(ax2 + ax3) + (LinkLengths[2] + ToolOffset[1]) * Math.Sin(ax2 + ax3 + ax4) + ToolOffset[0] * Math.Cos(ax2 + ax3 + ax4);
             double Py = LinkLengths[0] * Math.Cos(ax2) + LinkLengths[1] * Math.Cos(ax2 + ax3) + (LinkLengths[2] + ToolOffset[1]) * Math.Cos(ax2 + ax3 + ax4) - ToolOffset[0] * Math.Sin(ax2 + ax3 + ax4);
             // This is the inverse of ax1 in GetAxisValue: Pz = ax1 + BaseOffset - ToolOffset[2].
-            float Pz = (float)axisValues[0] + BaseOffset - ToolOffset[2];
+            float Pz = axisValues[0] + BaseOffset - ToolOffset[2];
             float Rz = axisValues[1] + axisValues[2] + axisValues[3];
             return (((float)Px - UserCoordinateOfs.Item1, (float)Py - UserCoordinateOfs.Item2, Pz - UserCoordinateOfs.Item3, 0, 0, Rz), RobotError.no_error);
         }

@@ -84,7 +84,7 @@ namespace Robot.RobotInfo.Domain
                 return (new float[6] { float.NaN, float.NaN, float.NaN, float.NaN, float.NaN, float.NaN }, RobotError.ax_out_of_range_ax3);
             }
 
-            return (new float[6] { (float)value4, (float)value1Deg, (float)value3Deg, (float)value5Deg, 0.0f, 0.0f }, RobotError.no_error);
+            return (new float[6] { (float)value4, (float)value1Deg, (float)value3Deg, value5Deg, 0.0f, 0.0f }, RobotError.no_error);
         }
 
         /// <inheritdoc cref="BaseScalarData.CheckAngle(double)" />

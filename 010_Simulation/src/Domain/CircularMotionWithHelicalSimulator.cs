@@ -183,14 +183,14 @@ namespace Simulation.Domain
             totalTime = ((float)maxDistance / targetSpd) + ((decTime + accEndTime) / 2);
             decStartTime = totalTime - decTime;
 
-            circularSpeed = (float)(targetSpd * circularDistance / maxDistance);
-            rSpeed = (float)(targetSpd * rDistance / maxDistance);
+            circularSpeed = targetSpd * circularDistance / maxDistance;
+            rSpeed = targetSpd * rDistance / maxDistance;
             // e1Speed and e2Speed keep their sign, so the extra axes can move backward. A zero
             // maxDistance would divide by zero here, but the 0.01 arc check above always rules it
             // out.
-            e1Speed = (float)(targetSpd * e1Distance / maxDistance);
+            e1Speed = targetSpd * e1Distance / maxDistance;
 
-            e2Speed = (float)(targetSpd * e2Distance / maxDistance);
+            e2Speed = targetSpd * e2Distance / maxDistance;
 
             circularAcc = circularSpeed / accEndTime;
             rAcc = rSpeed / accEndTime;
