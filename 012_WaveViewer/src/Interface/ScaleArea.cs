@@ -194,13 +194,13 @@ namespace WaveViewer.Interface
 			}
 			axisTop += height;
 			axisTop++;
-			axisTop += 2;
+			axisTop += axisMarginLeft;
 			//軸本体
-			g.DrawLine(pen, 0, axisTop, 0, axisTop + 8);
+			g.DrawLine(pen, 0, axisTop, 0, axisTop + axisWidth);
 			g.DrawLine(pen, 0, axisTop + 4, Height, axisTop + 4);
-			g.DrawLine(pen, Height, axisTop, Height, axisTop + 8);
-			axisTop += 8;
-			axisTop += 2;
+			g.DrawLine(pen, Height, axisTop, Height, axisTop + axisWidth);
+			axisTop += axisWidth;
+			axisTop += axisMarginRight;
 			axisTop++;
 
 			//軸ラベル
