@@ -27,8 +27,8 @@ namespace OperationData.Domain
             int imagesCount = sourceImages.Count();
             if (imagesCount <= 0) { return new AckNack();  }
 
-            // 値1のバイト配列をInt32に変換しFirstDataIndexにする
-            Dictionary<int, int> FirstDataIndex 
+            // 値1のバイト配列をInt32に変換しsourceValueByIndexにする
+            Dictionary<int, int> sourceValueByIndex 
                   = sourceImages.ToDictionary( d => d.After.DataIndex
                                              , d => d.After.Data.ToInt32() );
 
@@ -36,7 +36,7 @@ namespace OperationData.Domain
             foreach (OperationData param in table.Enumerate())
             {
                 // Only the listed keys, in steps whose source key changed, are reevaluated.
-                if (!FirstDataIndex.ContainsKey(param.Index) || !sourceValueTargetKeyTable.Values.Any(keys => keys.Contains(param.OperationDataKey))) { continue; }
+                if (!sourceValueByIndex.ContainsKey(param.Index) || !sourceValueTargetKeyTable.Values.Any(keys => keys.Contains(param.OperationDataKey))) { continue; }
 
                 OperationDataImage currentImage = param.CreateSnapShot();
                 OperateType operateType = OperateType.ProgramSet;
@@ -46,7 +46,7 @@ namespace OperationData.Domain
                 IEnumerable<string> cg = currentImage.GroupKeys;
                 
                 // 設定値が使用不可であることを記録する
-                int firstDataValue = FirstDataIndex[param.Index];
+                int firstDataValue = sourceValueByIndex[param.Index];
                 // Unusable only when the new source value has an entry listing this key; any other
                 // value clears the flag.
                 bool isUnusable = sourceValueTargetKeyTable.ContainsKey(firstDataValue)

@@ -55,11 +55,11 @@ namespace WaveViewer.Interface
 
 			const int margin = 2;
 			var triggerPositionColor = vm.PointerColor;
-			float triggerPositionSample = vm.Divs - vm.VisibleStartDiv;
-			int sampleCount = vm.VisibleDivs;
+			float triggerPositionDivs = vm.Divs - vm.VisibleStartDiv;
+			int visibleDivs = vm.VisibleDivs;
 			// Position in divisions becomes pixels; with 800 pixels, 10 visible divisions and a
 			// position 2.5 from the start, this is 200.
-			float pointerX = parentWidth * triggerPositionSample / sampleCount;
+			float pointerX = parentWidth * triggerPositionDivs / visibleDivs;
 			// The hit box is placed from the parent bottom, so it matches Draw only while Top +
 			// Height equals the parent bottom.
 			var top = parentTop + parentHeight - margin - pointerPadding - pointerHeight - margin;
@@ -133,9 +133,9 @@ namespace WaveViewer.Interface
 
 			const int margin = 2;
 			var triggerPositionColor = vm.PointerColor;
-			float triggerPositionSample = vm.Divs - vm.VisibleStartDiv;
-			int sampleCount = vm.VisibleDivs;
-			float pointerX = parentWidth * triggerPositionSample / sampleCount;
+			float triggerPositionDivs = vm.Divs - vm.VisibleStartDiv;
+			int visibleDivs = vm.VisibleDivs;
+			float pointerX = parentWidth * triggerPositionDivs / visibleDivs;
 			// Drawing is anchored to this area's bottom, and the pointer tip sits 4 pixels above
 			// it.
 			int top = Top + Height;
