@@ -210,10 +210,10 @@ namespace Simulation.Domain
             if (totalTime < accEndTime + decTime)
             {
                 var triangleArea = maxDistance * accEndTime / (accEndTime + decTime);
-                var triangleArea2 = maxDistance * decTime / (accEndTime + decTime);
                 accEndTime = (float)Math.Sqrt(2 * triangleArea / targetAcc);
                 decStartTime = accEndTime;
 
+                var triangleArea2 = maxDistance - triangleArea;
                 decTime = (float)Math.Sqrt(2 * triangleArea2 / targetDec);
 
                 totalTime = accEndTime + decTime;

@@ -175,9 +175,9 @@ namespace Simulation.Domain
                 // The distance is split between acceleration and deceleration in the ratio of
                 // their times, then each time is solved from d = a*t^2/2.
                 float accDistance = maxDistance * accEndTime / (accEndTime + decTime);
-                float decDistance = maxDistance * decTime / (accEndTime + decTime);
                 accEndTime = (float)Math.Sqrt((2 * accDistance / targetAcc));
                 decStartTime = accEndTime;
+                float decDistance = maxDistance - accDistance;
                 decTime = (float)Math.Sqrt((2 * decDistance / targetDec));
                 totalTime = accEndTime + decTime;
                 // Per-channel accelerations stay the same; only the peak speeds are lowered to

@@ -178,9 +178,9 @@ namespace Simulation.Domain
             if (totalTime < accEndTime + decTime)
             {
                 float accDistance = maxDistance * accEndTime / (accEndTime + decTime);
-                float decDistance = maxDistance * decTime / (accEndTime + decTime);
                 accEndTime = (float)Math.Sqrt((2 * accDistance / targetAcc));
                 decStartTime = accEndTime;
+                float decDistance = maxDistance - accDistance;
                 decTime = (float)Math.Sqrt((2 * decDistance / targetDec));
                 totalTime = accEndTime + decTime;
                 // The triangle peak is each joint's scaled acceleration times the shortened
