@@ -81,7 +81,6 @@ namespace Robot.RobotInfo.Domain
             // alpha is the base rotation that brings the offset arm into line with the target.
             double alpha = Math.Atan2(beta, deltaH) - Math.Atan2(y, x);
             if (alpha > Math.PI) alpha -= 2 * Math.PI;
-            else if (alpha < -Math.PI) alpha += 2 * Math.PI;
 
             // Links 3 and 2 are backed off along the rx tilt to get the wrist point, measured
             // relative to the shoulder at (deltaY1, BaseHeight).
