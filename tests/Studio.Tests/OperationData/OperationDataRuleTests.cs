@@ -20,9 +20,11 @@ namespace Studio.Tests.OperationData
         private readonly OperationProgramListService programs;
         private readonly XmlOperationDataService xml = new XmlOperationDataService();
 
-        public OperationDataRuleTests() : this(XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "operationdata.xml")))
+        public OperationDataRuleTests() : this(Shipped())
         {
         }
+
+        private static XDocument Shipped() => XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "operationdata.xml"));
 
         private OperationDataRuleTests(XDocument doc)
         {
@@ -114,7 +116,7 @@ namespace Studio.Tests.OperationData
         [Fact]
         public void ARefusedEditDoesNotRefuseTheNextOne()
         {
-            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "operationdata.xml"));
+            var doc = Shipped();
             doc.Descendants("relation").Single().Element("target").SetAttributeValue("parameterkey", "D09");
             var broken = new OperationDataRuleTests(doc);
             broken.programs.SetCurrentProgram(1);

@@ -20,9 +20,11 @@ namespace Studio.Tests.Parameter
         private readonly BinaryParameterService service;
         private readonly XmlBinaryParameterService xml = new XmlBinaryParameterService();
 
-        public ParameterRuleTests() : this(XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "parameter.xml")))
+        public ParameterRuleTests() : this(Shipped())
         {
         }
+
+        private static XDocument Shipped() => XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "parameter.xml"));
 
         private ParameterRuleTests(XDocument doc)
         {
@@ -135,7 +137,7 @@ namespace Studio.Tests.Parameter
         [Fact]
         public void ARefusedEditDoesNotRefuseTheNextOne()
         {
-            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "product_data", "parameter.xml"));
+            var doc = Shipped();
             doc.Descendants("relation").Single().Element("target").SetAttributeValue("parameterkey", "P099");
             var broken = new ParameterRuleTests(doc);
             Assert.False(broken.Set(("P010", 1)).Success);
