@@ -46,8 +46,8 @@ namespace Robot.RobotInfo.Domain
             float toolY = ToolOffset[1];
             float toolZ = ToolOffset[2];
 
-            // Reads axisValue[3] as an angle, so the input array needs at least four entries.
-            double beta = axisValue[3] * Math.PI / 180;
+            // This gantry has no rotary axis, so the tool offset is not turned.
+            double beta = 0;
             double sin_beta = Math.Sin(beta);
             double cos_beta = Math.Cos(beta);
 
@@ -60,7 +60,7 @@ namespace Robot.RobotInfo.Domain
             var y = h_p - toolX * sin_beta + toolY * cos_beta;
             var z = axisValue[2] - toolZ;
 
-            return (((float)x - UserCoordinateOfs.x, (float)y - UserCoordinateOfs.y, z - UserCoordinateOfs.z, 0, 0, axisValue[3]), RobotError.no_error);
+            return (((float)x - UserCoordinateOfs.x, (float)y - UserCoordinateOfs.y, z - UserCoordinateOfs.z, 0, 0, 0), RobotError.no_error);
         }
 
         public override RobotError CheckIsPossibleInterpolationOperation(float[] axisValues)

@@ -76,6 +76,8 @@ namespace Studio.Tests.Simulation
             Assert.StartsWith($"end X=0.000 Y=25.000 Z=0.000", Calc("sim-step axis Y 100 25"));
             Assert.StartsWith($"end X=0.000 Y=25.000 Z=-5.000", Calc("sim-step tool Tz 100 5"));
             Assert.StartsWith($"end X=0.000 Y=0.000 Z=-5.000", Calc("sim-home Y 100"));
+            studio.Run("robot-add h 1 8", "robot-select h");
+            Assert.StartsWith($"end X=20.000 Y=0.000 Z=0.000", Calc("sim-step tool Tx 100 10", "sim-step tool Tx 100 10"));
         }
 
         [Fact]
