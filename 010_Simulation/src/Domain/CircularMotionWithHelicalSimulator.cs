@@ -434,9 +434,9 @@ namespace Simulation.Domain
             var y = ((startPos.X - targetPos.X) * (x2 - x1 + y2 - y1) - (startPos.X - viaPosition.X) * (x3 - x1 + y3 - y1))
                 / (2 * (startPos.X - viaPosition.X) * (startPos.Y - targetPos.Y) - 2 * (startPos.X - targetPos.X) * (startPos.Y - viaPosition.Y));
 
-            // The cross product of the start and via vectors about the centre: a positive value
-            // means counter-clockwise, and zero means no defined turn.
-            var angle = (startPos.X - x) * (viaPosition.Y - y) - (startPos.Y - y) * (viaPosition.X - x);
+            // The cross product of start-to-via and start-to-target: a positive value means the
+            // three points turn counter-clockwise, and zero means no defined turn.
+            var angle = (viaPosition.X - startPos.X) * (targetPos.Y - startPos.Y) - (viaPosition.Y - startPos.Y) * (targetPos.X - startPos.X);
             if (angle == 0)
             {
                 this.NotifyOperationError?.Invoke(OperationError.out_range);
@@ -450,8 +450,8 @@ namespace Simulation.Domain
                                                  (float)y,
                                                  0, 0, 0, 0, 0, 0);
 
-            // Unlike the other paths, the radius includes Z, and the centre's Z is 0.
-            var r = (float)Math.Sqrt(Math.Pow((targetPos.X - circularCenterPos.X), 2) + Math.Pow((targetPos.Y - circularCenterPos.Y), 2) + Math.Pow((targetPos.Z - circularCenterPos.Z), 2));
+            // As in the other paths, the radius is measured in XY; the height is added as the helix.
+            var r = (float)Math.Sqrt(Math.Pow((targetPos.X - circularCenterPos.X), 2) + Math.Pow((targetPos.Y - circularCenterPos.Y), 2));
             return StartCore(robot, currentPos, targetPos, targetSpd, targetAcc, targetDec, circularCenterPos, r, rotationAxisVector, isCcw);
         }
         /// <summary>

@@ -53,6 +53,15 @@ namespace Studio.Tests.Simulation
         }
 
         [Fact]
+        public void AViaPointCircleTurnsThroughItsViaPointOnItsRadiusInXY()
+        {
+            Calc("sim-ptp 100,0,0,0,0,0 100 1000 1000 abs");
+            Assert.EndsWith("time 5.4 s", Calc("sim-circular 50,-86.603,0,0,0,0 100 1000 1000 abs via 0,-100"));
+            Calc("sim-ptp 100,0,0,0,0,0 100 1000 1000 abs");
+            Assert.EndsWith("time 3.3 s", Calc("sim-circular -100,0,50,0,0,0 100 1000 1000 abs via 0,100"));
+        }
+
+        [Fact]
         public void ATimedMoveEndsBeforeWaitEndReturns()
         {
             Assert.Equal(new[] { $"end X=0.000 Y=50.000 Z=0.000 {Rest} axes=0.000,50.000,0.000,0.000,0.000,0.000,0.000,0.000", "positioning end" },
