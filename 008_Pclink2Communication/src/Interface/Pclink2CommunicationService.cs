@@ -314,10 +314,9 @@ namespace Pclink2Communication.Interface
                 }
             };
 
-            // The starting value is maxCount - 1 and it is decremented before the check, so with
-            // the default 20 the timeout error fires on the 19th completed cycle. A maxCount of 1
-            // starts at 0, goes to -1 and never reaches 0, so it never times out.
-            int remainCount = maxCount - 1;
+            // Decremented before the check, so with the default 20 the timeout error fires on the
+            // 20th completed cycle.
+            int remainCount = maxCount;
             Action<Guid, bool> onComplete = (guid, isPermanent) =>
             {
                 if (guid.Equals(requestId))

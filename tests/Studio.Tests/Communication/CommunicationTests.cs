@@ -95,9 +95,12 @@ namespace Studio.Tests.Communication
             await Start();
             var reached = await link.ObserveStateChange(false, 1, 5, 1, 2, 10);
             var never = await link.ObserveStateChange(false, 1, 5, 0, 1, 2);
+            var unmet = link.ObserveCondition(false, new[] { new Pclink2Address(1, 5) }, objects => false, 1);
+            Assert.Same(unmet, await Task.WhenAny(unmet, Task.Delay(3000)));
             await link.StopCommunication();
             Assert.True(reached.Success);
             Assert.False(never.Success);
+            Assert.False((await unmet).Success);
         }
 
         [Fact]
