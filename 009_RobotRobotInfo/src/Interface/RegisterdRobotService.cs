@@ -309,7 +309,7 @@ namespace Robot.RobotInfo.Interface
 			// 登録対象のクラスが存在すれば登録キューイング
 			if (data == null)
 			{
-				return new AckNack();
+				return new AckNack(new Error(assemblyCode, classCode, (byte)ErrorList.NOT_COMPATIBLE_ROBOT));
 			}
 			// The table is filled only here; nothing in this method checks for a robot already
 			// registered under the same name.

@@ -25,7 +25,7 @@ namespace Studio.Tests.Robot
         public void AddBuildsTheClassOfTheTypeAndListMarksTheSelection()
         {
             Assert.Equal("ok: a8 registered as ArmOfBaseRotationData", studio.Run("robot-add a8 3 8 height=300 link=250,250,50").Single());
-            Assert.Equal("ok: no robot class for main 9 sub 9, nothing registered", studio.Run("robot-add x 9 9").Single());
+            Assert.Matches("^error .*: no robot class for main 9 sub 9, nothing registered$", studio.Run("robot-add x 9 9").Single());
             studio.Run("robot-add c 1 4", "robot-select a8");
             Assert.Equal(new[] { "* a8 main=3 sub=8 ArmOfBaseRotationData key=ArmOfBaseRotation", "  c main=1 sub=4 CartesianXyzData key=CartesianXyz" }, studio.Run("robot-list"));
         }
