@@ -64,9 +64,9 @@ namespace Parameter.Domain
 
                     Data targetData = new Data(this.TargetValue);
 
-                    // The first flag is true when TargetValue equals the target's data before the
-                    // change. The second is set, and the third and fourth are cleared.
-                    State state = new State(targetData.Same(tempData), true, false, false);
+                    // The first flag is true when TargetValue equals the target's default. The
+                    // second is set, and the third and fourth are cleared.
+                    State state = new State(targetData.Same(table.Get(TargetParameterKey).Default), true, false, false);
 
                     table.Get(TargetParameterKey).Change(operateType, new ParameterImage(this.TargetParameterKey, new Data(TargetValue), state, tempName, tempGroupKeys));
                 }

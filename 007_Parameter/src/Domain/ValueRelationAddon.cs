@@ -72,7 +72,7 @@ namespace Parameter.Domain
 
                             var newData = new Data(this.TargetValue);
                             var newState = new State(
-                                isDefault: newData.Same(oldData),
+                                isDefault: newData.Same(table.Get(this.TargetParameterKey).Default),
                                 isEdited: true,
                                 isErrorValue: false,
                                 isUnusable: false

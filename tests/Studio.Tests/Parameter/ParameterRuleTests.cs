@@ -52,12 +52,19 @@ namespace Studio.Tests.Parameter
             return state.IsUnusable;
         }
 
+        private bool IsDefault(string key)
+        {
+            service.TryGetState(key, out var state);
+            return state.IsDefault;
+        }
+
         [Fact]
         public void RelationSetsTheTargetUnlessTheSameEditSetsIt()
         {
             Set(("P011", 9));
             Set(("P010", 1));
             Assert.Equal(0, Value("P011"));
+            Assert.True(IsDefault("P011"));
             Set(("P010", 2), ("P011", 5));
             Assert.Equal(5, Value("P011"));
         }
@@ -67,8 +74,10 @@ namespace Studio.Tests.Parameter
         {
             Set(("P020", 3));
             Assert.Equal(20, Value("P021"));
+            Set(("P021", 7));
             Set(("P020", 2));
             Assert.Equal(7, Value("P021"));
+            Assert.False(IsDefault("P021"));
         }
 
         [Fact]
