@@ -46,9 +46,9 @@ namespace OperationData.Domain
                         Data           cd = target.Data;
                         IEnumerable<string> cg = target.GroupKeys;
                     Data td = new Data(TargetValue);
-                    // IsDefault here is true when TargetValue equals the target's current data;
-                    // the unusable flag is carried over.
-                    State   ns = new State(td.Same(cd), isEdited: true, isErrorValue: false, isUnusable: ci.IsUnusable);
+                    // IsDefault here is true when TargetValue equals the target's default; the
+                    // unusable flag is carried over.
+                    State   ns = new State(td.Same(table.Get(di, TargetOperationDataKey).Default), isEdited: true, isErrorValue: false, isUnusable: ci.IsUnusable);
 
                     table.Get(di, TargetOperationDataKey)
                          .Change( operateType

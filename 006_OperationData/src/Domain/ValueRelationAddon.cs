@@ -64,9 +64,9 @@ namespace OperationData.Domain
                         IEnumerable<string> keys = targetOldSnap.GroupKeys;
 
                         Data newData = new Data(TargetValue);
-                        // The first flag is true when the preset already equals the old value;
-                        // unusability is carried over from the old state.
-                        State newState = new State(newData.Same(oldData), true, false, oldState.IsUnusable);
+                        // The first flag is true when the preset equals the default; unusability
+                        // is carried over from the old state.
+                        State newState = new State(newData.Same(table.Get(index, TargetOperationDataKey).Default), true, false, oldState.IsUnusable);
 
                         // The change reuses the source's OperateType, so it is recorded as a GUI
                         // edit too.

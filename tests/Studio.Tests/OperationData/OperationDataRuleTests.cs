@@ -88,6 +88,20 @@ namespace Studio.Tests.OperationData
         }
 
         [Fact]
+        public void ARuleMarksItsValueDefaultOnlyWhenItIsTheDefault()
+        {
+            programs.SetCurrentProgram(1);
+            service.AddStep();
+            Set(0, "D05", 5);
+            Set(0, "D02", 100);
+            service.TryGetState(0, "D05", out var state);
+            Assert.True(state.IsDefault);
+            Set(0, "D01", 2);
+            service.TryGetState(0, "D02", out state);
+            Assert.False(state.IsDefault);
+        }
+
+        [Fact]
         public void UnusableRulesFlagOnlyTheirOwnStepsAndKeys()
         {
             programs.SetCurrentProgram(1);
