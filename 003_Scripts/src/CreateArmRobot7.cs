@@ -109,7 +109,8 @@ public class CreateArmRobot7 : MonoBehaviour
         link2.SetParent(ax2);
         ax2.SetParent(ax1);
         link1.SetParent(ax1);
-        armDirOfs.SetParent(ax1);
+        // The offset spans from the origin to Ax1, so it stays out of the shift Ax1 takes below.
+        armDirOfs.SetParent(this.transform);
         //Offse 적용
         ax1.position = new Vector3(ax1.position.x + ax2Offset, ax1.position.y, ax1.position.z + armDirOffset);
         ax2.position = new Vector3(ax2.position.x + ax3Offset, ax2.position.y, ax2.position.z);
