@@ -22,11 +22,11 @@ public class ToolPanelControl : MonoBehaviour
     {
         panel.gameObject.SetActive(false);
         // SliderとToggleの値が変更されたときに、ToggleをOnにする
-        foreach (Slider slider in panel.GetComponentsInChildren<Slider>())
+        foreach (Slider slider in panel.GetComponentsInChildren<Slider>(true))
         {
             slider.onValueChanged.AddListener((float val) => SetToggleStatus(true));
         }
-        foreach (Toggle toggle in panel.GetComponentsInChildren<Toggle>())
+        foreach (Toggle toggle in panel.GetComponentsInChildren<Toggle>(true))
         {
             toggle.onValueChanged.AddListener((bool val) => SetToggleStatus(true));
         }

@@ -75,7 +75,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         /// <summary>This object's components and its children's, depth first; inactive ones only if asked.</summary>
-        internal T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return new T[0];
             return components.OfType<T>()
