@@ -173,7 +173,7 @@ namespace WaveViewer.Interface
 				// comparisons.
 				if (start < pos && pos < start + rows)
 				{
-					var y2 = stepHeight * pos;
+					var y2 = stepHeight * (pos - start);
 					var y3 = axisTop;
 
 					// Only every second division gets a number; the others get just a tick mark.
