@@ -43,7 +43,6 @@ namespace OperationData.Domain
                         int            di = target.DataIndex;
                         State          ci = target.State;
                         Name           cm = target.Name;
-                        Data           cd = target.Data;
                         IEnumerable<string> cg = target.GroupKeys;
                     Data td = new Data(TargetValue);
                     // IsDefault here is true when TargetValue equals the target's default; the

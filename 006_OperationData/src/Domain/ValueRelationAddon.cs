@@ -60,7 +60,6 @@ namespace OperationData.Domain
                         int index = targetOldSnap.DataIndex;
                         State oldState = targetOldSnap.State;
                         Name name = targetOldSnap.Name;
-                        Data oldData = targetOldSnap.Data;
                         IEnumerable<string> keys = targetOldSnap.GroupKeys;
 
                         Data newData = new Data(TargetValue);

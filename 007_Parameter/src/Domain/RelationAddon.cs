@@ -59,7 +59,6 @@ namespace Parameter.Domain
                     State beforeState = snapshot.State;
 
                     var tempName = snapshot.Name;
-                    var tempData = snapshot.Data;
                     var tempGroupKeys = snapshot.GroupKeys;
 
                     Data targetData = new Data(this.TargetValue);

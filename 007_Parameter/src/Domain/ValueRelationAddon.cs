@@ -67,7 +67,6 @@ namespace Parameter.Domain
                             var before = snapShot.First();
                             var state = before.State;
                             var name = before.Name;
-                            var oldData = before.Data;
                             var groups = before.GroupKeys;
 
                             var newData = new Data(this.TargetValue);
